@@ -1,0 +1,12 @@
+namespace com.syvefen.fra.ui.container
+{
+    /// <summary>
+    /// Marker type with no data; only its type carries meaning.
+    /// </summary>
+    public class DeleteFriends
+    {
+        public DeleteFriends() {
+
+        }
+    } 
+}
