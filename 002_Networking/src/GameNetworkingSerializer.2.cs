@@ -6,7 +6,7 @@ using ProtoBuf.Meta;
 public sealed partial class GameNetworkingSerializer : TypeModel
 {
     /// <summary>
-    /// Only wire values 1 (JOIN) and 2 (LEAVE) are accepted; any other number throws instead of
+    /// Only wire values 1 (CREATE) and 2 (JOIN) are accepted; any other number throws instead of
     /// mapping to a default, so adding an enum member needs a matching case here and in the Write
     /// overload. The incoming value is ignored and the result depends only on the number read.
     /// </summary>
@@ -22,12 +22,12 @@ public sealed partial class GameNetworkingSerializer : TypeModel
             }
             else
             {
-                result = global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.LEAVE;
+                result = global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.JOIN;
             }
         }
         else
         {
-            result = global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.JOIN;
+            result = global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.CREATE;
         }
         return result;
     }
@@ -279,11 +279,11 @@ public sealed partial class GameNetworkingSerializer : TypeModel
         // the enum is field 1 of the enclosing message.
         global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, writer);
         global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType tmp = value;
-        // Only JOIN and LEAVE have wire numbers, 1 and 2. Any other value throws rather than
+        // Only CREATE and JOIN have wire numbers, 1 and 2. Any other value throws rather than
         // writing an unknown number.
-        if (tmp != global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.JOIN)
+        if (tmp != global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.CREATE)
         {
-            if (tmp != global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.LEAVE)
+            if (tmp != global::com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType.JOIN)
             {
                 global::ProtoBuf.ProtoWriter.ThrowEnumException(writer, value);
             }

@@ -367,93 +367,93 @@ public sealed partial class GameNetworkingSerializer : TypeModel
 		{
 			global::ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(com.syvefen.fra.network.gameserver.GameServerMessage), model.GetType());
 		}
-		// The type is written even when it maps to 0 (Authentication). Unlike sequenceNumber and
+		// The type is written even when it maps to 0 (INVALID). Unlike sequenceNumber and
 		// timestamp, the receiver sees it explicitly rather than falling back to a default.
 		global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
 		// The mapping from enum member to wire number is spelled out explicitly. Reordering or
 		// renumbering MessageType members in C# does not change the wire values, but adding a
-		// member requires a new case here. For example, GameResult is always sent as 10.
+		// member requires a new case here. For example, GAME_RESULT is always sent as 16.
 		switch (model.type)
 		{
-		case com.syvefen.fra.network.gameserver.MessageType.Authentication:
+		case com.syvefen.fra.network.gameserver.MessageType.INVALID:
 				global::ProtoBuf.ProtoWriter.WriteInt32(0, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.ReadyState:
+		case com.syvefen.fra.network.gameserver.MessageType.CONNECT:
 				global::ProtoBuf.ProtoWriter.WriteInt32(1, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.MapVote:
+		case com.syvefen.fra.network.gameserver.MessageType.HEARTBEAT:
 				global::ProtoBuf.ProtoWriter.WriteInt32(2, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.LobbyState:
+		case com.syvefen.fra.network.gameserver.MessageType.LOBBY_STATE:
 				global::ProtoBuf.ProtoWriter.WriteInt32(3, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.GameState:
+		case com.syvefen.fra.network.gameserver.MessageType.MAP_VOTING:
 				global::ProtoBuf.ProtoWriter.WriteInt32(4, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.Simple:
+		case com.syvefen.fra.network.gameserver.MessageType.GAME_STATE_CHANGE:
 				global::ProtoBuf.ProtoWriter.WriteInt32(5, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.PickupPowerup:
+		case com.syvefen.fra.network.gameserver.MessageType.UPDATE_POSITION:
 				global::ProtoBuf.ProtoWriter.WriteInt32(6, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.Powerup:
+		case com.syvefen.fra.network.gameserver.MessageType.JUMP:
 				global::ProtoBuf.ProtoWriter.WriteInt32(7, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.PlayerHit:
+		case com.syvefen.fra.network.gameserver.MessageType.SLAM:
 				global::ProtoBuf.ProtoWriter.WriteInt32(8, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.Finish:
+		case com.syvefen.fra.network.gameserver.MessageType.ROLL:
 				global::ProtoBuf.ProtoWriter.WriteInt32(9, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.GameResult:
+		case com.syvefen.fra.network.gameserver.MessageType.PICKUP_POWERUP:
 				global::ProtoBuf.ProtoWriter.WriteInt32(10, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.ACK:
+		case com.syvefen.fra.network.gameserver.MessageType.CREATE_POWERUP:
 				global::ProtoBuf.ProtoWriter.WriteInt32(11, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.P2P:
+		case com.syvefen.fra.network.gameserver.MessageType.DEPLOY_POWERUP:
 				global::ProtoBuf.ProtoWriter.WriteInt32(12, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.P2PConnect:
+		case com.syvefen.fra.network.gameserver.MessageType.PLAYER_HIT:
 				global::ProtoBuf.ProtoWriter.WriteInt32(13, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.P2PConnectedToPeer:
+		case com.syvefen.fra.network.gameserver.MessageType.PLAYER_FINISH:
 				global::ProtoBuf.ProtoWriter.WriteInt32(14, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.P2PConnectedToUdp:
+		case com.syvefen.fra.network.gameserver.MessageType.PLAYER_ELIMINATION:
 				global::ProtoBuf.ProtoWriter.WriteInt32(15, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.DisconnectedPlayer:
+		case com.syvefen.fra.network.gameserver.MessageType.GAME_RESULT:
 				global::ProtoBuf.ProtoWriter.WriteInt32(16, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.Elimination:
+		case com.syvefen.fra.network.gameserver.MessageType.ACK:
 				global::ProtoBuf.ProtoWriter.WriteInt32(17, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.CheckpointPassed:
+		case com.syvefen.fra.network.gameserver.MessageType.P2P_CLIENT_INFO:
 				global::ProtoBuf.ProtoWriter.WriteInt32(18, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.PartyAssembly:
+		case com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECT:
 				global::ProtoBuf.ProtoWriter.WriteInt32(19, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.ClanTwoVsTwoState:
+		case com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECTED_TO_PEER:
 				global::ProtoBuf.ProtoWriter.WriteInt32(20, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.ConnectionRequest:
+		case com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECTED_TO_SERVER:
 				global::ProtoBuf.ProtoWriter.WriteInt32(21, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.ConnectionResponse:
+		case com.syvefen.fra.network.gameserver.MessageType.DISCONNECTED:
 				global::ProtoBuf.ProtoWriter.WriteInt32(22, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.StillHere:
+		case com.syvefen.fra.network.gameserver.MessageType.PLAYER_PASSED_CHECKPOINT:
 				global::ProtoBuf.ProtoWriter.WriteInt32(23, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.AbortGame:
+		case com.syvefen.fra.network.gameserver.MessageType.PARTY_ASSEMBLY_STATE:
 				global::ProtoBuf.ProtoWriter.WriteInt32(24, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.Error:
+		case com.syvefen.fra.network.gameserver.MessageType.CLAN_TWO_VS_TO_STATS:
 				global::ProtoBuf.ProtoWriter.WriteInt32(25, dest);
 				break;
-		case com.syvefen.fra.network.gameserver.MessageType.Timeout:
+		case com.syvefen.fra.network.gameserver.MessageType.SERVER_CLOSES_CONNECTION:
 				global::ProtoBuf.ProtoWriter.WriteInt32(26, dest);
 				break;
 		// A value not listed above, such as an out-of-range cast, throws through the writer. It is

@@ -534,18 +534,18 @@ public sealed partial class GameNetworkingSerializer : TypeModel
 			TypeModel.ThrowUnexpectedSubtype(typeof(GameStateUpdate), obj.GetType());
 		}
 		GameStateUpdate.GameState state = obj.state;
-		// INIT is treated as the default and is never written. A reader that sees no field 1
+		// COUNTDOWN is treated as the default and is never written. A reader that sees no field 1
 		// therefore leaves state at whatever value the constructor gives it.
-		if (state != GameStateUpdate.GameState.INIT)
+		if (state != GameStateUpdate.GameState.COUNTDOWN)
 		{
 			ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
 			GameStateUpdate.GameState num = state;
-			if (num != GameStateUpdate.GameState.INIT)
+			if (num != GameStateUpdate.GameState.COUNTDOWN)
 			{
-				// On the wire, CONTINUE is 2 and INIT is 1, which is the mapping Read(GameState)
+				// On the wire, START is 2 and COUNTDOWN is 1, which is the mapping Read(GameState)
 				// expects. Any other enum value throws rather than writing a number the reader
 				// would reject.
-				if (num != GameStateUpdate.GameState.CONTINUE)
+				if (num != GameStateUpdate.GameState.START)
 				{
 					ProtoWriter.ThrowEnumException(dest, num);
 				}
@@ -663,16 +663,16 @@ public sealed partial class GameNetworkingSerializer : TypeModel
 
 	/// <summary>
 	/// Unlike the field inside Write(GameStateUpdate), this always writes header 1, including for
-	/// INIT. Output from here can therefore differ in length from the inline path for the same
+	/// COUNTDOWN. Output from here can therefore differ in length from the inline path for the same
 	/// value.
 	/// </summary>
 	private static void Write(GameStateUpdate.GameState obj, ProtoWriter dest)
 	{
 		ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
 		GameStateUpdate.GameState value = obj;
-		if (value != GameStateUpdate.GameState.INIT)
+		if (value != GameStateUpdate.GameState.COUNTDOWN)
 		{
-			if (value != GameStateUpdate.GameState.CONTINUE)
+			if (value != GameStateUpdate.GameState.START)
 			{
 				ProtoWriter.ThrowEnumException(dest, value);
 			}
@@ -688,7 +688,7 @@ public sealed partial class GameNetworkingSerializer : TypeModel
 	}
 
 	/// <summary>
-	/// Maps wire value 1 to INIT and 2 to CONTINUE. Zero and every other number throw, so a value
+	/// Maps wire value 1 to COUNTDOWN and 2 to START. Zero and every other number throw, so a value
 	/// written by a peer using another numbering fails loudly instead of being misread.
 	/// </summary>
 	private static GameStateUpdate.GameState Read(GameStateUpdate.GameState value, ProtoReader source)
@@ -702,12 +702,12 @@ public sealed partial class GameNetworkingSerializer : TypeModel
 			}
 			else
 			{
-				value = GameStateUpdate.GameState.CONTINUE;
+				value = GameStateUpdate.GameState.START;
 			}
 		}
 		else
 		{
-			value = GameStateUpdate.GameState.INIT;
+			value = GameStateUpdate.GameState.COUNTDOWN;
 		}
 		return value;
 	}

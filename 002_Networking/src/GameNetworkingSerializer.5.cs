@@ -8,85 +8,85 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
         global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, b);
         switch (a)
         {
-            case global::com.syvefen.fra.network.gameserver.MessageType.StartGameMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.INVALID:
                 global::ProtoBuf.ProtoWriter.WriteInt32(0, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.UpdatePosMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.CONNECT:
                 global::ProtoBuf.ProtoWriter.WriteInt32(1, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.PlayerLeftMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.HEARTBEAT:
                 global::ProtoBuf.ProtoWriter.WriteInt32(2, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.GameOverMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.LOBBY_STATE:
                 global::ProtoBuf.ProtoWriter.WriteInt32(3, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.PingMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.MAP_VOTING:
                 global::ProtoBuf.ProtoWriter.WriteInt32(4, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.PongMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.GAME_STATE_CHANGE:
                 global::ProtoBuf.ProtoWriter.WriteInt32(5, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.PingPongResultMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.UPDATE_POSITION:
                 global::ProtoBuf.ProtoWriter.WriteInt32(6, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.ReadyMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.JUMP:
                 global::ProtoBuf.ProtoWriter.WriteInt32(7, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.DisconnectMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.SLAM:
                 global::ProtoBuf.ProtoWriter.WriteInt32(8, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.ErrorMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.ROLL:
                 global::ProtoBuf.ProtoWriter.WriteInt32(9, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.PICKUP_POWERUP:
                 global::ProtoBuf.ProtoWriter.WriteInt32(10, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectedToPeerMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.CREATE_POWERUP:
                 global::ProtoBuf.ProtoWriter.WriteInt32(11, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectedMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.DEPLOY_POWERUP:
                 global::ProtoBuf.ProtoWriter.WriteInt32(12, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectedToComputerMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_HIT:
                 global::ProtoBuf.ProtoWriter.WriteInt32(13, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PTimeMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_FINISH:
                 global::ProtoBuf.ProtoWriter.WriteInt32(14, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PTimeResponseMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_ELIMINATION:
                 global::ProtoBuf.ProtoWriter.WriteInt32(15, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PFinalizeTimeResponseMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.GAME_RESULT:
                 global::ProtoBuf.ProtoWriter.WriteInt32(16, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.ChatMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.ACK:
                 global::ProtoBuf.ProtoWriter.WriteInt32(17, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.PartyAssemblyMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.P2P_CLIENT_INFO:
                 global::ProtoBuf.ProtoWriter.WriteInt32(18, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.P2PMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECT:
                 global::ProtoBuf.ProtoWriter.WriteInt32(19, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.RaceVerificationMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECTED_TO_PEER:
                 global::ProtoBuf.ProtoWriter.WriteInt32(20, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.ExtraInputMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECTED_TO_SERVER:
                 global::ProtoBuf.ProtoWriter.WriteInt32(21, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.ResultMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.DISCONNECTED:
                 global::ProtoBuf.ProtoWriter.WriteInt32(22, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.SyncTimeMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_PASSED_CHECKPOINT:
                 global::ProtoBuf.ProtoWriter.WriteInt32(23, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.RestartPartyMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.PARTY_ASSEMBLY_STATE:
                 global::ProtoBuf.ProtoWriter.WriteInt32(24, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.PickupPowerupMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.CLAN_TWO_VS_TO_STATS:
                 global::ProtoBuf.ProtoWriter.WriteInt32(25, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.MessageType.ConsumePickupPowerupMessage:
+            case global::com.syvefen.fra.network.gameserver.MessageType.SERVER_CLOSES_CONNECTION:
                 global::ProtoBuf.ProtoWriter.WriteInt32(26, b);
                 break;
             default:
@@ -106,85 +106,85 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
         switch (num)
         {
             case 0:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.StartGameMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.INVALID;
                 break;
             case 1:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.UpdatePosMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.CONNECT;
                 break;
             case 2:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.PlayerLeftMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.HEARTBEAT;
                 break;
             case 3:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.GameOverMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.LOBBY_STATE;
                 break;
             case 4:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.PingMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.MAP_VOTING;
                 break;
             case 5:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.PongMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.GAME_STATE_CHANGE;
                 break;
             case 6:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.PingPongResultMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.UPDATE_POSITION;
                 break;
             case 7:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.ReadyMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.JUMP;
                 break;
             case 8:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.DisconnectMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.SLAM;
                 break;
             case 9:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.ErrorMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.ROLL;
                 break;
             case 10:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.PICKUP_POWERUP;
                 break;
             case 11:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectedToPeerMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.CREATE_POWERUP;
                 break;
             case 12:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectedMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.DEPLOY_POWERUP;
                 break;
             case 13:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PConnectedToComputerMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_HIT;
                 break;
             case 14:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PTimeMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_FINISH;
                 break;
             case 15:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PTimeResponseMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_ELIMINATION;
                 break;
             case 16:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PFinalizeTimeResponseMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.GAME_RESULT;
                 break;
             case 17:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.ChatMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.ACK;
                 break;
             case 18:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.PartyAssemblyMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.P2P_CLIENT_INFO;
                 break;
             case 19:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.P2PMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECT;
                 break;
             case 20:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.RaceVerificationMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECTED_TO_PEER;
                 break;
             case 21:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.ExtraInputMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.P2P_CONNECTED_TO_SERVER;
                 break;
             case 22:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.ResultMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.DISCONNECTED;
                 break;
             case 23:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.SyncTimeMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.PLAYER_PASSED_CHECKPOINT;
                 break;
             case 24:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.RestartPartyMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.PARTY_ASSEMBLY_STATE;
                 break;
             case 25:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.PickupPowerupMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.CLAN_TWO_VS_TO_STATS;
                 break;
             case 26:
-                result = global::com.syvefen.fra.network.gameserver.MessageType.ConsumePickupPowerupMessage;
+                result = global::com.syvefen.fra.network.gameserver.MessageType.SERVER_CLOSES_CONNECTION;
                 break;
             default:
                 // Unknown numbers throw, so a peer sending a kind added later cannot be read as
@@ -507,20 +507,20 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
             global::ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage), a.GetType());
         }
         global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState value = a.state;
-        // Assembling counts as the default state and is never written. A message in that state
+        // COMPLETED counts as the default state and is never written. A message in that state
         // carries no field 1 at all, and on reading, the state stays whatever a new
         // PartyAssemblyMessage starts with.
-        if (value != global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembling)
+        if (value != global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.COMPLETED)
         {
             global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, b);
-            // The wire numbers for this enum start at 1, not 0: Assembling is 1 and Assembled is
+            // The wire numbers for this enum start at 1, not 0: COMPLETED is 1 and TIMED_OUT is
             // 2. They must match the reader's switch and the standalone state writer below.
             switch (value)
             {
-                case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembling:
+                case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.COMPLETED:
                     global::ProtoBuf.ProtoWriter.WriteInt32(1, b);
                     break;
-                case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembled:
+                case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.TIMED_OUT:
                     global::ProtoBuf.ProtoWriter.WriteInt32(2, b);
                     break;
                 default:
@@ -553,10 +553,10 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
                     switch (num2)
                     {
                         case 1:
-                            value = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembling;
+                            value = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.COMPLETED;
                             break;
                         case 2:
-                            value = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembled;
+                            value = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.TIMED_OUT;
                             break;
                         default:
                             b.ThrowEnumException(typeof(global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState), num2);
@@ -591,10 +591,10 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
         global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, b);
         switch (a)
         {
-            case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembling:
+            case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.COMPLETED:
                 global::ProtoBuf.ProtoWriter.WriteInt32(1, b);
                 break;
-            case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembled:
+            case global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.TIMED_OUT:
                 global::ProtoBuf.ProtoWriter.WriteInt32(2, b);
                 break;
             default:
@@ -610,10 +610,10 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
         switch (num)
         {
             case 1:
-                result = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembling;
+                result = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.COMPLETED;
                 break;
             case 2:
-                result = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.Assembled;
+                result = global::com.syvefen.fra.network.gameserver.PartyAssemblyMessage.PartyAssemblyState.TIMED_OUT;
                 break;
             default:
                 // Zero and any number above 2 are rejected, matching the 1-based wire numbering.

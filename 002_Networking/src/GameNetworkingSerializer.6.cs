@@ -1,5 +1,3 @@
-using com=global::com;
-using ProtoBuf=global::ProtoBuf;
 using System;
 using System.Collections.Generic;
 
@@ -62,10 +60,10 @@ public sealed partial class GameNetworkingSerializer : ProtoBuf.Meta.TypeModel
             ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Variant, dest);
 	        ProtoBuf.ProtoWriter.WriteInt32(obj.powerupOwnerIdentity, dest);
         }
-        // CrateBroken is never put on the wire. A reader that sees no field 7 leaves hitType as
+        // LETHAL is never put on the wire. A reader that sees no field 7 leaves hitType as
         // the newly constructed or passed-in object already holds it. Changing which value is
         // skipped here changes what older readers see for hits that omit field 7.
-        if (obj.hitType != com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken)
+        if (obj.hitType != com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL)
         {
             ProtoBuf.ProtoWriter.WriteFieldHeader(7, ProtoBuf.WireType.Variant, dest);
             // Each value is written as its own integer, and any value outside the four named cases
@@ -73,17 +71,17 @@ public sealed partial class GameNetworkingSerializer : ProtoBuf.Meta.TypeModel
             // fail.
             switch (obj.hitType)
             {
-                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken:
-                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken, dest);
+                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL:
+                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL, dest);
                     break;
-                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped:
-                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped, dest);
+                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL:
+                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL, dest);
                     break;
-                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile:
-                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile, dest);
+                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK:
+                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK, dest);
                     break;
-                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup:
-                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup, dest);
+                case com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD:
+                    ProtoBuf.ProtoWriter.WriteInt32((int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD, dest);
                     break;
                 default:
                     ProtoBuf.ProtoWriter.ThrowEnumException(dest, obj.hitType);
@@ -184,17 +182,17 @@ public sealed partial class GameNetworkingSerializer : ProtoBuf.Meta.TypeModel
                 int hitTypeValue = source.ReadInt32();
                 switch (hitTypeValue)
                 {
-                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken:
-                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken;
+                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL:
+                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL;
                         break;
-                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped:
-                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped;
+                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL:
+                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL;
                         break;
-                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile:
-                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile;
+                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK:
+                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK;
                         break;
-                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup:
-                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup;
+                    case (int)com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD:
+                        _f_hitType = com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD;
                         break;
                     default:
                         source.ThrowEnumException(typeof(com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType), hitTypeValue);
@@ -240,17 +238,17 @@ public sealed partial class GameNetworkingSerializer : ProtoBuf.Meta.TypeModel
         ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
         switch (obj)
         {
-            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken:
-                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken, dest);
+            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL:
+                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL, dest);
                 break;
-            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped:
-                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped, dest);
+            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL:
+                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL, dest);
                 break;
-            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile:
-                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile, dest);
+            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK:
+                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK, dest);
                 break;
-            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup:
-                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup, dest);
+            case global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD:
+                ProtoBuf.ProtoWriter.WriteInt32((int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD, dest);
                 break;
             default:
                 ProtoBuf.ProtoWriter.ThrowEnumException(dest, obj);
@@ -266,17 +264,17 @@ public sealed partial class GameNetworkingSerializer : ProtoBuf.Meta.TypeModel
         int value = source.ReadInt32();
         switch (value)
         {
-            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken:
-                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.CrateBroken;
+            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL:
+                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.LETHAL;
                 break;
-            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped:
-                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.PowerupPopped;
+            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL:
+                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.NON_LETHAL;
                 break;
-            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile:
-                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.Projectile;
+            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK:
+                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BLOCK;
                 break;
-            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup:
-                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.BlockedByPowerup;
+            case (int)global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD:
+                result = global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType.DEAD;
                 break;
             default:
                 source.ThrowEnumException(typeof(global::com.syvefen.fra.network.gameserver.PlayerHitMessage.HitType), value);

@@ -66,7 +66,7 @@ public sealed partial class GameNetworkingSerializer : TypeModel
     /// Dispatches on the key found in knownTypes for the runtime type of value; the cast in each
     /// case throws InvalidCastException if the key and the object's type disagree.
     /// </summary>
-    protected internal override void Serialize(int key, object value, ProtoWriter dest)
+    protected override void Serialize(int key, object value, ProtoWriter dest)
     {
         // A key with no case falls through silently and writes nothing to dest, so a type added to
         // knownTypes but missing here produces empty output rather than an error.
@@ -111,7 +111,7 @@ public sealed partial class GameNetworkingSerializer : TypeModel
     /// Mirror of Serialize: value is an existing instance to merge into, or null to start a fresh
     /// one, and the result is the populated object.
     /// </summary>
-    protected internal override object Deserialize(int key, object value, ProtoReader source)
+    protected override object Deserialize(int key, object value, ProtoReader source)
     {
         // Enum keys (4, 6, 14, 19, 25, 28) go through the Read*Type helpers below because unboxing
         // a null object to an enum would throw; reference-type cases can pass null straight

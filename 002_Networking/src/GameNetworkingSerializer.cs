@@ -19,7 +19,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		// old value, so a sender cannot reset sequenceNumberAck to 0 on a merged target.
 		if(sequenceNumberAck != (long)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
 			// Negative values use the full varint width; -1 takes ten bytes.
 			ProtoBuf.ProtoWriter.WriteInt64(sequenceNumberAck, writer);
 		}
@@ -82,21 +82,21 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		// sent" look the same to the reader.
 		if(value != (int)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
 			// A negative int32 is sign-extended, so -1 still costs ten bytes on the wire.
 			ProtoBuf.ProtoWriter.WriteInt32(value, writer);
 		}
 		value = message.checkpointPassed;
 		if(value != (int)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteInt32(value, writer);
 		}
 		var timestamp = default(long);
 		timestamp = (long)message.timestamp;
 		if(timestamp != (long)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteInt64(timestamp, writer);
 		}
 		com.syvefen.fra.network.gameserver.Position pos = default(com.syvefen.fra.network.gameserver.Position);
@@ -219,7 +219,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 			// cannot tell the two apart.
 			foreach (int i in clanABadge)
 			{
-				ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, writer);
+				ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
 				ProtoBuf.ProtoWriter.WriteInt32(i, writer);
 			}
 		}
@@ -227,7 +227,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		clanAWins = (int)state.clanAWins;
 		if(clanAWins != (int)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteInt32(clanAWins, writer);
 		}
 		var clanBName = default(string);
@@ -243,7 +243,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		{
 			foreach (int i in clanBBadge)
 			{
-				ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Varint, writer);
+				ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Variant, writer);
 				ProtoBuf.ProtoWriter.WriteInt32(i, writer);
 			}
 		}
@@ -251,7 +251,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		clanBWins = (int)state.clanBWins;
 		if(clanBWins != (int)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteInt32(clanBWins, writer);
 		}
 		var clanAId = default(string);
@@ -327,7 +327,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 					if (reader.WireType == ProtoBuf.WireType.String)
 					{
 						ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem(reader);
-						while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Varint, reader))
+						while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Variant, reader))
 						{
 							clanABadge.Add(reader.ReadInt32());
 						}
@@ -392,7 +392,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 					{
 						// This uses the same packed-or-unpacked handling as clanABadge in field 2.
 						ProtoBuf.SubItemToken token2 = ProtoBuf.ProtoReader.StartSubItem(reader);
-						while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Varint, reader))
+						while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Variant, reader))
 						{
 							clanBBadge.Add(reader.ReadInt32());
 						}
@@ -481,7 +481,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		// Unlike the other scalars, requestType has its header written unconditionally, so even 0
 		// goes on the wire. A value outside 0 to 3 throws after the header is written, which
 		// leaves the writer mid-field.
-		ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, writer);
+		ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
 		switch ((int)requestType)
 		{
 			default:
@@ -524,14 +524,14 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		// False is the default and is omitted; only true is transmitted.
 		if(botsEnabled)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteBoolean(botsEnabled, writer);
 		}
 		var powerUpsEnabled = default(bool);
 		powerUpsEnabled = (bool)request.powerUpsEnabled;
 		if(powerUpsEnabled)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteBoolean(powerUpsEnabled, writer);
 		}
 		var mapId = default(int);
@@ -539,7 +539,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		// A mapId of 0 is not sent, so 0 cannot be told apart from "unset" on the receiving side.
 		if(mapId != (int)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteInt32(mapId, writer);
 		}
 		string authToken = default(string);
@@ -716,7 +716,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 	/// </summary>
 	private static void Write(com.syvefen.fra.network.gameserver.ConnectionRequest.ConnectionRequestType requestType, ProtoBuf.ProtoWriter writer)
 	{
-		ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, writer);
+		ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
 		switch ((int)requestType)
 		{
 			default:
@@ -805,7 +805,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		// value other than 1 or 2, including 0, reaches the switch below and throws.
 		if(partyRequestType != (com.syvefen.fra.network.gameserver.ConnectionRequest.PartyRequest.PartyRequestType)1)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
 			switch ((int)partyRequestType)
 			{
 				default:
@@ -830,7 +830,7 @@ public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.Typ
 		// A partySize of 0 is omitted.
 		if(partySize != (int)0)
 		{
-			ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, writer);
+			ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, writer);
 			ProtoBuf.ProtoWriter.WriteInt32(partySize, writer);
 		}
 		ProtoBuf.ProtoWriter.AppendExtensionData(request, writer);

@@ -25,7 +25,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
   /// cast throws InvalidCastException. An unknown key writes nothing and raises no error. Enum keys
   /// unbox value, so value must not be null for them.
   /// </summary>
-  protected internal override void Serialize(int key, object value, ProtoWriter dest) {
+  protected override void Serialize(int key, object value, ProtoWriter dest) {
     switch(key) {
     case 0: Write((ChatMessage)value, dest); break;
     case 1: Write((ConnectionRequest)value, dest); break;
@@ -56,7 +56,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
   /// value is an existing instance to merge into, or null to get a new one. An unknown key returns
   /// null instead of throwing.
   /// </summary>
-  protected internal override object Deserialize(int key, object value, ProtoReader source) {
+  protected override object Deserialize(int key, object value, ProtoReader source) {
     switch(key) {
     case 0: return Read((ChatMessage)value, source);
     case 1: return Read((ConnectionRequest)value, source);
@@ -222,7 +222,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
         ProtoWriter.WriteString(val, dest);
       } }
-    { ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+    { ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
       switch((com.syvefen.fra.network.partyserver.ConnectionRequest.PartyRequestType)obj.requestType) {
       case ConnectionRequest.PartyRequestType.CREATE: ProtoWriter.WriteInt32((int) 1, dest); break;
       case ConnectionRequest.PartyRequestType.JOIN: ProtoWriter.WriteInt32((int) 2, dest); break;
@@ -234,16 +234,16 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         ProtoWriter.WriteFieldHeader(3, WireType.String, dest);
         ProtoWriter.WriteString(val, dest);
       } }
-    // Field 4 is left out whenever errorCode is PLAYER_NOT_FOUND, even though that member has its
+    // Field 4 is left out whenever errorCode is PARTY_NOT_FOUND, even though that member has its
     // own wire number (1). When the field is absent, Read leaves errorCode as it is: the value a
     // new ConnectionRequest starts with, or whatever the caller's object already held.
-    // PLAYER_NOT_FOUND therefore comes back from a round trip only if the receiving object already
+    // PARTY_NOT_FOUND therefore comes back from a round trip only if the receiving object already
     // holds it.
-    if(obj.errorCode != ConnectionRequest.ConnectionErrorCode.PLAYER_NOT_FOUND) {
-      ProtoWriter.WriteFieldHeader(4, WireType.Varint, dest);
+    if(obj.errorCode != ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND) {
+      ProtoWriter.WriteFieldHeader(4, WireType.Variant, dest);
       switch((com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode)obj.errorCode) {
-      case ConnectionRequest.ConnectionErrorCode.PLAYER_NOT_FOUND: ProtoWriter.WriteInt32((int) 1, dest); break;
-      case ConnectionRequest.ConnectionErrorCode.PARTY_TIMED_OUT: ProtoWriter.WriteInt32((int) 2, dest); break;
+      case ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND: ProtoWriter.WriteInt32((int) 1, dest); break;
+      case ConnectionRequest.ConnectionErrorCode.PARTY_FULL: ProtoWriter.WriteInt32((int) 2, dest); break;
       default: ProtoWriter.ThrowEnumException(dest, (object)((com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode)obj.errorCode)); break;
       }
       }
@@ -292,8 +292,8 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         { com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode val = default(com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode);
         int rawValue = source.ReadInt32();
         switch(rawValue) {
-        case 1: val = ConnectionRequest.ConnectionErrorCode.PLAYER_NOT_FOUND; break;
-        case 2: val = ConnectionRequest.ConnectionErrorCode.PARTY_TIMED_OUT; break;
+        case 1: val = ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND; break;
+        case 2: val = ConnectionRequest.ConnectionErrorCode.PARTY_FULL; break;
         default: source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode), rawValue); break;
         }
         obj.errorCode = val; }
@@ -315,15 +315,15 @@ public sealed class PartyNetworkingSerializer : TypeModel {
   }
   /// <summary>
   /// A lone enum is written as a one-field message: header for field 1 as varint, then the mapped
-  /// number. For example, PARTY_TIMED_OUT becomes 08 02. The wire number comes from this switch,
+  /// number. For example, PARTY_FULL becomes 08 02. The wire number comes from this switch,
   /// not from the enum's underlying value, so reordering enum members does not change the wire. A
   /// new member needs a case here and in every matching Read switch, or it throws.
   /// </summary>
   static void Write(com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode obj, ProtoWriter dest) {
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch(obj) {
-    case ConnectionRequest.ConnectionErrorCode.PLAYER_NOT_FOUND: ProtoWriter.WriteInt32((int) 1, dest); break;
-    case ConnectionRequest.ConnectionErrorCode.PARTY_TIMED_OUT: ProtoWriter.WriteInt32((int) 2, dest); break;
+    case ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND: ProtoWriter.WriteInt32((int) 1, dest); break;
+    case ConnectionRequest.ConnectionErrorCode.PARTY_FULL: ProtoWriter.WriteInt32((int) 2, dest); break;
     default: ProtoWriter.ThrowEnumException(dest, (object)obj); break;
     }
   }
@@ -334,8 +334,8 @@ public sealed class PartyNetworkingSerializer : TypeModel {
   static com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode Read(com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode obj, ProtoReader source) {
     int rawValue = source.ReadInt32();
     switch(rawValue) {
-    case 1: return ConnectionRequest.ConnectionErrorCode.PLAYER_NOT_FOUND;
-    case 2: return ConnectionRequest.ConnectionErrorCode.PARTY_TIMED_OUT;
+    case 1: return ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND;
+    case 2: return ConnectionRequest.ConnectionErrorCode.PARTY_FULL;
     default:
       source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.ConnectionRequest.ConnectionErrorCode), rawValue);
       // ThrowEnumException does not return. This return only satisfies C#'s rule that every path
@@ -344,7 +344,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
     }
   }
   static void Write(com.syvefen.fra.network.partyserver.ConnectionRequest.PartyRequestType obj, ProtoWriter dest) {
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch(obj) {
     case ConnectionRequest.PartyRequestType.CREATE: ProtoWriter.WriteInt32((int) 1, dest); break;
     case ConnectionRequest.PartyRequestType.JOIN: ProtoWriter.WriteInt32((int) 2, dest); break;
@@ -373,7 +373,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
       // Zero is not sent. A non-zero port goes out as a varint; for example, 7777 becomes 10 E1
       // 3C. A negative int32 is sign-extended and takes ten bytes.
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     { var val = obj.partyId;
@@ -426,44 +426,44 @@ public sealed class PartyNetworkingSerializer : TypeModel {
     return obj;
   }
   static void Write(com.syvefen.fra.network.partyserver.MessageType obj, ProtoWriter dest) {
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     // MessageType wire values run from 0 to 13, in this order. The same mapping appears again
     // inside PartyServerMessage, and both places must stay in step.
     switch(obj) {
-    case MessageType.CONNECTION_REQUEST: ProtoWriter.WriteInt32((int) 0, dest); break;
-    case MessageType.CONNECTION_UPDATE: ProtoWriter.WriteInt32((int) 1, dest); break;
-    case MessageType.CONNECTION_ACCEPT: ProtoWriter.WriteInt32((int) 2, dest); break;
-    case MessageType.PLAYER_STATE_UPDATE: ProtoWriter.WriteInt32((int) 3, dest); break;
-    case MessageType.OUTFIT_UPDATE: ProtoWriter.WriteInt32((int) 4, dest); break;
-    case MessageType.PARTY_STATE: ProtoWriter.WriteInt32((int) 5, dest); break;
-    case MessageType.CHAT_MESSAGE: ProtoWriter.WriteInt32((int) 6, dest); break;
+    case MessageType.INVALID: ProtoWriter.WriteInt32((int) 0, dest); break;
+    case MessageType.CONNECT: ProtoWriter.WriteInt32((int) 1, dest); break;
+    case MessageType.HEARTBEAT: ProtoWriter.WriteInt32((int) 2, dest); break;
+    case MessageType.PARTY_STATE: ProtoWriter.WriteInt32((int) 3, dest); break;
+    case MessageType.CHAT: ProtoWriter.WriteInt32((int) 4, dest); break;
+    case MessageType.UPDATE_OUTFIT: ProtoWriter.WriteInt32((int) 5, dest); break;
+    case MessageType.UPDATE_STATE: ProtoWriter.WriteInt32((int) 6, dest); break;
     case MessageType.GAME_SERVER_ADDRESS: ProtoWriter.WriteInt32((int) 7, dest); break;
-    case MessageType.SERVER_MESSAGE: ProtoWriter.WriteInt32((int) 8, dest); break;
-    case MessageType.PLAYER_JOINED: ProtoWriter.WriteInt32((int) 9, dest); break;
-    case MessageType.PLAYER_LEFT: ProtoWriter.WriteInt32((int) 10, dest); break;
-    case MessageType.PRE_GAME_STATE: ProtoWriter.WriteInt32((int) 11, dest); break;
-    case MessageType.SET_ARENA_LOBBY_STATE: ProtoWriter.WriteInt32((int) 12, dest); break;
-    case MessageType.SET_GAME_TYPE: ProtoWriter.WriteInt32((int) 13, dest); break;
+    case MessageType.PLAYER_JOINED: ProtoWriter.WriteInt32((int) 8, dest); break;
+    case MessageType.PLAYER_LEFT: ProtoWriter.WriteInt32((int) 9, dest); break;
+    case MessageType.SET_PREGAME_STATE: ProtoWriter.WriteInt32((int) 10, dest); break;
+    case MessageType.SET_ARENA_LOBBY_STATE: ProtoWriter.WriteInt32((int) 11, dest); break;
+    case MessageType.SET_GAME_TYPE: ProtoWriter.WriteInt32((int) 12, dest); break;
+    case MessageType.SET_PLAYER_LOBBY_STATE: ProtoWriter.WriteInt32((int) 13, dest); break;
     default: ProtoWriter.ThrowEnumException(dest, (object)obj); break;
     }
   }
   static com.syvefen.fra.network.partyserver.MessageType Read(com.syvefen.fra.network.partyserver.MessageType obj, ProtoReader source) {
     int rawValue = source.ReadInt32();
     switch(rawValue) {
-    case 0: return MessageType.CONNECTION_REQUEST;
-    case 1: return MessageType.CONNECTION_UPDATE;
-    case 2: return MessageType.CONNECTION_ACCEPT;
-    case 3: return MessageType.PLAYER_STATE_UPDATE;
-    case 4: return MessageType.OUTFIT_UPDATE;
-    case 5: return MessageType.PARTY_STATE;
-    case 6: return MessageType.CHAT_MESSAGE;
+    case 0: return MessageType.INVALID;
+    case 1: return MessageType.CONNECT;
+    case 2: return MessageType.HEARTBEAT;
+    case 3: return MessageType.PARTY_STATE;
+    case 4: return MessageType.CHAT;
+    case 5: return MessageType.UPDATE_OUTFIT;
+    case 6: return MessageType.UPDATE_STATE;
     case 7: return MessageType.GAME_SERVER_ADDRESS;
-    case 8: return MessageType.SERVER_MESSAGE;
-    case 9: return MessageType.PLAYER_JOINED;
-    case 10: return MessageType.PLAYER_LEFT;
-    case 11: return MessageType.PRE_GAME_STATE;
-    case 12: return MessageType.SET_ARENA_LOBBY_STATE;
-    case 13: return MessageType.SET_GAME_TYPE;
+    case 8: return MessageType.PLAYER_JOINED;
+    case 9: return MessageType.PLAYER_LEFT;
+    case 10: return MessageType.SET_PREGAME_STATE;
+    case 11: return MessageType.SET_ARENA_LOBBY_STATE;
+    case 12: return MessageType.SET_GAME_TYPE;
+    case 13: return MessageType.SET_PLAYER_LOBBY_STATE;
     default:
       source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.MessageType), rawValue);
       return default(com.syvefen.fra.network.partyserver.MessageType);
@@ -482,20 +482,20 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         // Elements are written unpacked, each with its own field-2 header. An empty list and a
         // null list both produce no bytes, so they cannot be told apart after a round trip.
         foreach(var eltVal in lst) {
-          ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+          ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
           ProtoWriter.WriteInt32(eltVal, dest);
         }
       } }
     { var lst = obj.powerups;
       if(lst != null) {
         foreach(var eltVal in lst) {
-          ProtoWriter.WriteFieldHeader(3, WireType.Varint, dest);
+          ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
           ProtoWriter.WriteInt32(eltVal, dest);
         }
       } }
     { var val = obj.icon;
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(4, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(4, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     ProtoWriter.AppendExtensionData(obj, dest);
@@ -527,7 +527,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
             while (source.TryReadFieldHeader(fieldNumber));
           } else {
             SubItemToken token = ProtoReader.StartSubItem(source);
-            while (ProtoReader.HasSubValue(WireType.Varint, source))
+            while (ProtoReader.HasSubValue(WireType.Variant, source))
               lst.Add(source.ReadInt32());
             ProtoReader.EndSubItem(token, source);
           } }
@@ -544,7 +544,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
             while (source.TryReadFieldHeader(fieldNumber));
           } else {
             SubItemToken token = ProtoReader.StartSubItem(source);
-            while (ProtoReader.HasSubValue(WireType.Varint, source))
+            while (ProtoReader.HasSubValue(WireType.Variant, source))
               lst.Add(source.ReadInt32());
             ProtoReader.EndSubItem(token, source);
           } }
@@ -574,26 +574,26 @@ public sealed class PartyNetworkingSerializer : TypeModel {
   static void Write(com.syvefen.fra.network.partyserver.PartyServerMessage obj, ProtoWriter dest) {
     if(obj.GetType() != typeof(com.syvefen.fra.network.partyserver.PartyServerMessage))
       TypeModel.ThrowUnexpectedSubtype(typeof(com.syvefen.fra.network.partyserver.PartyServerMessage), obj.GetType());
-    // The type field is always written, even for CONNECTION_REQUEST, whose wire value 0 would
+    // The type field is always written, even for INVALID, whose wire value 0 would
     // otherwise be the protobuf default. Nothing here checks that type agrees with which payload
     // fields below are non-null. Every non-null payload is written, so one message can carry
     // several.
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     { switch((MessageType)obj.type) {
-    case MessageType.CONNECTION_REQUEST: ProtoWriter.WriteInt32((int) 0, dest); break;
-    case MessageType.CONNECTION_UPDATE: ProtoWriter.WriteInt32((int) 1, dest); break;
-    case MessageType.CONNECTION_ACCEPT: ProtoWriter.WriteInt32((int) 2, dest); break;
-    case MessageType.PLAYER_STATE_UPDATE: ProtoWriter.WriteInt32((int) 3, dest); break;
-    case MessageType.OUTFIT_UPDATE: ProtoWriter.WriteInt32((int) 4, dest); break;
-    case MessageType.PARTY_STATE: ProtoWriter.WriteInt32((int) 5, dest); break;
-    case MessageType.CHAT_MESSAGE: ProtoWriter.WriteInt32((int) 6, dest); break;
+    case MessageType.INVALID: ProtoWriter.WriteInt32((int) 0, dest); break;
+    case MessageType.CONNECT: ProtoWriter.WriteInt32((int) 1, dest); break;
+    case MessageType.HEARTBEAT: ProtoWriter.WriteInt32((int) 2, dest); break;
+    case MessageType.PARTY_STATE: ProtoWriter.WriteInt32((int) 3, dest); break;
+    case MessageType.CHAT: ProtoWriter.WriteInt32((int) 4, dest); break;
+    case MessageType.UPDATE_OUTFIT: ProtoWriter.WriteInt32((int) 5, dest); break;
+    case MessageType.UPDATE_STATE: ProtoWriter.WriteInt32((int) 6, dest); break;
     case MessageType.GAME_SERVER_ADDRESS: ProtoWriter.WriteInt32((int) 7, dest); break;
-    case MessageType.SERVER_MESSAGE: ProtoWriter.WriteInt32((int) 8, dest); break;
-    case MessageType.PLAYER_JOINED: ProtoWriter.WriteInt32((int) 9, dest); break;
-    case MessageType.PLAYER_LEFT: ProtoWriter.WriteInt32((int) 10, dest); break;
-    case MessageType.PRE_GAME_STATE: ProtoWriter.WriteInt32((int) 11, dest); break;
-    case MessageType.SET_ARENA_LOBBY_STATE: ProtoWriter.WriteInt32((int) 12, dest); break;
-    case MessageType.SET_GAME_TYPE: ProtoWriter.WriteInt32((int) 13, dest); break;
+    case MessageType.PLAYER_JOINED: ProtoWriter.WriteInt32((int) 8, dest); break;
+    case MessageType.PLAYER_LEFT: ProtoWriter.WriteInt32((int) 9, dest); break;
+    case MessageType.SET_PREGAME_STATE: ProtoWriter.WriteInt32((int) 10, dest); break;
+    case MessageType.SET_ARENA_LOBBY_STATE: ProtoWriter.WriteInt32((int) 11, dest); break;
+    case MessageType.SET_GAME_TYPE: ProtoWriter.WriteInt32((int) 12, dest); break;
+    case MessageType.SET_PLAYER_LOBBY_STATE: ProtoWriter.WriteInt32((int) 13, dest); break;
     default: ProtoWriter.ThrowEnumException(dest, (object)((MessageType)obj.type)); break;
     }
     }
@@ -704,20 +704,20 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         { com.syvefen.fra.network.partyserver.MessageType val = default(com.syvefen.fra.network.partyserver.MessageType);
         int rawValue = source.ReadInt32();
         switch(rawValue) {
-        case 0: val = MessageType.CONNECTION_REQUEST; break;
-        case 1: val = MessageType.CONNECTION_UPDATE; break;
-        case 2: val = MessageType.CONNECTION_ACCEPT; break;
-        case 3: val = MessageType.PLAYER_STATE_UPDATE; break;
-        case 4: val = MessageType.OUTFIT_UPDATE; break;
-        case 5: val = MessageType.PARTY_STATE; break;
-        case 6: val = MessageType.CHAT_MESSAGE; break;
+        case 0: val = MessageType.INVALID; break;
+        case 1: val = MessageType.CONNECT; break;
+        case 2: val = MessageType.HEARTBEAT; break;
+        case 3: val = MessageType.PARTY_STATE; break;
+        case 4: val = MessageType.CHAT; break;
+        case 5: val = MessageType.UPDATE_OUTFIT; break;
+        case 6: val = MessageType.UPDATE_STATE; break;
         case 7: val = MessageType.GAME_SERVER_ADDRESS; break;
-        case 8: val = MessageType.SERVER_MESSAGE; break;
-        case 9: val = MessageType.PLAYER_JOINED; break;
-        case 10: val = MessageType.PLAYER_LEFT; break;
-        case 11: val = MessageType.PRE_GAME_STATE; break;
-        case 12: val = MessageType.SET_ARENA_LOBBY_STATE; break;
-        case 13: val = MessageType.SET_GAME_TYPE; break;
+        case 8: val = MessageType.PLAYER_JOINED; break;
+        case 9: val = MessageType.PLAYER_LEFT; break;
+        case 10: val = MessageType.SET_PREGAME_STATE; break;
+        case 11: val = MessageType.SET_ARENA_LOBBY_STATE; break;
+        case 12: val = MessageType.SET_GAME_TYPE; break;
+        case 13: val = MessageType.SET_PLAYER_LOBBY_STATE; break;
         default: source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.MessageType), rawValue); break;
         }
         obj.type = val; }
@@ -1001,7 +1001,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
       // Only true is written, as header 0x10 then 01. An absent field leaves wasKicked as the
       // object already holds it.
       if (val != false) {
-        ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
         ProtoWriter.WriteBoolean(val, dest);
       } }
     { var val = obj.newHostId;
@@ -1068,25 +1068,25 @@ public sealed class PartyNetworkingSerializer : TypeModel {
     { var lst = obj.outfit;
       if(lst != null) {
         foreach(var eltVal in lst) {
-          ProtoWriter.WriteFieldHeader(3, WireType.Varint, dest);
+          ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
           ProtoWriter.WriteInt32(eltVal, dest);
         }
       } }
     { var lst = obj.powerups;
       if(lst != null) {
         foreach(var eltVal in lst) {
-          ProtoWriter.WriteFieldHeader(4, WireType.Varint, dest);
+          ProtoWriter.WriteFieldHeader(4, WireType.Variant, dest);
           ProtoWriter.WriteInt32(eltVal, dest);
         }
       } }
     { var val = obj.level;
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(5, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(5, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     { var val = obj.league;
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(6, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(6, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     { var val = obj.clanName;
@@ -1099,60 +1099,60 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         // clanBadge is encoded like outfit and powerups: unpacked, one field-8 header per element,
         // with null and empty lists both sending nothing.
         foreach(var eltVal in lst) {
-          ProtoWriter.WriteFieldHeader(8, WireType.Varint, dest);
+          ProtoWriter.WriteFieldHeader(8, WireType.Variant, dest);
           ProtoWriter.WriteInt32(eltVal, dest);
         }
       } }
     { var val = obj.leader;
       if (val != false) {
-        ProtoWriter.WriteFieldHeader(9, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(9, WireType.Variant, dest);
         ProtoWriter.WriteBoolean(val, dest);
       } }
-    // The state is omitted when it is NONE, so NONE never appears on the wire from this writer. A
-    // reader that sees no field 10 keeps the object's current state. The NONE case inside the
+    // The state is omitted when it is ONLINE, so ONLINE never appears on the wire from this writer. A
+    // reader that sees no field 10 keeps the object's current state. The ONLINE case inside the
     // switch is still needed to decode a wire 1 from another writer.
-    if(obj.state != PlayerState.NONE) {
-      ProtoWriter.WriteFieldHeader(10, WireType.Varint, dest);
+    if(obj.state != PlayerState.ONLINE) {
+      ProtoWriter.WriteFieldHeader(10, WireType.Variant, dest);
       switch((PlayerState)obj.state) {
-      case PlayerState.NONE: ProtoWriter.WriteInt32((int) 1, dest); break;
-      case PlayerState.CONNECTED: ProtoWriter.WriteInt32((int) 2, dest); break;
-      case PlayerState.NOT_READY: ProtoWriter.WriteInt32((int) 3, dest); break;
-      case PlayerState.READY: ProtoWriter.WriteInt32((int) 4, dest); break;
-      case PlayerState.READY_TO_START: ProtoWriter.WriteInt32((int) 5, dest); break;
-      case PlayerState.IN_GAME: ProtoWriter.WriteInt32((int) 6, dest); break;
+      case PlayerState.ONLINE: ProtoWriter.WriteInt32((int) 1, dest); break;
+      case PlayerState.IN_GAME: ProtoWriter.WriteInt32((int) 2, dest); break;
+      case PlayerState.POST_GAME: ProtoWriter.WriteInt32((int) 3, dest); break;
+      case PlayerState.WATCHING_VIDEO: ProtoWriter.WriteInt32((int) 4, dest); break;
+      case PlayerState.IN_STORE: ProtoWriter.WriteInt32((int) 5, dest); break;
+      case PlayerState.CHATTING: ProtoWriter.WriteInt32((int) 6, dest); break;
       default: ProtoWriter.ThrowEnumException(dest, (object)((PlayerState)obj.state)); break;
       }
       }
     { var val = obj.activeArena;
       if (val != false) {
-        ProtoWriter.WriteFieldHeader(11, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(11, WireType.Variant, dest);
         ProtoWriter.WriteBoolean(val, dest);
       } }
     { var val = obj.arenaWins;
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(12, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(12, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     { var val = obj.arenaLosses;
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(13, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(13, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     { var val = obj.arenaReadyToPlay;
       if (val != false) {
-        ProtoWriter.WriteFieldHeader(14, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(14, WireType.Variant, dest);
         ProtoWriter.WriteBoolean(val, dest);
       } }
     { var val = obj.icon;
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(15, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(15, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     { var val = obj.prestige;
       // Field numbers above 15 need a two-byte header. Field 16 as varint is (16 << 3) | 0 = 128,
       // written as 80 01.
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(16, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(16, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     ProtoWriter.AppendExtensionData(obj, dest);
@@ -1190,7 +1190,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
             // A packed run is length-delimited. HasSubValue stops at the end of that length, and
             // EndSubItem checks that the whole run was consumed.
             SubItemToken token = ProtoReader.StartSubItem(source);
-            while (ProtoReader.HasSubValue(WireType.Varint, source))
+            while (ProtoReader.HasSubValue(WireType.Variant, source))
               lst.Add(source.ReadInt32());
             ProtoReader.EndSubItem(token, source);
           } }
@@ -1207,7 +1207,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
             while (source.TryReadFieldHeader(fieldNumber));
           } else {
             SubItemToken token = ProtoReader.StartSubItem(source);
-            while (ProtoReader.HasSubValue(WireType.Varint, source))
+            while (ProtoReader.HasSubValue(WireType.Variant, source))
               lst.Add(source.ReadInt32());
             ProtoReader.EndSubItem(token, source);
           } }
@@ -1244,7 +1244,7 @@ public sealed class PartyNetworkingSerializer : TypeModel {
             while (source.TryReadFieldHeader(fieldNumber));
           } else {
             SubItemToken token = ProtoReader.StartSubItem(source);
-            while (ProtoReader.HasSubValue(WireType.Varint, source))
+            while (ProtoReader.HasSubValue(WireType.Variant, source))
               lst.Add(source.ReadInt32());
             ProtoReader.EndSubItem(token, source);
           } }
@@ -1264,12 +1264,12 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         { com.syvefen.fra.network.partyserver.PlayerState val = default(com.syvefen.fra.network.partyserver.PlayerState);
         int rawValue = source.ReadInt32();
         switch(rawValue) {
-        case 1: val = PlayerState.NONE; break;
-        case 2: val = PlayerState.CONNECTED; break;
-        case 3: val = PlayerState.NOT_READY; break;
-        case 4: val = PlayerState.READY; break;
-        case 5: val = PlayerState.READY_TO_START; break;
-        case 6: val = PlayerState.IN_GAME; break;
+        case 1: val = PlayerState.ONLINE; break;
+        case 2: val = PlayerState.IN_GAME; break;
+        case 3: val = PlayerState.POST_GAME; break;
+        case 4: val = PlayerState.WATCHING_VIDEO; break;
+        case 5: val = PlayerState.IN_STORE; break;
+        case 6: val = PlayerState.CHATTING; break;
         default: source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.PlayerState), rawValue); break;
         }
         obj.state = val; }
@@ -1329,29 +1329,29 @@ public sealed class PartyNetworkingSerializer : TypeModel {
     return obj;
   }
   static void Write(com.syvefen.fra.network.partyserver.PlayerState obj, ProtoWriter dest) {
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch(obj) {
     // PlayerState wire values start at 1, so a 0 received from another writer throws instead of
     // decoding. This table is repeated for PlayerLobbyState and PlayerStateUpdate, and all copies
     // must match.
-    case PlayerState.NONE: ProtoWriter.WriteInt32((int) 1, dest); break;
-    case PlayerState.CONNECTED: ProtoWriter.WriteInt32((int) 2, dest); break;
-    case PlayerState.NOT_READY: ProtoWriter.WriteInt32((int) 3, dest); break;
-    case PlayerState.READY: ProtoWriter.WriteInt32((int) 4, dest); break;
-    case PlayerState.READY_TO_START: ProtoWriter.WriteInt32((int) 5, dest); break;
-    case PlayerState.IN_GAME: ProtoWriter.WriteInt32((int) 6, dest); break;
+    case PlayerState.ONLINE: ProtoWriter.WriteInt32((int) 1, dest); break;
+    case PlayerState.IN_GAME: ProtoWriter.WriteInt32((int) 2, dest); break;
+    case PlayerState.POST_GAME: ProtoWriter.WriteInt32((int) 3, dest); break;
+    case PlayerState.WATCHING_VIDEO: ProtoWriter.WriteInt32((int) 4, dest); break;
+    case PlayerState.IN_STORE: ProtoWriter.WriteInt32((int) 5, dest); break;
+    case PlayerState.CHATTING: ProtoWriter.WriteInt32((int) 6, dest); break;
     default: ProtoWriter.ThrowEnumException(dest, (object)obj); break;
     }
   }
   static com.syvefen.fra.network.partyserver.PlayerState Read(com.syvefen.fra.network.partyserver.PlayerState obj, ProtoReader source) {
     int rawValue = source.ReadInt32();
     switch(rawValue) {
-    case 1: return PlayerState.NONE;
-    case 2: return PlayerState.CONNECTED;
-    case 3: return PlayerState.NOT_READY;
-    case 4: return PlayerState.READY;
-    case 5: return PlayerState.READY_TO_START;
-    case 6: return PlayerState.IN_GAME;
+    case 1: return PlayerState.ONLINE;
+    case 2: return PlayerState.IN_GAME;
+    case 3: return PlayerState.POST_GAME;
+    case 4: return PlayerState.WATCHING_VIDEO;
+    case 5: return PlayerState.IN_STORE;
+    case 6: return PlayerState.CHATTING;
     default:
       source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.PlayerState), rawValue);
       return default(com.syvefen.fra.network.partyserver.PlayerState);
@@ -1365,17 +1365,17 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
         ProtoWriter.WriteString(val, dest);
       } }
-    // Same rule as PlayerLobbyState.state: NONE is not sent, and an absent field 2 leaves
+    // Same rule as PlayerLobbyState.state: ONLINE is not sent, and an absent field 2 leaves
     // playerState unchanged on the receiving object.
-    if(obj.playerState != PlayerState.NONE) {
-      ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+    if(obj.playerState != PlayerState.ONLINE) {
+      ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
       switch((com.syvefen.fra.network.partyserver.PlayerState)obj.playerState) {
-      case PlayerState.NONE: ProtoWriter.WriteInt32((int) 1, dest); break;
-      case PlayerState.CONNECTED: ProtoWriter.WriteInt32((int) 2, dest); break;
-      case PlayerState.NOT_READY: ProtoWriter.WriteInt32((int) 3, dest); break;
-      case PlayerState.READY: ProtoWriter.WriteInt32((int) 4, dest); break;
-      case PlayerState.READY_TO_START: ProtoWriter.WriteInt32((int) 5, dest); break;
-      case PlayerState.IN_GAME: ProtoWriter.WriteInt32((int) 6, dest); break;
+      case PlayerState.ONLINE: ProtoWriter.WriteInt32((int) 1, dest); break;
+      case PlayerState.IN_GAME: ProtoWriter.WriteInt32((int) 2, dest); break;
+      case PlayerState.POST_GAME: ProtoWriter.WriteInt32((int) 3, dest); break;
+      case PlayerState.WATCHING_VIDEO: ProtoWriter.WriteInt32((int) 4, dest); break;
+      case PlayerState.IN_STORE: ProtoWriter.WriteInt32((int) 5, dest); break;
+      case PlayerState.CHATTING: ProtoWriter.WriteInt32((int) 6, dest); break;
       default: ProtoWriter.ThrowEnumException(dest, (object)((PlayerState)obj.playerState)); break;
       }
       }
@@ -1400,12 +1400,12 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         { com.syvefen.fra.network.partyserver.PlayerState val = default(com.syvefen.fra.network.partyserver.PlayerState);
         int rawValue = source.ReadInt32();
         switch(rawValue) {
-        case 1: val = PlayerState.NONE; break;
-        case 2: val = PlayerState.CONNECTED; break;
-        case 3: val = PlayerState.NOT_READY; break;
-        case 4: val = PlayerState.READY; break;
-        case 5: val = PlayerState.READY_TO_START; break;
-        case 6: val = PlayerState.IN_GAME; break;
+        case 1: val = PlayerState.ONLINE; break;
+        case 2: val = PlayerState.IN_GAME; break;
+        case 3: val = PlayerState.POST_GAME; break;
+        case 4: val = PlayerState.WATCHING_VIDEO; break;
+        case 5: val = PlayerState.IN_STORE; break;
+        case 6: val = PlayerState.CHATTING; break;
         default: source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.PlayerState), rawValue); break;
         }
         obj.playerState = val; }
@@ -1469,15 +1469,15 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         ProtoWriter.WriteFieldHeader(1, WireType.String, dest);
         ProtoWriter.WriteString(val, dest);
       } }
-    // ENTER_QUEUE has wire value 0 and is omitted. A receiver keeps its current arenaLobbyState
+    // WAITING_FOR_PLAYER has wire value 0 and is omitted. A receiver keeps its current arenaLobbyState
     // when field 2 is missing.
-    if(obj.arenaLobbyState != SetArenaLobbyState.ArenaLobbyState.ENTER_QUEUE) {
-      ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+    if(obj.arenaLobbyState != SetArenaLobbyState.ArenaLobbyState.WAITING_FOR_PLAYER) {
+      ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
       switch((com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState)obj.arenaLobbyState) {
-      case SetArenaLobbyState.ArenaLobbyState.ENTER_QUEUE: ProtoWriter.WriteInt32((int) 0, dest); break;
-      case SetArenaLobbyState.ArenaLobbyState.LEAVE_QUEUE: ProtoWriter.WriteInt32((int) 1, dest); break;
-      case SetArenaLobbyState.ArenaLobbyState.READY_TO_START: ProtoWriter.WriteInt32((int) 2, dest); break;
-      case SetArenaLobbyState.ArenaLobbyState.NOT_READY: ProtoWriter.WriteInt32((int) 3, dest); break;
+      case SetArenaLobbyState.ArenaLobbyState.WAITING_FOR_PLAYER: ProtoWriter.WriteInt32((int) 0, dest); break;
+      case SetArenaLobbyState.ArenaLobbyState.PLAYER_IN_LOBBY: ProtoWriter.WriteInt32((int) 1, dest); break;
+      case SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED: ProtoWriter.WriteInt32((int) 2, dest); break;
+      case SetArenaLobbyState.ArenaLobbyState.PLAYER_READY: ProtoWriter.WriteInt32((int) 3, dest); break;
       default: ProtoWriter.ThrowEnumException(dest, (object)((SetArenaLobbyState.ArenaLobbyState)obj.arenaLobbyState)); break;
       }
       }
@@ -1502,10 +1502,10 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         { com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState val = default(com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState);
         int rawValue = source.ReadInt32();
         switch(rawValue) {
-        case 0: val = SetArenaLobbyState.ArenaLobbyState.ENTER_QUEUE; break;
-        case 1: val = SetArenaLobbyState.ArenaLobbyState.LEAVE_QUEUE; break;
-        case 2: val = SetArenaLobbyState.ArenaLobbyState.READY_TO_START; break;
-        case 3: val = SetArenaLobbyState.ArenaLobbyState.NOT_READY; break;
+        case 0: val = SetArenaLobbyState.ArenaLobbyState.WAITING_FOR_PLAYER; break;
+        case 1: val = SetArenaLobbyState.ArenaLobbyState.PLAYER_IN_LOBBY; break;
+        case 2: val = SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED; break;
+        case 3: val = SetArenaLobbyState.ArenaLobbyState.PLAYER_READY; break;
         default: source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState), rawValue); break;
         }
         obj.arenaLobbyState = val; }
@@ -1526,24 +1526,24 @@ public sealed class PartyNetworkingSerializer : TypeModel {
     return obj;
   }
   static void Write(com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState obj, ProtoWriter dest) {
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch(obj) {
     // ArenaLobbyState wire values run from 0 to 3. The same table appears in the
     // SetArenaLobbyState Write and Read methods.
-    case SetArenaLobbyState.ArenaLobbyState.ENTER_QUEUE: ProtoWriter.WriteInt32((int) 0, dest); break;
-    case SetArenaLobbyState.ArenaLobbyState.LEAVE_QUEUE: ProtoWriter.WriteInt32((int) 1, dest); break;
-    case SetArenaLobbyState.ArenaLobbyState.READY_TO_START: ProtoWriter.WriteInt32((int) 2, dest); break;
-    case SetArenaLobbyState.ArenaLobbyState.NOT_READY: ProtoWriter.WriteInt32((int) 3, dest); break;
+    case SetArenaLobbyState.ArenaLobbyState.WAITING_FOR_PLAYER: ProtoWriter.WriteInt32((int) 0, dest); break;
+    case SetArenaLobbyState.ArenaLobbyState.PLAYER_IN_LOBBY: ProtoWriter.WriteInt32((int) 1, dest); break;
+    case SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED: ProtoWriter.WriteInt32((int) 2, dest); break;
+    case SetArenaLobbyState.ArenaLobbyState.PLAYER_READY: ProtoWriter.WriteInt32((int) 3, dest); break;
     default: ProtoWriter.ThrowEnumException(dest, (object)obj); break;
     }
   }
   static com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState Read(com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState obj, ProtoReader source) {
     int rawValue = source.ReadInt32();
     switch(rawValue) {
-    case 0: return SetArenaLobbyState.ArenaLobbyState.ENTER_QUEUE;
-    case 1: return SetArenaLobbyState.ArenaLobbyState.LEAVE_QUEUE;
-    case 2: return SetArenaLobbyState.ArenaLobbyState.READY_TO_START;
-    case 3: return SetArenaLobbyState.ArenaLobbyState.NOT_READY;
+    case 0: return SetArenaLobbyState.ArenaLobbyState.WAITING_FOR_PLAYER;
+    case 1: return SetArenaLobbyState.ArenaLobbyState.PLAYER_IN_LOBBY;
+    case 2: return SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED;
+    case 3: return SetArenaLobbyState.ArenaLobbyState.PLAYER_READY;
     default:
       source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState), rawValue);
       return default(com.syvefen.fra.network.partyserver.SetArenaLobbyState.ArenaLobbyState);
@@ -1552,15 +1552,15 @@ public sealed class PartyNetworkingSerializer : TypeModel {
   static void Write(com.syvefen.fra.network.partyserver.SetGameType obj, ProtoWriter dest) {
     if(obj.GetType() != typeof(com.syvefen.fra.network.partyserver.SetGameType))
       TypeModel.ThrowUnexpectedSubtype(typeof(com.syvefen.fra.network.partyserver.SetGameType), obj.GetType());
-    // Casual has wire value 0 and is omitted. An absent field 1 leaves gameType as the receiving
+    // QUICK_PLAY has wire value 0 and is omitted. An absent field 1 leaves gameType as the receiving
     // object already has it.
-    if(obj.gameType != SetGameType.GameType.Casual) {
-      ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    if(obj.gameType != SetGameType.GameType.QUICK_PLAY) {
+      ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
       switch((com.syvefen.fra.network.partyserver.SetGameType.GameType)obj.gameType) {
-      case SetGameType.GameType.Casual: ProtoWriter.WriteInt32((int) 0, dest); break;
-      case SetGameType.GameType.Ranked: ProtoWriter.WriteInt32((int) 1, dest); break;
-      case SetGameType.GameType.Arena: ProtoWriter.WriteInt32((int) 2, dest); break;
-      case SetGameType.GameType.Custom: ProtoWriter.WriteInt32((int) 3, dest); break;
+      case SetGameType.GameType.QUICK_PLAY: ProtoWriter.WriteInt32((int) 0, dest); break;
+      case SetGameType.GameType.ARENA: ProtoWriter.WriteInt32((int) 1, dest); break;
+      case SetGameType.GameType.TWO_VERSUS_TWO: ProtoWriter.WriteInt32((int) 2, dest); break;
+      case SetGameType.GameType.CUSTOM: ProtoWriter.WriteInt32((int) 3, dest); break;
       default: ProtoWriter.ThrowEnumException(dest, (object)((SetGameType.GameType)obj.gameType)); break;
       }
       }
@@ -1568,17 +1568,17 @@ public sealed class PartyNetworkingSerializer : TypeModel {
       // A customMap of 0 is not sent, and an absent field 2 leaves customMap unchanged on the
       // receiving object.
       if (val != 0) {
-        ProtoWriter.WriteFieldHeader(2, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(2, WireType.Variant, dest);
         ProtoWriter.WriteInt32(val, dest);
       } }
     { var val = obj.useBots;
       if (val != false) {
-        ProtoWriter.WriteFieldHeader(3, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(3, WireType.Variant, dest);
         ProtoWriter.WriteBoolean(val, dest);
       } }
     { var val = obj.allowPowerUps;
       if (val != false) {
-        ProtoWriter.WriteFieldHeader(4, WireType.Varint, dest);
+        ProtoWriter.WriteFieldHeader(4, WireType.Variant, dest);
         ProtoWriter.WriteBoolean(val, dest);
       } }
     ProtoWriter.AppendExtensionData(obj, dest);
@@ -1594,10 +1594,10 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         { com.syvefen.fra.network.partyserver.SetGameType.GameType val = default(com.syvefen.fra.network.partyserver.SetGameType.GameType);
         int rawValue = source.ReadInt32();
         switch(rawValue) {
-        case 0: val = SetGameType.GameType.Casual; break;
-        case 1: val = SetGameType.GameType.Ranked; break;
-        case 2: val = SetGameType.GameType.Arena; break;
-        case 3: val = SetGameType.GameType.Custom; break;
+        case 0: val = SetGameType.GameType.QUICK_PLAY; break;
+        case 1: val = SetGameType.GameType.ARENA; break;
+        case 2: val = SetGameType.GameType.TWO_VERSUS_TWO; break;
+        case 3: val = SetGameType.GameType.CUSTOM; break;
         default: source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.SetGameType.GameType), rawValue); break;
         }
         obj.gameType = val; }
@@ -1637,24 +1637,24 @@ public sealed class PartyNetworkingSerializer : TypeModel {
     return obj;
   }
   static void Write(com.syvefen.fra.network.partyserver.SetGameType.GameType obj, ProtoWriter dest) {
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch(obj) {
     // GameType wire values run from 0 to 3. The same table appears in the SetGameType Write and
     // Read methods.
-    case SetGameType.GameType.Casual: ProtoWriter.WriteInt32((int) 0, dest); break;
-    case SetGameType.GameType.Ranked: ProtoWriter.WriteInt32((int) 1, dest); break;
-    case SetGameType.GameType.Arena: ProtoWriter.WriteInt32((int) 2, dest); break;
-    case SetGameType.GameType.Custom: ProtoWriter.WriteInt32((int) 3, dest); break;
+    case SetGameType.GameType.QUICK_PLAY: ProtoWriter.WriteInt32((int) 0, dest); break;
+    case SetGameType.GameType.ARENA: ProtoWriter.WriteInt32((int) 1, dest); break;
+    case SetGameType.GameType.TWO_VERSUS_TWO: ProtoWriter.WriteInt32((int) 2, dest); break;
+    case SetGameType.GameType.CUSTOM: ProtoWriter.WriteInt32((int) 3, dest); break;
     default: ProtoWriter.ThrowEnumException(dest, (object)obj); break;
     }
   }
   static com.syvefen.fra.network.partyserver.SetGameType.GameType Read(com.syvefen.fra.network.partyserver.SetGameType.GameType obj, ProtoReader source) {
     int rawValue = source.ReadInt32();
     switch(rawValue) {
-    case 0: return SetGameType.GameType.Casual;
-    case 1: return SetGameType.GameType.Ranked;
-    case 2: return SetGameType.GameType.Arena;
-    case 3: return SetGameType.GameType.Custom;
+    case 0: return SetGameType.GameType.QUICK_PLAY;
+    case 1: return SetGameType.GameType.ARENA;
+    case 2: return SetGameType.GameType.TWO_VERSUS_TWO;
+    case 3: return SetGameType.GameType.CUSTOM;
     default:
       source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.SetGameType.GameType), rawValue);
       return default(com.syvefen.fra.network.partyserver.SetGameType.GameType);
@@ -1719,14 +1719,14 @@ public sealed class PartyNetworkingSerializer : TypeModel {
   static void Write(com.syvefen.fra.network.partyserver.SetPregameStateMessage obj, ProtoWriter dest) {
     if(obj.GetType() != typeof(com.syvefen.fra.network.partyserver.SetPregameStateMessage))
       TypeModel.ThrowUnexpectedSubtype(typeof(com.syvefen.fra.network.partyserver.SetPregameStateMessage), obj.GetType());
-    // Ready has wire value 1 and is still omitted. An absent field 1 leaves pregameState
+    // FIND_SERVER has wire value 1 and is still omitted. An absent field 1 leaves pregameState
     // unchanged. A 0 on the wire has no member and throws.
-    if(obj.pregameState != SetPregameStateMessage.PregameState.Ready) {
-      ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    if(obj.pregameState != SetPregameStateMessage.PregameState.FIND_SERVER) {
+      ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
       switch((com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState)obj.pregameState) {
-      case SetPregameStateMessage.PregameState.Ready: ProtoWriter.WriteInt32((int) 1, dest); break;
-      case SetPregameStateMessage.PregameState.Start: ProtoWriter.WriteInt32((int) 2, dest); break;
-      case SetPregameStateMessage.PregameState.Abort: ProtoWriter.WriteInt32((int) 3, dest); break;
+      case SetPregameStateMessage.PregameState.FIND_SERVER: ProtoWriter.WriteInt32((int) 1, dest); break;
+      case SetPregameStateMessage.PregameState.FIND_GAME: ProtoWriter.WriteInt32((int) 2, dest); break;
+      case SetPregameStateMessage.PregameState.CANCEL: ProtoWriter.WriteInt32((int) 3, dest); break;
       default: ProtoWriter.ThrowEnumException(dest, (object)((SetPregameStateMessage.PregameState)obj.pregameState)); break;
       }
       }
@@ -1743,9 +1743,9 @@ public sealed class PartyNetworkingSerializer : TypeModel {
         { com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState val = default(com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState);
         int rawValue = source.ReadInt32();
         switch(rawValue) {
-        case 1: val = SetPregameStateMessage.PregameState.Ready; break;
-        case 2: val = SetPregameStateMessage.PregameState.Start; break;
-        case 3: val = SetPregameStateMessage.PregameState.Abort; break;
+        case 1: val = SetPregameStateMessage.PregameState.FIND_SERVER; break;
+        case 2: val = SetPregameStateMessage.PregameState.FIND_GAME; break;
+        case 3: val = SetPregameStateMessage.PregameState.CANCEL; break;
         default: source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState), rawValue); break;
         }
         obj.pregameState = val; }
@@ -1766,21 +1766,21 @@ public sealed class PartyNetworkingSerializer : TypeModel {
     return obj;
   }
   static void Write(com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState obj, ProtoWriter dest) {
-    ProtoWriter.WriteFieldHeader(1, WireType.Varint, dest);
+    ProtoWriter.WriteFieldHeader(1, WireType.Variant, dest);
     switch(obj) {
     // PregameState wire values run from 1 to 3, with no member for 0.
-    case SetPregameStateMessage.PregameState.Ready: ProtoWriter.WriteInt32((int) 1, dest); break;
-    case SetPregameStateMessage.PregameState.Start: ProtoWriter.WriteInt32((int) 2, dest); break;
-    case SetPregameStateMessage.PregameState.Abort: ProtoWriter.WriteInt32((int) 3, dest); break;
+    case SetPregameStateMessage.PregameState.FIND_SERVER: ProtoWriter.WriteInt32((int) 1, dest); break;
+    case SetPregameStateMessage.PregameState.FIND_GAME: ProtoWriter.WriteInt32((int) 2, dest); break;
+    case SetPregameStateMessage.PregameState.CANCEL: ProtoWriter.WriteInt32((int) 3, dest); break;
     default: ProtoWriter.ThrowEnumException(dest, (object)obj); break;
     }
   }
   static com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState Read(com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState obj, ProtoReader source) {
     int rawValue = source.ReadInt32();
     switch(rawValue) {
-    case 1: return SetPregameStateMessage.PregameState.Ready;
-    case 2: return SetPregameStateMessage.PregameState.Start;
-    case 3: return SetPregameStateMessage.PregameState.Abort;
+    case 1: return SetPregameStateMessage.PregameState.FIND_SERVER;
+    case 2: return SetPregameStateMessage.PregameState.FIND_GAME;
+    case 3: return SetPregameStateMessage.PregameState.CANCEL;
     default:
       source.ThrowEnumException(typeof(com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState), rawValue);
       return default(com.syvefen.fra.network.partyserver.SetPregameStateMessage.PregameState);

@@ -1,7 +1,5 @@
 #pragma warning disable CS0168, CS0419, CS1574, CS1587, CS1591
 #pragma warning disable CS0612, CS0618, CS1570, CS1584, CS1658
-namespace Evo.GameServerExposed.Networking
-{
     public sealed partial class GameNetworkingSerializer : global::ProtoBuf.Meta.TypeModel
     {
         /// <summary>
@@ -57,7 +55,7 @@ namespace Evo.GameServerExposed.Networking
                 if (__value != default(int))
                 {
                     // Field 3 as varint gives the tag byte (3 << 3) | 0 = 24.
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -66,7 +64,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.mapA;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(4, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(4, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -75,7 +73,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.mapB;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -85,7 +83,7 @@ namespace Evo.GameServerExposed.Networking
                 // Only true is written, so false and absent read back the same.
                 if (__value != default(bool))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteBoolean(__value, dest);
                 }
             }
@@ -96,7 +94,7 @@ namespace Evo.GameServerExposed.Networking
                 long __value = instance.lobbyTime;
                 if (__value != default(long))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt64(__value, dest);
                 }
             }
@@ -134,7 +132,6 @@ namespace Evo.GameServerExposed.Networking
                         // The instance is created lazily on the first field. NoteObject registers
                         // it with the reader before any nested object is read.
                         if(instance == null) { global::ProtoBuf.ProtoReader.NoteObject(instance = new global::com.syvefen.fra.network.gameserver.LobbyState(), source); }
-                        if(instance.players == null) instance.players = new global::System.Collections.Generic.List<global::com.syvefen.fra.network.gameserver.LobbyState.PlayerLobbyState>();
 {
     // Consecutive entries of the same field are consumed in one pass. Entries of that field
     // appearing later, after other fields, are still added, because the outer loop returns here
@@ -153,7 +150,6 @@ namespace Evo.GameServerExposed.Networking
                         continue;
                     case 2:
                         if(instance == null) { global::ProtoBuf.ProtoReader.NoteObject(instance = new global::com.syvefen.fra.network.gameserver.LobbyState(), source); }
-                        if(instance.bots == null) instance.bots = new global::System.Collections.Generic.List<global::com.syvefen.fra.network.gameserver.LobbyState.PlayerLobbyState>();
 {
     var field = source.FieldNumber;
     do
@@ -225,7 +221,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.arenaMapId;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -234,7 +230,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.arenaTheme;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -247,7 +243,7 @@ namespace Evo.GameServerExposed.Networking
     {
         foreach (var item in (global::System.Collections.Generic.List<int>)__pointer)
         {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(item, dest);
         }
     }
@@ -275,9 +271,6 @@ namespace Evo.GameServerExposed.Networking
                         continue;
                     case 3:
                         if(instance == null) { global::ProtoBuf.ProtoReader.NoteObject(instance = new global::com.syvefen.fra.network.gameserver.LobbyState.ArenaMap(), source); }
-                        // The list is created on first sight of field 3, so an absent field leaves
-                        // moduleIds null, not empty.
-                        if(instance.moduleIds == null) instance.moduleIds = new global::System.Collections.Generic.List<int>();
                         // Both the packed form (one length-delimited block of varints) and the
                         // unpacked form are accepted, although Write only ever emits the unpacked
                         // one.
@@ -286,7 +279,7 @@ namespace Evo.GameServerExposed.Networking
                             var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
                             // HasSubValue stays true until the packed block's length is used up,
                             // so an empty packed block adds nothing.
-                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Varint, source))
+                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Variant, source))
                             {
                                 instance.moduleIds.Add(source.ReadInt32());
                             }
@@ -324,7 +317,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.identity;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -359,7 +352,7 @@ namespace Evo.GameServerExposed.Networking
     {
         foreach (var item in (global::System.Collections.Generic.List<int>)__pointer)
         {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(4, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(4, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(item, dest);
         }
     }
@@ -371,7 +364,7 @@ namespace Evo.GameServerExposed.Networking
     {
         foreach (var item in (global::System.Collections.Generic.List<int>)__pointer)
         {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(5, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(item, dest);
         }
     }
@@ -383,7 +376,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.managingPlayerIdentity;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(6, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -392,7 +385,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.level;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(7, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -401,7 +394,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.league;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(8, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(8, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -421,7 +414,7 @@ namespace Evo.GameServerExposed.Networking
     {
         foreach (var item in (global::System.Collections.Generic.List<int>)__pointer)
         {
-            global::ProtoBuf.ProtoWriter.WriteFieldHeader(10, global::ProtoBuf.WireType.Varint, dest);
+            global::ProtoBuf.ProtoWriter.WriteFieldHeader(10, global::ProtoBuf.WireType.Variant, dest);
             global::ProtoBuf.ProtoWriter.WriteInt32(item, dest);
         }
     }
@@ -431,7 +424,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.icon;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(11, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(11, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -440,7 +433,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.prestige;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(12, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(12, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -450,7 +443,7 @@ namespace Evo.GameServerExposed.Networking
                 bool __value = instance.isClanSupporter;
                 if (__value != default(bool))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(13, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(13, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteBoolean(__value, dest);
                 }
             }
@@ -459,7 +452,7 @@ namespace Evo.GameServerExposed.Networking
                 bool __value = instance.hasXpPotion;
                 if (__value != default(bool))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(14, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(14, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteBoolean(__value, dest);
                 }
             }
@@ -511,15 +504,14 @@ namespace Evo.GameServerExposed.Networking
                         continue;
                     case 4:
                         if(instance == null) { global::ProtoBuf.ProtoReader.NoteObject(instance = new global::com.syvefen.fra.network.gameserver.LobbyState.PlayerLobbyState(), source); }
-                        // The list is created only on the first occurrence, so reading several
-                        // times into the same object accumulates entries across reads.
-                        if(instance.outfit == null) instance.outfit = new global::System.Collections.Generic.List<int>();
+                        // Reading several times into the same object accumulates entries
+                        // across reads.
                         // A packed (length-delimited) form is accepted here as well as the
                         // unpacked form that Write produces.
                         if (source.WireType == global::ProtoBuf.WireType.String)
                         {
                             var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
-                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Varint, source))
+                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Variant, source))
                             {
                                 instance.outfit.Add(source.ReadInt32());
                             }
@@ -536,11 +528,10 @@ namespace Evo.GameServerExposed.Networking
                         continue;
                     case 5:
                         if(instance == null) { global::ProtoBuf.ProtoReader.NoteObject(instance = new global::com.syvefen.fra.network.gameserver.LobbyState.PlayerLobbyState(), source); }
-                        if(instance.powerups == null) instance.powerups = new global::System.Collections.Generic.List<int>();
                         if (source.WireType == global::ProtoBuf.WireType.String)
                         {
                             var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
-                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Varint, source))
+                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Variant, source))
                             {
                                 instance.powerups.Add(source.ReadInt32());
                             }
@@ -579,11 +570,10 @@ namespace Evo.GameServerExposed.Networking
                         if(instance == null) { global::ProtoBuf.ProtoReader.NoteObject(instance = new global::com.syvefen.fra.network.gameserver.LobbyState.PlayerLobbyState(), source); }
                         // clanBadge follows the same packed-or-unpacked rule as outfit and
                         // powerups.
-                        if(instance.clanBadge == null) instance.clanBadge = new global::System.Collections.Generic.List<int>();
                         if (source.WireType == global::ProtoBuf.WireType.String)
                         {
                             var token = global::ProtoBuf.ProtoReader.StartSubItem(source);
-                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Varint, source))
+                            while (global::ProtoBuf.ProtoReader.HasSubValue(global::ProtoBuf.WireType.Variant, source))
                             {
                                 instance.clanBadge.Add(source.ReadInt32());
                             }
@@ -646,7 +636,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.senderIdentity;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -655,7 +645,7 @@ namespace Evo.GameServerExposed.Networking
                 int __value = instance.mapVote;
                 if (__value != default(int))
                 {
-                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Varint, dest);
+                    global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, dest);
                     global::ProtoBuf.ProtoWriter.WriteInt32(__value, dest);
                 }
             }
@@ -692,7 +682,6 @@ namespace Evo.GameServerExposed.Networking
             return instance;
         }
     }
-}
 
 #pragma warning restore CS0168, CS0419, CS1574, CS1587, CS1591
 #pragma warning restore CS0612, CS0618, CS1570, CS1584, CS1658
