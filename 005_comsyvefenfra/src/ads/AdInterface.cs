@@ -86,7 +86,7 @@ namespace com.syvefen.fra.ads
 
             com.syvefen.fra.network.entrypoint.SocialServer.Instance.SendPlayerStateRequest(PlayerState.WatchingAd);
             
-            com.syvefen.fra.network.partyserver.PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.WatchingAd);
+            com.syvefen.fra.network.partyserver.PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.WATCHING_VIDEO);
 
             com.syvefen.fra.audio.MusicHandler.OnStartVideoAd();
 

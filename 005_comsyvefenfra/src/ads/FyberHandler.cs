@@ -349,9 +349,9 @@ namespace com.syvefen.fra.ads {
             }
 
             if(inMainMenu) {
-                PartyModule.Instance.PlayerChangedBubbleState(PartyPlayerState.InParty);
+                PartyModule.Instance.PlayerChangedBubbleState(PartyPlayerState.ONLINE);
             } else {
-                PartyModule.Instance.PlayerChangedBubbleState(PartyPlayerState.Playing);
+                PartyModule.Instance.PlayerChangedBubbleState(PartyPlayerState.IN_GAME);
             }
         }
 

@@ -521,7 +521,7 @@ namespace com.syvefen.fra.config
             }
         }
 
-        public void Hide(bool b)
+        public void Hide(bool b = true)
         {
             if (b)
             {

@@ -82,7 +82,7 @@ namespace com.syvefen.fra.config
 		/// Builds one slot per configured icon: the icon id when unlocked, otherwise -1, keeping
 		/// slots aligned with the config order.
 		/// </summary>
-		public List<int> GetPlayerIconList(bool notifyIcons, bool onlyVisible)
+		public List<int> GetPlayerIconList(bool notifyIcons = false, bool onlyVisible = false)
 		{
 			bool manuallyAdded = true;
 			List<int> list = new List<int>();

@@ -1,4 +1,3 @@
-using com.syvefen.fra.gamePlay.monster;
 using com.syvefen.fra.gamePlay.objects;
 using com.syvefen.fra.utils;
 using Spine.Unity;

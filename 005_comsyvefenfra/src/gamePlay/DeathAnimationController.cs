@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Assertions;
 using com.syvefen.fra.utils;
+using com.syvefen.fra.spine;
 using Spine.Unity;
 using Spine;
-using SyveFen.ExtensionMethods;
 
 namespace com.syvefen.fra.gamePlay
 {
@@ -161,7 +161,7 @@ namespace com.syvefen.fra.gamePlay
         /// </summary>
         /// <param name="players">Players currently participating in the match</param>
         /// <param name="isArenaGame">If true, we're in an arena match, so instantiate arena eliminations, etc.</param>
-        public void Init(List<Player> players, bool isArenaGame)
+        public void Init(List<Player> players, bool isArenaGame = false)
         {
             InitGibPool(_spineRigPool, SpinePoolSizeShared, SpineDeathRigPrefab);
             InitGibPool(_spriteGibPool, SpriteDeathPoolSize, SpriteDeathGibPrefab);

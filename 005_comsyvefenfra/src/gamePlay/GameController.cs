@@ -5,6 +5,7 @@ using com.syvefen.fra.map;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.gameserver;
 using com.syvefen.fra.network.partyserver;
+using MessageType = com.syvefen.fra.network.gameserver.MessageType;
 using com.syvefen.fra.powerups;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.ui;
@@ -818,7 +819,7 @@ namespace com.syvefen.fra.gamePlay {
 
 		public string ApplyPositionText(int place)
 		{
-			string position = place + place.GetNumberSuffix();
+			string position = place + StringUtils.GetNumberSuffix(place);
 			return position;
 		}
 		
@@ -1109,22 +1110,22 @@ namespace com.syvefen.fra.gamePlay {
 		{
 			try
 			{
-				if (message.type == MessageType.GameStateUpdate)
+				if (message.type == MessageType.GAME_STATE_CHANGE)
 				{
-					if (message.gameStateUpdate.state == GameStateUpdate.GameState.Racing)
+					if (message.gameStateUpdate.state == GameStateUpdate.GameState.START)
 					{
 						this.GameServerCallback_Start();
 					}
 				}
 				//this call back runs all the time, start it only when the game is in gamePhase.Game
-				else if (message.type == MessageType.SimpleBroadcastWalking)
+				else if (message.type == MessageType.UPDATE_POSITION)
 				{
 					SimpleUpdate simpleUpdate = message.simpleUpdate;
 					Position position = simpleUpdate.pos;
 					Player otherPlayer = Players [simpleUpdate.senderIdentity];
 					otherPlayer.UpdateGhostPosition (position.x, position.y, position.vx, position.vy, 0, Player.EGhostMessageType.UPDATE_POSITION);
 				}
-				else if (message.type == MessageType.SimpleBroadcastJump)
+				else if (message.type == MessageType.JUMP)
 				{
 					SimpleUpdate simpleUpdate = message.simpleUpdate;
 					Position position = simpleUpdate.pos;
@@ -1132,7 +1133,7 @@ namespace com.syvefen.fra.gamePlay {
 					otherPlayer.UpdateGhostPosition (position.x, position.y, position.vx, position.vy, 0, Player.EGhostMessageType.ACTION);
 					otherPlayer.JumpRemote ();
 				}
-				else if (message.type == MessageType.SimpleBroadcastSlam)
+				else if (message.type == MessageType.SLAM)
 				{
 					SimpleUpdate simpleUpdate = message.simpleUpdate;
 					Position position = simpleUpdate.pos;
@@ -1140,7 +1141,7 @@ namespace com.syvefen.fra.gamePlay {
 					otherPlayer.UpdateGhostPosition (position.x, position.y, position.vx, position.vy, 0, Player.EGhostMessageType.ACTION);
 					otherPlayer.SlamRemote ();
 				}
-				else if (message.type == MessageType.SimpleBroadcastRoll)
+				else if (message.type == MessageType.ROLL)
 				{
 					SimpleUpdate simpleUpdate = message.simpleUpdate;
 					Position position = simpleUpdate.pos;
@@ -1149,15 +1150,15 @@ namespace com.syvefen.fra.gamePlay {
 					otherPlayer.RollRemote ();
 				}
 
-				else if (message.type == MessageType.SimpleFinish)
+				else if (message.type == MessageType.PLAYER_FINISH)
 				{
 					this.GameServerCallback_PlayerFinish(message);
 				}
-				else if (message.type == MessageType.PickupPowerup)
+				else if (message.type == MessageType.PICKUP_POWERUP)
 				{
 					Players [message.pickupPowerupMessage.senderIdentity].OnRemotePickupPowerupMessage (message.pickupPowerupMessage);
 				}
-				else if (message.type == MessageType.UsePowerup)
+				else if (message.type == MessageType.CREATE_POWERUP)
 				{
 					PowerupMessage powerupMessage = message.powerupMessage;
 					List<int> targetIdentities = null;
@@ -1167,7 +1168,7 @@ namespace com.syvefen.fra.gamePlay {
 					}
 					Players [powerupMessage.senderIdentity].UsePowerupRemote (powerupMessage.powerupType, powerupMessage.powerupIdentity, targetIdentities);
 				}
-				else if (message.type == MessageType.DeployPowerup)
+				else if (message.type == MessageType.DEPLOY_POWERUP)
 				{
 					PowerupMessage powerupMessage = message.powerupMessage;
 					Position position = powerupMessage.pos;
@@ -1175,7 +1176,7 @@ namespace com.syvefen.fra.gamePlay {
 					other.UpdateGhostPosition (position.x, position.y, position.vx, position.vy, 0, Player.EGhostMessageType.ACTION);
 					other.OnDeployRemote (powerupMessage.powerupType, powerupMessage.powerupIdentity, powerupMessage.pos);
 				}
-				else if (message.type == MessageType.PlayerHit)
+				else if (message.type == MessageType.PLAYER_HIT)
 				{
 					PlayerHitMessage hitMessage = message.playerHitMessage;
 					Position position = hitMessage.pos;
@@ -1183,15 +1184,15 @@ namespace com.syvefen.fra.gamePlay {
 					other.UpdateGhostPosition (position.x, position.y, position.vx, position.vy, 0, Player.EGhostMessageType.NORMAL);
 					other.OnHitRemote (hitMessage.powerupType, hitMessage.powerupIdentity, hitMessage.powerupOwnerIdentity, hitMessage.hitType);
 				}
-				else if (message.type == MessageType.GameResult)
+				else if (message.type == MessageType.GAME_RESULT)
 				{
 					this.GameServerCallback_GameResult(message);
 				}
-				else if (message.type == MessageType.SimplePlayerElimination)
+				else if (message.type == MessageType.PLAYER_ELIMINATION)
 				{
 					this.GameServerCallback_PlayerElimination(message);
 				}
-				else if (message.type == MessageType.Error)
+				else if (message.type == MessageType.SERVER_CLOSES_CONNECTION)
 				{
 					var errorCode = 0;
 
@@ -1211,7 +1212,7 @@ namespace com.syvefen.fra.gamePlay {
 
 					ModalDialogue.CreateForceYes(title, description, ChangeScene.LoadMainMenu);
 				}
-				else if (message.type == MessageType.PlayerDisconnect)
+				else if (message.type == MessageType.DISCONNECTED)
 				{
 					this.OnReceivePlayerDisconnectMessage (message.disconnectedMessage);
 				}

@@ -88,7 +88,7 @@ namespace com.syvefen.fra.gamePlay
 		/// <summary>
 		/// Turning any state off always falls back to NORMAL, whatever state is passed in.
 		/// </summary>
-		public static void SetCameraState(ECameraState state, bool active)
+		public static void SetCameraState(ECameraState state, bool active = true)
 		{
 			if (!Instance) return;
 

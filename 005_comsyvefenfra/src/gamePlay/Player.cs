@@ -1148,7 +1148,7 @@ namespace com.syvefen.fra.gamePlay
                     {
                         GameController.Instance.CreateKilledByLevelText(this, killingObject.ObjectType);
                     }
-                    killingObject.OnPlayerKilledBy(PlayerHitMessage.HitType.KILL);
+                    killingObject.OnPlayerKilledBy(PlayerHitMessage.HitType.LETHAL);
                 }
             }
             else
@@ -1219,7 +1219,7 @@ namespace com.syvefen.fra.gamePlay
 
         public void OnHitRemote(int powerupType, int powerupIdentity, int powerupOwner, PlayerHitMessage.HitType hitType)
         {
-            if (hitType == PlayerHitMessage.HitType.BLOCKED)
+            if (hitType == PlayerHitMessage.HitType.BLOCK)
             {
                 if (ActiveBuff)
                 {
@@ -1234,16 +1234,16 @@ namespace com.syvefen.fra.gamePlay
                     }
                 }
             }
-            else if (hitType == PlayerHitMessage.HitType.KILL)
+            else if (hitType == PlayerHitMessage.HitType.LETHAL)
             {
                 Kill(powerupType, powerupIdentity, powerupOwner, true);
             }
-            else if (hitType == PlayerHitMessage.HitType.HIT)
+            else if (hitType == PlayerHitMessage.HitType.NON_LETHAL)
             {
                 Hit(powerupType, powerupIdentity, powerupOwner, true);
             }
 
-            // Abilities are told about every remote hit type, BLOCKED included.
+            // Abilities are told about every remote hit type, BLOCK included.
             for (int i = 0; i < _myAbilities.Count; ++i)
             {
                 _myAbilities[i].OnPowerupUsedOn(powerupType, powerupIdentity, powerupOwner, this);
@@ -1327,7 +1327,7 @@ namespace com.syvefen.fra.gamePlay
 
         public void OnHitLocal(int powerupType, int powerupIdentifier, int ownerId, PlayerHitMessage.HitType powerupHitType)
         {
-            // With a defensive buff the hit is reported as BLOCKED along with the buff's id;
+            // With a defensive buff the hit is reported as BLOCK along with the buff's id;
             // otherwise it is applied only when CanBeHit allows it.
             if (ActiveBuff && ActiveBuff.IsDefensive)
             {
@@ -1337,11 +1337,11 @@ namespace com.syvefen.fra.gamePlay
                     Powerup powerup = Powerup.GetInstatiatedPowerup(powerupType, powerupIdentifier);
                     powerup.OnBuffDeflect();
                 }
-                SendPlayerHitMessage(powerupType, powerupIdentifier, ownerId, PlayerHitMessage.HitType.BLOCKED, ActiveBuff.ITEMID);
+                SendPlayerHitMessage(powerupType, powerupIdentifier, ownerId, PlayerHitMessage.HitType.BLOCK, ActiveBuff.ITEMID);
             }
             else if (CanBeHit())
             {
-                if (powerupHitType == PlayerHitMessage.HitType.KILL)
+                if (powerupHitType == PlayerHitMessage.HitType.LETHAL)
                 {
                     Kill(powerupType, powerupIdentifier, ownerId, false);
                 }
@@ -1518,7 +1518,7 @@ namespace com.syvefen.fra.gamePlay
 
         public static bool IsFirstOnboardingLevel()
         {
-            return Storage.Instance.OnboardingState != null && Storage.Instance.OnboardingState.GetCurrentOnboardingState() == ONBOARDINGSTATE.MOVEMENT;
+            return Storage.Instance.OnboardingState != null && Storage.Instance.OnboardingState.GetCurrentOnboardingState() == OnboardingState.Movement;
         }
 
         void DestroyGhost()
@@ -1754,7 +1754,7 @@ namespace com.syvefen.fra.gamePlay
                 {
                     //Send update
                     var message = new GameServerMessage();
-                    message.type = MessageType.PLAYER_UPDATE;
+                    message.type = MessageType.UPDATE_POSITION;
                     message.simpleUpdate = GetSimpleUpdate();
                     _gameServerModule.Send(message);
                 }
@@ -1780,7 +1780,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetworkActive())
             {
                 var message = new GameServerMessage();
-                message.type = MessageType.PLAYER_JUMP;
+                message.type = MessageType.JUMP;
                 message.simpleUpdate = GetSimpleUpdate();
                 _gameServerModule.Send(message);
             }
@@ -1802,7 +1802,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetworkActive())
             {
                 var message = new GameServerMessage();
-                message.type = MessageType.PLAYER_SLAM;
+                message.type = MessageType.SLAM;
                 message.simpleUpdate = GetSimpleUpdate();
                 _gameServerModule.Send(message);
             }
@@ -1816,7 +1816,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetworkActive())
             {
                 var message = new GameServerMessage();
-                message.type = MessageType.PLAYER_ROLL;
+                message.type = MessageType.ROLL;
                 message.simpleUpdate = GetSimpleUpdate();
                 _gameServerModule.Send(message);
             }
@@ -1857,7 +1857,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetworkActive())
             {
                 var message = new GameServerMessage();
-                message.type = MessageType.ARENA_CHECKPOINT_PASSED;
+                message.type = MessageType.PLAYER_PASSED_CHECKPOINT;
                 message.checkpointPassedMessage = new CheckpointPassedMessage();
                 message.checkpointPassedMessage.identity = PlayerIdentity;
                 message.checkpointPassedMessage.checkpointPassed = ArenaCheckpointPassed;
@@ -1952,7 +1952,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetwork())
             {
                 var message = CreatePickedUpPowerUpMessage(GetCurrentPosition(), powerUpType);
-                message.type = MessageType.PLAYER_GRABBED_POWERUP;
+                message.type = MessageType.PICKUP_POWERUP;
                 _gameServerModule.Send(message);
             }
         }
@@ -1965,7 +1965,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetwork())
             {
                 var message = CreateBasePowerUpMessage(puPos, powerUpType, powerupIdentifier);
-                message.type = MessageType.PLAYER_CREATE_POWERUP;
+                message.type = MessageType.CREATE_POWERUP;
                 _gameServerModule.Send(message);
             }
         }
@@ -1975,7 +1975,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetwork())
             {
                 var message = CreateBasePowerUpMessage(puPos, powerUpType, powerupIdentifier);
-                message.type = MessageType.PLAYER_CREATE_POWERUP;
+                message.type = MessageType.CREATE_POWERUP;
                 message.powerupMessage.target = new PowerupMessage.PowerupTarget();
                 for (int i = 0; i < playerTargets.Length; i++)
                 {
@@ -2012,7 +2012,7 @@ namespace com.syvefen.fra.gamePlay
             if (IsLocalPlayerNetwork())
             {
                 var message = CreateBasePowerUpMessage(puPos, powerUpType, powerupIdentifier);
-                message.type = MessageType.PLAYER_DEPLOY_POWERUP;
+                message.type = MessageType.DEPLOY_POWERUP;
                 _gameServerModule.Send(message);
             }
         }
@@ -2109,7 +2109,7 @@ namespace com.syvefen.fra.gamePlay
         {
             // 99 stands in as the owner id for level objects; Hit and Kill skip the owner lookup
             // for killing level objects.
-            OnHitLocal((int)objectType, id, 99, PlayerHitMessage.HitType.KILL);
+            OnHitLocal((int)objectType, id, 99, PlayerHitMessage.HitType.LETHAL);
         }
 
         public void CreateAfterlife(Vector3? overridePosition)

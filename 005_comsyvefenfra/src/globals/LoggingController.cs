@@ -43,7 +43,7 @@ namespace com.syvefen.fra.globals {
 
       foreach (var logger in this.loggers) {
         // Loggers set below INFO produce a warning.
-        if (logger.level < Level.INFO) {
+        if (logger.level < LogLevel.Info) {
           Debug.LogWarningFormat("Log:WARNING: Logger {0} has low log level: {1}. DO NOT UPLOAD", logger.GetName(), logger.level);
         }
       }

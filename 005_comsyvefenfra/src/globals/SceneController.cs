@@ -220,7 +220,7 @@ namespace com.syvefen.fra.globals
             for (int i = 0; i < ScrollAnchor.Anchors.Count; i++)
             {
                 var anchor = ScrollAnchor.Anchors[i];
-                var container = com.syvefen.fra.scenes.ScrollScene.GetScrollScene(anchor.Scroll);
+                var container = com.syvefen.fra.ui.ScrollScene.GetScrollScene(anchor.Scroll);
 
                 if (container && anchor.transform.parent != container.transform)
                 {

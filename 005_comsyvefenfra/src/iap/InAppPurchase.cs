@@ -6,7 +6,6 @@ using com.syvefen.core.log;
 using com.syvefen.fra.model;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.network.entrypoint;
-using com.syvefen.fra.network.message.achievement;
 using System.Text;
 using Newtonsoft.Json;
 

@@ -14,12 +14,12 @@ namespace com.syvefen.fra.model
         [JsonProperty("l")]
         private int _losses;
 
-        public void IncrementWins(int increment)
+        public void IncrementWins(int increment = 1)
         {
             _wins += increment;
         }
 
-        public void IncrementLosses(int increment)
+        public void IncrementLosses(int increment = 1)
         {
             _losses += increment;
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.syvefen.fra.audio;
 using com.syvefen.fra.config;
-using com.syvefen.fra.player;
 using Newtonsoft.Json;
 using UnityEngine;
 

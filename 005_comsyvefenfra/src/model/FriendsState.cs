@@ -204,7 +204,7 @@ namespace com.syvefen.fra.model
         /// Searches AllFriends first. Clan members who are not friends are checked only when
         /// includeClanMembers is true.
         /// </summary>
-        public Friend GetFriendForId(string id, bool includeClanMembers)
+        public Friend GetFriendForId(string id, bool includeClanMembers = false)
         {
             for (var i = AllFriends.Count - 1; i >= 0; i--)
             {

@@ -3,7 +3,7 @@ namespace com.syvefen.fra.model
     public class GameModes
     {
         /// <summary>
-        /// Clan battle and classic modes get fixed labels; every other mode shows its enum name in
+        /// Clan battle and quick play get fixed labels; every other mode shows its enum name in
         /// upper case.
         /// </summary>
         public static string GetDisplayName(GameMode gameMode)
@@ -12,7 +12,7 @@ namespace com.syvefen.fra.model
             {
                 return "CLAN BATTLE";
             }
-            return gameMode == GameMode.ClassicOld ? "PLAY" : gameMode.ToString().ToUpper();
+            return gameMode == GameMode.QuickPlay ? "PLAY" : gameMode.ToString().ToUpper();
         }
     }
 }

@@ -14,7 +14,7 @@ namespace com.syvefen.fra.model
 
         public ConnectionRequest.PartyRequest PartyRequest;
 
-        public GameServerTarget(string address, int port, GameMode gameMode, ConnectionRequest.PartyRequest partyRequest)
+        public GameServerTarget(string address, int port, GameMode gameMode, ConnectionRequest.PartyRequest partyRequest = null)
         {
             this.address = address;
             this.port = port;

@@ -16,6 +16,14 @@ namespace com.syvefen.fra.model
     /// </summary>
     public class OnboardingState
     {
+        // The one set of onboarding stages that GetCurrentOnboardingState is compared with.
+        public const int Movement = 1;               // the onboarding level
+        public const int WaitingForName = 2;         // back in the main menu, name not chosen yet
+        public const int PowerupStep = 3;            // bots race at full pace from here
+        public const int ShowStore = 4;              // the shop opens at once after login
+        public const int LvlUpAfterExpedition = 5;   // arena stage; daily rewards and invites unlock
+        public const int Completed = 6;              // graduated
+
         public OnboardingState(int currentState, List<int> alreadyClaimedChallenges)
         {
             SetCurrentOnboardingState(currentState);

@@ -130,8 +130,8 @@ namespace com.syvefen.fra.model
                 return;
             }
 
-            // The incoming list uses a different slot order from AccessoriesIndecies. For example,
-            // index 1 is Skin and index 8 is Handheld.
+            // The incoming list uses the AccessoriesIndecies slot order. For example, index 1 is
+            // Skin and index 8 is Handheld.
             SetAccessory(AccessoriesIndecies.Avatar, avatarComponents[0]);
             SetAccessory(AccessoriesIndecies.Hat, avatarComponents[2]);
             SetAccessory(AccessoriesIndecies.Feet, avatarComponents[6]);

@@ -25,7 +25,7 @@ namespace com.syvefen.fra.model
 			DailyChallengeState = new DailyChallengeState();
 			StoreState = new StoreState();
 			// Themes start as Invalid with a zero timer until real theme data is assigned.
-			ThemeState = new ThemeState(Theme.Invalid, Theme.Invalid, Theme.Invalid, 0);
+			ThemeState = new ThemeState(Theme.None, Theme.None, Theme.None, 0);
 			InAppPurchaseRecovery = new InAppPurchaseRecovery();
 			AchievementState = new AchievementState();
 			LeagueResetTimer = new TimeContainer(0);

@@ -442,7 +442,7 @@ namespace com.syvefen.fra.model
         /// Prestige counts before level. A higher prestige passes whatever the level, a lower one
         /// fails, and only an equal prestige compares levels.
         /// </summary>
-        public Boolean IsLevelOrAboveCheckPrestige(int lvlReq, int prestigeReq) {
+        public Boolean IsLevelOrAboveCheckPrestige(int lvlReq, int prestigeReq = 0) {
             if (Prestige > prestigeReq) {
                 return true;
             } else if (Prestige < prestigeReq) {

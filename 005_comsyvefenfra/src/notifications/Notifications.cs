@@ -355,7 +355,7 @@ namespace com.syvefen.fra.notifications
 			
 			int notificationTime = GetNotificationTime((int)Storage.Instance.ThemeState.nextChangeTimer.GetSecondsRemaining());
 
-			if (Storage.Instance.ThemeState.nextTheme != Theme.Invalid)
+			if (Storage.Instance.ThemeState.nextTheme != Theme.None)
 			{
 				string theme = Storage.Instance.ThemeState.nextTheme.ToString();
 

@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using com.syvefen.fra.gamePlay.objects;
 using com.syvefen.fra.gamePlay;
 
-using Assets.Scripts.Powerup;
 
 using com.syvefen.fra.powerups;
-using com.syvefen.fra.swing;
-using com.syvefen.fra.swing.app;
 
 namespace com.syvefen.fra.powerups
 {

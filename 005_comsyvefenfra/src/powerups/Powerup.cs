@@ -122,7 +122,7 @@ namespace com.syvefen.fra.powerups
 		public PowerupCategory Category = PowerupCategory.OFFENSIVE;
 		public bool IsDefensive = false;
 		public float Roulette;
-		public PlayerHitMessage.HitType HitType = PlayerHitMessage.HitType.BUFF_BREAK;
+		public PlayerHitMessage.HitType HitType = PlayerHitMessage.HitType.NON_LETHAL;
 		public bool LastsThroughDeath = false;
 		
 

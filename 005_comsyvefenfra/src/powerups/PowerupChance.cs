@@ -41,49 +41,49 @@ namespace com.syvefen.fra.powerups
             int position = 0;
             // Weights need not sum to 1, because the draw scales to the row total. With only these
             // seven categories, each row here sums to 1.0.
-            c[position][(int)Powerup.PowerupCategory.SPECIAL] = 0.31f;
+            c[position][(int)Powerup.PowerupCategory.TRAP] = 0.31f;
             c[position][(int)Powerup.PowerupCategory.SPECIAL_TELEPORTER] = 0f;
             c[position][(int)Powerup.PowerupCategory.UTILITY] = 0.1f;
-            c[position][(int)Powerup.PowerupCategory.OFFENSE] = 0.23f;
-            c[position][(int)Powerup.PowerupCategory.DEFENSE] = 0.36f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_POSITIVE] = 0f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_NEGATIVE] = 0f;
+            c[position][(int)Powerup.PowerupCategory.OFFENSIVE] = 0.23f;
+            c[position][(int)Powerup.PowerupCategory.DEFENSIVE] = 0.36f;
+            c[position][(int)Powerup.PowerupCategory.SPEED] = 0f;
+            c[position][(int)Powerup.PowerupCategory.GLOBALOFFENSIVE] = 0f;
 
             position = 1;
-            c[position][(int)Powerup.PowerupCategory.SPECIAL] = 0.23f;
+            c[position][(int)Powerup.PowerupCategory.TRAP] = 0.23f;
             c[position][(int)Powerup.PowerupCategory.SPECIAL_TELEPORTER] = 0.1f;
             c[position][(int)Powerup.PowerupCategory.UTILITY] = 0.2f;
-            c[position][(int)Powerup.PowerupCategory.OFFENSE] = 0.17f;
-            c[position][(int)Powerup.PowerupCategory.DEFENSE] = 0.2f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_POSITIVE] = 0.1f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_NEGATIVE] = 0f;
+            c[position][(int)Powerup.PowerupCategory.OFFENSIVE] = 0.17f;
+            c[position][(int)Powerup.PowerupCategory.DEFENSIVE] = 0.2f;
+            c[position][(int)Powerup.PowerupCategory.SPEED] = 0.1f;
+            c[position][(int)Powerup.PowerupCategory.GLOBALOFFENSIVE] = 0f;
 
             position = 2;
-            c[position][(int)Powerup.PowerupCategory.SPECIAL] = 0.23f;
+            c[position][(int)Powerup.PowerupCategory.TRAP] = 0.23f;
             c[position][(int)Powerup.PowerupCategory.SPECIAL_TELEPORTER] = 0.15f;
             c[position][(int)Powerup.PowerupCategory.UTILITY] = 0.22f;
-            c[position][(int)Powerup.PowerupCategory.OFFENSE] = 0.2f;
-            c[position][(int)Powerup.PowerupCategory.DEFENSE] = 0.05f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_POSITIVE] = 0.15f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_NEGATIVE] = 0f;
+            c[position][(int)Powerup.PowerupCategory.OFFENSIVE] = 0.2f;
+            c[position][(int)Powerup.PowerupCategory.DEFENSIVE] = 0.05f;
+            c[position][(int)Powerup.PowerupCategory.SPEED] = 0.15f;
+            c[position][(int)Powerup.PowerupCategory.GLOBALOFFENSIVE] = 0f;
 
             position = 3;
-            c[position][(int)Powerup.PowerupCategory.SPECIAL] = 0.06f;
+            c[position][(int)Powerup.PowerupCategory.TRAP] = 0.06f;
             c[position][(int)Powerup.PowerupCategory.SPECIAL_TELEPORTER] = 0.25f;
             c[position][(int)Powerup.PowerupCategory.UTILITY] = 0.09f;
-            c[position][(int)Powerup.PowerupCategory.OFFENSE] = 0.3f;
-            c[position][(int)Powerup.PowerupCategory.DEFENSE] = 0f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_POSITIVE] = 0.3f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_NEGATIVE] = 0f;
+            c[position][(int)Powerup.PowerupCategory.OFFENSIVE] = 0.3f;
+            c[position][(int)Powerup.PowerupCategory.DEFENSIVE] = 0f;
+            c[position][(int)Powerup.PowerupCategory.SPEED] = 0.3f;
+            c[position][(int)Powerup.PowerupCategory.GLOBALOFFENSIVE] = 0f;
 
             position = 4;
-            c[position][(int)Powerup.PowerupCategory.SPECIAL] = 0.3f;
+            c[position][(int)Powerup.PowerupCategory.TRAP] = 0.3f;
             c[position][(int)Powerup.PowerupCategory.SPECIAL_TELEPORTER] = 0.1f;
             c[position][(int)Powerup.PowerupCategory.UTILITY] = 0.2f;
-            c[position][(int)Powerup.PowerupCategory.OFFENSE] = 0.3f;
-            c[position][(int)Powerup.PowerupCategory.DEFENSE] = 0f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_POSITIVE] = 0.1f;
-            c[position][(int)Powerup.PowerupCategory.BUFF_NEGATIVE] = 0f;
+            c[position][(int)Powerup.PowerupCategory.OFFENSIVE] = 0.3f;
+            c[position][(int)Powerup.PowerupCategory.DEFENSIVE] = 0f;
+            c[position][(int)Powerup.PowerupCategory.SPEED] = 0.1f;
+            c[position][(int)Powerup.PowerupCategory.GLOBALOFFENSIVE] = 0f;
 
             return c;
         }

@@ -397,7 +397,7 @@ namespace com.syvefen.fra.powerups
 			// when the timer runs out.
 			if (Infect > 0.0f)
 			{
-				p.OnHitLocal(Powerup, PlayerHitMessage.HitType.INFECT);
+				p.OnHitLocal(Powerup, PlayerHitMessage.HitType.NON_LETHAL);
 				return true;
 			}
 			

@@ -39,10 +39,10 @@ namespace com.syvefen.fra.powerups
 		public override void OnRemoteActivate()
 		{
 			// The owning client activates locally. Only clients that are not the owner activate
-			// here, and only from START or NONE.
+			// here, and only from START or INACTIVE.
 			if (Owner.IsLocalPlayerNetwork() == false)
 			{
-				if ((State == EPowerupModuleState.START) || (State == EPowerupModuleState.NONE))
+				if ((State == EPowerupModuleState.START) || (State == EPowerupModuleState.INACTIVE))
 				{
 					Activate();
 				}

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.spine;
 using System;
 using com.syvefen.fra.gamePlay.objects;
 using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.utils;
-using com.syvefen.systems.audio;
 
 namespace com.syvefen.fra.powerups
 {

@@ -11,11 +11,9 @@ using com.syvefen.fra.network.message.friends;
 using com.syvefen.fra.network.message.ranking;
 using com.syvefen.fra.network.partyserver;
 using com.syvefen.fra.scenes.clan;
-using com.syvefen.fra.scenes.mainmenu;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
-using com.syvefen.fra.utils.animation;
 using com.syvefen.core.log;
 using UnityEngine;
 using UnityEngine.UI;
@@ -986,7 +984,7 @@ namespace com.syvefen.fra.scenes
             }
 
             ClanMemberElement currentElement = (ClanMemberElement) 
-                (_cachedClanMembers.ContainsKey(_clanMemberInFocus) ? (ReusableRanking) _cachedClanMembers[_clanMemberInFocus].Element : null);
+                (_cachedClanMembers.ContainsKey(_clanMemberInFocus) ? (MonoBehaviour) _cachedClanMembers[_clanMemberInFocus].Element : null);
             if (currentElement != null && currentElement.Expanded)
             {
                 if (closeWithoutAnimation)

@@ -4,7 +4,6 @@ using com.syvefen.core.log;
 using com.syvefen.fra.analytics;
 using com.syvefen.fra.config;
 using com.syvefen.fra.network.partyserver;
-using com.syvefen.fra.network.ui;
 using com.syvefen.fra.model;
 using com.syvefen.fra.utils;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.syvefen.fra.config;
 using com.syvefen.fra.model;
-using com.syvefen.fra.network.message.player;
 using com.syvefen.fra.network.partyserver;
 using com.syvefen.fra.utils;
 using UnityEngine;

@@ -9,6 +9,7 @@ using com.syvefen.fra.scenes.preGame;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 using LoadableScene = com.syvefen.fra.utils.ChangeScene.LoadableScene;
+using ConnectionRequest = com.syvefen.fra.network.gameserver.ConnectionRequest;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -124,7 +125,7 @@ namespace com.syvefen.fra.scenes
 		{
 			// Does nothing until StartCountdown has set a target scene and a positive timer; once
 			// the timer reaches zero it is not ticked again.
-			if (_loadableScene != LoadableScene.none && _timer > 0)
+			if (_loadableScene != LoadableScene.NONE && _timer > 0)
 			{
 				_timer -= Time.deltaTime;
 				if (_timer <= 0)
@@ -179,20 +180,20 @@ namespace com.syvefen.fra.scenes
 					{
 						_maxWaitTime = 20.0f;
 					}
-					// Only a party leader with other members reaches this: members get SEARCHING,
+					// Only a party leader with other members reaches this: members get FIND_SERVER,
 					// which restarts their timeout, and the connect request carries the party size
 					// for the server to wait on.
 					if (PartyModule.Instance.InParty() && PartyModule.Instance.GetParty().Count() > 1)
 					{
 						PartyServerMessage partyServerMessage = new PartyServerMessage();
-						partyServerMessage.type = com.syvefen.fra.network.partyserver.MessageType.SetPregameState;
+						partyServerMessage.type = com.syvefen.fra.network.partyserver.MessageType.SET_PREGAME_STATE;
 						partyServerMessage.setPregameStateMessage = new SetPregameStateMessage();
-						partyServerMessage.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.SEARCHING;
+						partyServerMessage.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.FIND_SERVER;
 						PartyModule.Instance.Send(partyServerMessage);
 
 						ConnectionRequest.PartyRequest partyRequest = new ConnectionRequest.PartyRequest();
 						partyRequest.partyId = PartyModule.Instance.GetParty().partyId;
-						partyRequest.partyRequestType = ConnectionRequest.PartyRequest.PartyRequestType.REQUEST;
+						partyRequest.partyRequestType = ConnectionRequest.PartyRequest.PartyRequestType.CREATE;
 						partyRequest.partySize = PartyModule.Instance.GetParty().Count();
 
 						Storage.Instance.GameStateData.GameServerTarget.PartyRequest = partyRequest;
@@ -228,17 +229,17 @@ namespace com.syvefen.fra.scenes
 
 		public virtual void HandleGameServerMessage(GameServerMessage message)
 		{
-			if (message.type == com.syvefen.fra.network.gameserver.MessageType.ConnectResponse)
+			if (message.type == com.syvefen.fra.network.gameserver.MessageType.CONNECT)
 			{
 				GameServerTarget gameServerTarget = Storage.Instance.GameStateData.GameServerTarget;
-				// REQUEST marks this client as the one that asked for the game; it must pass the
+				// CREATE marks this client as the one that asked for the game; it must pass the
 				// address on to the party before the lobby state arrives.
-				if (gameServerTarget.PartyRequest != null && gameServerTarget.PartyRequest.partyRequestType == ConnectionRequest.PartyRequest.PartyRequestType.REQUEST)
+				if (gameServerTarget.PartyRequest != null && gameServerTarget.PartyRequest.partyRequestType == ConnectionRequest.PartyRequest.PartyRequestType.CREATE)
 				{
 					SetState(FindingGameState.WaitingForPartyMembers);
 					// tell all in party that game has been found and we are filling. wait for lobby state before change scene
 					PartyServerMessage partyServerMessage = new PartyServerMessage();
-					partyServerMessage.type = com.syvefen.fra.network.partyserver.MessageType.GameServerAddress;
+					partyServerMessage.type = com.syvefen.fra.network.partyserver.MessageType.GAME_SERVER_ADDRESS;
 					partyServerMessage.gameServerAddress = new GameServerAddress();
 					partyServerMessage.gameServerAddress.address = gameServerTarget.address;
 					partyServerMessage.gameServerAddress.port = gameServerTarget.port;
@@ -252,7 +253,7 @@ namespace com.syvefen.fra.scenes
 					SetState(FindingGameState.WaitingForLobbyState);
 				}
 			}
-			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.LobbyState)
+			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.LOBBY_STATE)
 			{
 				if (message.lobbyState != null)
 				{
@@ -264,7 +265,7 @@ namespace com.syvefen.fra.scenes
 					StartCountdown(GetPregameScene());
 				}
 			}
-			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.ClanTwoVsTwoState)
+			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.CLAN_TWO_VS_TO_STATS)
 			{
 				Loggers.NetworkGame.Info("GOT CLAN 2v2 STATS FINDING BASE");
 
@@ -272,17 +273,17 @@ namespace com.syvefen.fra.scenes
 				// it arrives before the lobby state.
 				PreGame2v2.LatestTwoVsTwoState = message.clanTwoVsTwoState;
 			}
-                        else if (message.type == com.syvefen.fra.network.gameserver.MessageType.PartyAssembly && message.partyAssemblyMessage.state == PartyAssemblyMessage.PartyAssemblyState.CLOSED)
+                        else if (message.type == com.syvefen.fra.network.gameserver.MessageType.PARTY_ASSEMBLY_STATE && message.partyAssemblyMessage.state == PartyAssemblyMessage.PartyAssemblyState.TIMED_OUT)
                         {
                             GotoMainMenu();
                             ModalDialogue.CreateForceYes("Timeout", "Someone in the party failed to connect. Try again!");
                         }
-			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.DisconnectedMessage)
+			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.DISCONNECTED)
 			{
 				// later this is handled in pregame or finding screen, reset on pregame or close on finding screen cancel. 
 				Storage.Instance.GameStateData.AccumulatedDisconnectionMessages.Add(message.disconnectedMessage);
 			}
-			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.ErrorMessage && message.errorMessage != null)
+			else if (message.type == com.syvefen.fra.network.gameserver.MessageType.SERVER_CLOSES_CONNECTION && message.errorMessage != null)
 			{
 				// Only remembered; it is shown when the socket closes.
 				_errorCode = message.errorMessage.errorCode;
@@ -295,21 +296,21 @@ namespace com.syvefen.fra.scenes
 		/// </summary>
 		public virtual void HandlePartyServerMessage(PartyServerMessage message)
 		{
-			if (message.type == com.syvefen.fra.network.partyserver.MessageType.SetPregameState)
+			if (message.type == com.syvefen.fra.network.partyserver.MessageType.SET_PREGAME_STATE)
 			{
-				// A leader's SEARCHING notice restarts the member's timeout without changing
+				// A leader's FIND_SERVER notice restarts the member's timeout without changing
 				// state.
-				if (message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.SEARCHING)
+				if (message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.FIND_SERVER)
 				{
 					_lastStateUpdate = DateTime.UtcNow;
 				}
-				else if (message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.CANCELED)
+				else if (message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.CANCEL)
 				{
 					GotoMainMenu();
 					ModalDialogue.CreateForceYes("Cancel", "Someone in the party cancelled.");
 				}
 			}
-			else if (message.type == com.syvefen.fra.network.partyserver.MessageType.GameServerAddress)
+			else if (message.type == com.syvefen.fra.network.partyserver.MessageType.GAME_SERVER_ADDRESS)
 			{
 				// Party members use the party's game mode, because GameServerAddress carries only
 				// address, port and party id.
@@ -317,9 +318,9 @@ namespace com.syvefen.fra.scenes
 
 				ConnectionRequest.PartyRequest partyRequest = new ConnectionRequest.PartyRequest();
 				partyRequest.partyId = PartyModule.Instance.GetParty().partyId;
-				// CONNECT joins the party the leader asked for, so HandleGameServerMessage sends
+				// JOIN joins the party the leader asked for, so HandleGameServerMessage sends
 				// members straight to WaitingForLobbyState.
-				partyRequest.partyRequestType = ConnectionRequest.PartyRequest.PartyRequestType.CONNECT;
+				partyRequest.partyRequestType = ConnectionRequest.PartyRequest.PartyRequestType.JOIN;
 
 				Storage.Instance.GameStateData.GameServerTarget = new GameServerTarget(message.gameServerAddress.address, message.gameServerAddress.port, gameMode, partyRequest);
 				ConnectToGameServer();

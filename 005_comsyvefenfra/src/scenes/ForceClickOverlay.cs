@@ -7,7 +7,6 @@ using com.syvefen.fra.utils;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
-using com.syvefen.core.services.tenjinAPI.rest;
 
 namespace com.syvefen.fra.scenes
 {

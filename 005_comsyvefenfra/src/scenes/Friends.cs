@@ -16,12 +16,12 @@ using com.syvefen.fra.network.message.clan;
 using com.syvefen.fra.network.partyserver;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.ui.container;
-using com.syvefen.fra.ui.fui;
 using com.syvefen.fra.utils;
 using com.syvefen.fra.scenes.clan;
 
 using com.syvefen.core.log;
 using com.syvefen.core.network.json;
+using PlayerState = com.syvefen.fra.model.PlayerState;
 
 namespace com.syvefen.fra.scenes
 {

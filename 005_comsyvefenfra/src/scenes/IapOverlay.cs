@@ -16,7 +16,7 @@ namespace com.syvefen.fra.scenes
 
 		protected void Start()
 		{
-			PartyModule.Instance.PlayerChangedBubbleState(PlayerState.IN_APP_PURCHASE);
+			PartyModule.Instance.PlayerChangedBubbleState(PlayerState.IN_STORE);
 			UpdateOverlay("Contacting store", 8);
 		}
 
@@ -82,7 +82,7 @@ namespace com.syvefen.fra.scenes
 			if (_instance)
 			{
 				// Hiding restores the AVAILABLE state set against IN_APP_PURCHASE in Start.
-				PartyModule.Instance.PlayerChangedBubbleState(PlayerState.AVAILABLE);
+				PartyModule.Instance.PlayerChangedBubbleState(PlayerState.ONLINE);
 				Destroy(_instance);
 				_instance = null;
 			}

@@ -3,7 +3,6 @@ using com.syvefen.fra.config;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.partyserver;
-using FRA.Models.Messages;
 using UnityEngine;
 using UnityEngine.UI;
 using com.syvefen.fra.utils;

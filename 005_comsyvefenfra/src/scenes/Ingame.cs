@@ -1,5 +1,4 @@
 using com.syvefen.core.network.json;
-using com.syvefen.fra.app;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.message;

@@ -1,16 +1,10 @@
-using com.syvefen.core.global;
 using com.syvefen.core.log;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.ads;
 using com.syvefen.fra.config;
-using com.syvefen.fra.config.data;
-using com.syvefen.fra.config.db;
-using com.syvefen.fra.config.tables;
-using com.syvefen.fra.database;
 using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.gameServices;
 using com.syvefen.fra.globals;
-using com.syvefen.fra.gui;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network;
 using com.syvefen.fra.network.entrypoint;
@@ -21,7 +15,6 @@ using com.syvefen.fra.network.message.clan;
 using com.syvefen.fra.network.message.dev;
 using com.syvefen.fra.network.partyserver;
 using com.syvefen.fra.scenes.shop;
-using com.syvefen.fra.scenes.shopOverlay;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
@@ -122,7 +115,7 @@ namespace com.syvefen.fra.scenes {
 			}
 
 			// The social server is told whether the player is in a party before the party bubble
-			// state is set to InMainMenu.
+			// state is set to ONLINE.
 			if (PartyModule.Instance.InParty())
 			{
 				SocialServer.Instance.SendPlayerStateRequest(PlayerState.InFriendParty);
@@ -132,7 +125,7 @@ namespace com.syvefen.fra.scenes {
 				SocialServer.Instance.SendPlayerStateRequest(PlayerState.Online);
 			}
 
-			PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.InMainMenu);
+			PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.ONLINE);
 
 			this.CheckClickedNotification();
 
@@ -689,12 +682,12 @@ namespace com.syvefen.fra.scenes {
 					for (int i = 0; i < players.Count; ++i)
 					{
 						com.syvefen.fra.network.partyserver.PlayerState state = players[i].state;
-						if (state == com.syvefen.fra.network.partyserver.PlayerState.OnGameScene || state == com.syvefen.fra.network.partyserver.PlayerState.PlayerLoadingGame || state == com.syvefen.fra.network.partyserver.PlayerState.WaitingForPlayersToLoad)
+						if (state == com.syvefen.fra.network.partyserver.PlayerState.IN_GAME)
 						{
 							anyPlayerNotReady = true;
 							break;
 						}
-						if (state == com.syvefen.fra.network.partyserver.PlayerState.InShop)
+						if (state == com.syvefen.fra.network.partyserver.PlayerState.IN_STORE)
 						{
 							anyPlayerInShop = true;
 						}
@@ -713,9 +706,9 @@ namespace com.syvefen.fra.scenes {
 						ModalDialogue.Create("WAIT?", "SOMEONE IS IN SHOP, START ANYWAY?", delegate () {
 							getGameServerRequest = new GetGameServerRequest(partyGameMode);
 							PartyServerMessage requestStartMessage = new PartyServerMessage();
-							requestStartMessage.type = MessageType.SetPregameState;
+							requestStartMessage.type = MessageType.SET_PREGAME_STATE;
 							requestStartMessage.setPregameStateMessage = new SetPregameStateMessage();
-							requestStartMessage.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.FindingGame;
+							requestStartMessage.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.FIND_GAME;
 							partyInstance.Send(requestStartMessage);
 							getGameServerRequest.PartyMembers = partyInstance.GetParty().Count();
 							SocialServer.Instance.SendRequest(getGameServerRequest);
@@ -726,9 +719,9 @@ namespace com.syvefen.fra.scenes {
 
 					getGameServerRequest = new GetGameServerRequest(partyGameMode);
 					PartyServerMessage requestStartMessage2 = new PartyServerMessage();
-					requestStartMessage2.type = MessageType.SetPregameState;
+					requestStartMessage2.type = MessageType.SET_PREGAME_STATE;
 					requestStartMessage2.setPregameStateMessage = new SetPregameStateMessage();
-					requestStartMessage2.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.FindingGame;
+					requestStartMessage2.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.FIND_GAME;
 					partyInstance.Send(requestStartMessage2);
 					getGameServerRequest.PartyMembers = partyInstance.GetParty().Count();
 				} else
@@ -740,9 +733,9 @@ namespace com.syvefen.fra.scenes {
 			} else
 			{
 				GameMode gameMode = Storage.Instance.GameStateData.Settings.CurrentGameMode;
-				// Solo play allows only Normal (quick play) and Custom. Every other mode,
+				// Solo play allows only quick play and Custom. Every other mode,
 				// including 2v2, needs a party and is rejected.
-				if (gameMode == GameMode.Normal)
+				if (gameMode == GameMode.QuickPlay)
 				{
 					getGameServerRequest = GetGameServerRequest.RequestQuickPlayGame();
 				}

@@ -16,11 +16,11 @@ namespace com.syvefen.fra.scenes
 
 		public override void PartyServerCallback(PartyServerMessage message)
 		{
-			if (message.type == MessageType.PregameStateMessage)
+			if (message.type == MessageType.SET_PREGAME_STATE)
 			{
-				// The Loading state is acted on only while still in a party, and any stored
+				// The FIND_GAME state is acted on only while still in a party, and any stored
 				// game-server message is dropped first.
-				if (PartyModule.Instance.InParty() && message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.Loading)
+				if (PartyModule.Instance.InParty() && message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.FIND_GAME)
 				{
 					PrematureGameServerAddress = null;
 					ChangeScene.UnloadScene(ChangeScene.LoadableScene.ArenaEnter);
@@ -36,13 +36,13 @@ namespace com.syvefen.fra.scenes
 				// Pregame-state messages stop here whether or not they triggered a scene change.
 				return;
 			}
-			else if (message.type == MessageType.ConnectToGameServerMessage)
+			else if (message.type == MessageType.GAME_SERVER_ADDRESS)
 			{
 				// Kept so a game-server address that arrives before the finding scene exists is
 				// not lost.
 				PrematureGameServerAddress = message;
 			}
-			else if (message.type == MessageType.OutfitUpdateMessage)
+			else if (message.type == MessageType.UPDATE_OUTFIT)
 			{
 				InspectPowerups inspectPowerups = UnityEngine.Object.FindObjectOfType<InspectPowerups>();
 				// The inspect view may not be open; outfit updates are then ignored.

@@ -7,7 +7,6 @@ using com.syvefen.core.log;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.gameserver;
 using com.syvefen.fra.network.partyserver;
-using Assets.Scripts.Utils;
 
 namespace com.syvefen.fra.scenes
 {

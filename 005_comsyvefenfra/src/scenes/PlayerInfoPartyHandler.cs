@@ -8,6 +8,7 @@ using com.syvefen.fra.network.partyserver;
 using com.syvefen.fra.utils;
 using UnityEngine;
 using UnityEngine.UI;
+using PlayerState = com.syvefen.fra.network.partyserver.PlayerState;
 
 namespace com.syvefen.fra.scenes
 {
@@ -130,15 +131,15 @@ public class PlayerInfoPartyHandler : MonoBehaviour
         // show no bubble.
         if (this._playerId == playerId)
         {
-            if (playerState == PlayerState.INGAME)
+            if (playerState == PlayerState.IN_GAME)
             {
                 PlayerIngame.SetActive(true);
             }
-            else if (playerState == PlayerState.ADVERTISEMENT)
+            else if (playerState == PlayerState.WATCHING_VIDEO)
             {
                 PlayerWatchingAd.SetActive(true);
             }
-            else if (playerState == PlayerState.SHOP_BROWSING)
+            else if (playerState == PlayerState.IN_STORE)
             {
                 PlayerInShop.SetActive(true);
             }
@@ -180,9 +181,9 @@ public class PlayerInfoPartyHandler : MonoBehaviour
         // case.
         bool isInLobby = sceneName.Equals("mainmenu") || sceneName.Equals("scroll");
 
-        // Clan invites need the viewer to be in a clan at Established rank or higher. The target
+        // Clan invites need the viewer to be in a clan ranked Lieutenant or higher. The target
         // must reach the minimum invite level or have any prestige.
-        bool isInClanAndCanInvite = (Storage.Instance.PlayerAccount.ClanState != null && Storage.Instance.PlayerAccount.ClanRank >= Rank.Established) 
+        bool isInClanAndCanInvite = (Storage.Instance.PlayerAccount.ClanState != null && Storage.Instance.PlayerAccount.ClanRank >= ClanRank.Lieutenant) 
             && (_level >= Clan.MinInviteClanLevel || _prestige > 0) ;
         bool isAlreadyFriends = Storage.Instance.FriendsState.GetFriendForId(_playerId) != null;
 

@@ -2,7 +2,6 @@ using System;
 using com.syvefen.fra.config;
 using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.model;
-using com.syvefen.fra.model.powerup;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.utils;

@@ -16,7 +16,7 @@ using com.syvefen.fra.network.partyserver;
 using com.syvefen.fra.scenes.shop;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.ui;
-using com.syvefen.fra.ui.Tabs;
+using static com.syvefen.fra.ui.Tabs;
 using com.syvefen.fra.utils;
 
 
@@ -308,19 +308,19 @@ namespace com.syvefen.fra.scenes
             // Avatar items whose theme is 0 or 1 are never theme-restricted. Higher themes must
             // match the primary or the secondary active theme.
             bool isThemeRestricted =
-                product.GetProductType() == ShopProduct.EProductType.AVATAR &&
+                product.GetProductType() == ShopProduct.EProductType.ACCESSORY &&
                 (
                  (int)Storage.Instance.ThemeState.primaryTheme != product.GetTheme() && (int)Storage.Instance.ThemeState.secondaryTheme != product.GetTheme()
                  && product.GetTheme() > 1)
                  ;
 
             bool isOwned = Storage.Instance.PlayerAccount.IsItemBought(product.ItemId);
-            // True when the preceding outfit slot is still NONE, LOCKED or HIDDEN. Such a slot is
+            // True when the preceding outfit slot is still unbought, LOCKED or HIDDEN. Such a slot is
             // hidden, so outfit slots appear one at a time in the order RefreshProductState visits
             // them.
             bool wasOutfitUnlocked =
                 product.GetProductType() == ShopProduct.EProductType.OUTFITSLOT && previous != null &&
-                (previous.GetProductState() == ShopProduct.EProductState.NONE ||
+                (previous.GetProductState() == ShopProduct.EProductState.AVAILABLE ||
                  previous.GetProductState() == ShopProduct.EProductState.LOCKED ||
                  previous.GetProductState() == ShopProduct.EProductState.HIDDEN);
             bool isPrestigeRestricted = product.GetProductType() == ShopProduct.EProductType.OUTFITSLOT && product.GetPrestige() > Storage.Instance.PlayerAccount.Prestige;
@@ -332,7 +332,7 @@ namespace com.syvefen.fra.scenes
             bool isStateRestricted = HasPowerupStateRestriction(product);
 
             // Hidden avatar items are either marked bought, when owned, or hidden again.
-            if (product.GetProductType() == ShopProduct.EProductType.AVATAR && product.IsHidden())
+            if (product.GetProductType() == ShopProduct.EProductType.ACCESSORY && product.IsHidden())
             {
                 if (isOwned)
                 {
@@ -344,8 +344,8 @@ namespace com.syvefen.fra.scenes
                 }
             }
 
-            // An owned product never stays in NONE or HIDDEN state.
-            if (product.GetProductState() == ShopProduct.EProductState.NONE || product.IsHidden())
+            // An owned product never stays in AVAILABLE or HIDDEN state.
+            if (product.GetProductState() == ShopProduct.EProductState.AVAILABLE || product.IsHidden())
             {
                 if (isOwned)
                 {
@@ -353,7 +353,7 @@ namespace com.syvefen.fra.scenes
                 }
             }
 
-            if (product.GetProductState() == ShopProduct.EProductState.NONE)
+            if (product.GetProductState() == ShopProduct.EProductState.AVAILABLE)
             {
                 if (isLevelRestricted || isThemeRestricted)
                 {
@@ -445,7 +445,7 @@ namespace com.syvefen.fra.scenes
             LoadOutfit();
             FlagRefresh();
             SocialServer.Instance.SendPlayerStateRequest(com.syvefen.fra.model.PlayerState.Shop);
-            PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.SHOP);
+            PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.IN_STORE);
             FraAnalytics.LookedAtScene("shop");
             ApplyNotifications();
             HandleAutoPurchase();
@@ -535,7 +535,7 @@ namespace com.syvefen.fra.scenes
                 SocialServer.Instance.SendPlayerStateRequest(com.syvefen.fra.model.PlayerState.Online);
             }
 
-            PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.CLIENT);
+            PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.ONLINE);
             if (Zone)
             {
                 Zone.Close();
@@ -668,7 +668,7 @@ namespace com.syvefen.fra.scenes
             {
                 return;
             }
-            if (shoplistitems[0].Product.GetProductType() == ShopProduct.EProductType.AVATAR)
+            if (shoplistitems[0].Product.GetProductType() == ShopProduct.EProductType.ACCESSORY)
             {
                 List<ShopProduct> owned = new List<ShopProduct>();
                 List<ShopProduct> notOwned = new List<ShopProduct>();
@@ -1061,7 +1061,7 @@ namespace com.syvefen.fra.scenes
                         }
                         else if (Storage.Instance.OnboardingState != null)
                         {
-                            Storage.Instance.OnboardingState.ChangedOutfit(isEquiped: true, isCalledFromServer: false);
+                            Storage.Instance.OnboardingState.ChangedOutfit(changedAccesories: true, changedPowerUps: false);
                         }
                     }
                     else if (!Equip(product.ItemId, ShopItem.EquippingPrimeCallback))
@@ -1261,7 +1261,7 @@ namespace com.syvefen.fra.scenes
         }
 
         /// <summary>
-        /// Only skins are checked. A skin needs its avatar to be found and not in NONE, HIDDEN or
+        /// Only skins are checked. A skin needs its avatar to be found and not unbought, HIDDEN or
         /// LOCKED state.
         /// </summary>
         private bool HandleSkinAvatarMissing(ShopProduct info)
@@ -1273,7 +1273,7 @@ namespace com.syvefen.fra.scenes
             ShopProduct avatar;
             if (GetProduct(info.GetAvatarID(), out avatar))
             {
-                if (avatar.GetProductState() == ShopProduct.EProductState.NONE
+                if (avatar.GetProductState() == ShopProduct.EProductState.AVAILABLE
                     || avatar.GetProductState() == ShopProduct.EProductState.HIDDEN
                     || avatar.GetProductState() == ShopProduct.EProductState.LOCKED)
                 {

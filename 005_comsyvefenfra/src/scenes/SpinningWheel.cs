@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.syvefen.core.network.json;
-using com.syvefen.fra.config.Product;
-using com.syvefen.fra.external;
+using static com.syvefen.fra.config.Product;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
@@ -132,7 +131,7 @@ namespace com.syvefen.fra.scenes
         {
             // Others in the party see the player in the wheel menu until OnDestroy sets the state
             // back.
-            PartyModule.Instance.PlayerChangedBubbleState(PlayerState.InTheWheelmenu);
+            PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.IN_STORE);
 
             SetSpinState(ESpinState.IDLE);
 
@@ -157,7 +156,7 @@ namespace com.syvefen.fra.scenes
             // wheel highlight on objects being torn down.
             ApplyRewards(true);
 
-            PartyModule.Instance.PlayerChangedBubbleState(PlayerState.InOverworldNotInAGame);
+            PartyModule.Instance.PlayerChangedBubbleState(com.syvefen.fra.network.partyserver.PlayerState.ONLINE);
         }
 
         protected void UpdateSpinsNumber()

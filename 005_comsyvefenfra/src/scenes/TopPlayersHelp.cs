@@ -61,7 +61,7 @@ namespace com.syvefen.fra.scenes
                     bottomHeight += cell.minHeight + 15;
                 }
                 // set profile league minimum rating
-                if (leagueIndex == League.BRONZE_I)
+                if (leagueIndex == League.Wood)
                 {
                     LeagueList.transform.GetChild(i).Find("Text").GetComponent<Text>().text = "START!" + leaderText;
                 }else

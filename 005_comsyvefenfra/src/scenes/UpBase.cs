@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.syvefen.core.log;
 using com.syvefen.fra.ads;
 using com.syvefen.fra.analytics;
-using com.syvefen.fra.effects;
 using com.syvefen.fra.model;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.network.message;

@@ -14,7 +14,6 @@ using UnityEngine.UI;
 using NotificationManager = com.syvefen.fra.utils.NotificationManager;
 using Object = UnityEngine.Object;
 using Response = com.syvefen.core.network.json.Response;
-using Stores;
 
 namespace com.syvefen.fra.scenes
 {

@@ -5,7 +5,6 @@ using com.syvefen.fra.config;
 using com.syvefen.fra.model;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.network.message;
-using com.syvefen.fra.network.message.admin;
 using com.syvefen.fra.utils;
 using UnityEngine;
 using Response = com.syvefen.core.network.json.Response;

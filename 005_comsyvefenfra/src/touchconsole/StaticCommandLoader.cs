@@ -1,6 +1,5 @@
 using Opencoding.CommandHandlerSystem;
 using com.syvefen.core.log;
-using com.syvefen.core.log.handlers;
 using UnityEngine;
 
 namespace com.syvefen.fra.touchconsole {

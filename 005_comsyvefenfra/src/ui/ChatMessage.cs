@@ -1,4 +1,3 @@
-using GameNetworking.CommandParameters.AdditionalData;
 using UnityEngine;
 using UnityEngine.UI;
 

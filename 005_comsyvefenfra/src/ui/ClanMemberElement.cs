@@ -276,12 +276,12 @@ namespace com.syvefen.fra.ui {
 			bool displayAddFriend = Storage.Instance.FriendsState.GetFriendForId(ClanMemberData.PlayerId, false) == null && ClanMemberData.PlayerId != Storage.Instance.PlayerAccount.PlayerId;
 
 			ClanRank playerRank = Storage.Instance.PlayerAccount.ClanRank;
-			// Ranks are compared as ordered enum values. Only ranks above ELDER may act, and only
+			// Ranks are compared as ordered enum values. Only ranks above Lieutenant may act, and only
 			// on members ranked strictly below themselves.
-			bool canModifyOthers = playerRank > ClanRank.CLAN_RANK_ELDER && playerRank > ClanMemberData.Rank;
+			bool canModifyOthers = playerRank > ClanRank.Lieutenant && playerRank > ClanMemberData.Rank;
 			// A LEADER cannot be promoted further, and a MEMBER cannot be demoted.
-			bool canPromote = canModifyOthers && ClanMemberData.Rank < ClanRank.CLAN_RANK_LEADER;
-			bool canDemote = canModifyOthers && ClanMemberData.Rank > ClanRank.CLAN_RANK_MEMBER;
+			bool canPromote = canModifyOthers && ClanMemberData.Rank < ClanRank.Leader;
+			bool canDemote = canModifyOthers && ClanMemberData.Rank > ClanRank.Member;
 			bool canKick = canModifyOthers;
 
 			// Promote only available to LEADER & CO-LEADER

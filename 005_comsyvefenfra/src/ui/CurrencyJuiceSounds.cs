@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using com.syvefen.fra.rope.configs;
 using System.Linq;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.config;

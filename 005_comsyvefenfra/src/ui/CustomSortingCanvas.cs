@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.syvefen.fra.rope.configs;
 using com.syvefen.fra;
 using UnityEngine.UI;
 using com.syvefen.fra.config;

@@ -4,6 +4,7 @@ using System;
 using com.syvefen.fra.config;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network;
+using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message.challenge;
 using com.syvefen.fra.utils;
 

@@ -165,7 +165,7 @@ namespace com.syvefen.fra.ui
 
                 if (product != null && IsValidPowerup(product))
                 {
-                    Scenes.Shop.Instance.Equip(product.ItemId, PowerupListIndex, true, true);
+                    scenes.Shop.Instance.Equip(product.ItemId, PowerupListIndex, true, true);
                     ShopItem.Equipping = 0;
 
                     if (Storage.Instance.OnboardingState != null)

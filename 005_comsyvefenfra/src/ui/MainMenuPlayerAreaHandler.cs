@@ -148,12 +148,12 @@ namespace com.syvefen.fra.ui
         {
             switch (message.type)
             {
-                case MessageType.PARTY_PLAYER_ADDED:
-                case MessageType.PARTY_PLAYER_REMOVED:
-                case MessageType.PARTY_PLAYER_READY_STATE:
-                case MessageType.PARTY_PLAYER_TYPE_CHANGE:
-                case MessageType.PARTY_PLAYER_OUTFIT_CHANGE:
-                case MessageType.PARTY_INFO_DATA:
+                case MessageType.PLAYER_JOINED:
+                case MessageType.PLAYER_LEFT:
+                case MessageType.UPDATE_STATE:
+                case MessageType.SET_PLAYER_LOBBY_STATE:
+                case MessageType.UPDATE_OUTFIT:
+                case MessageType.PARTY_STATE:
                     UpdatePlayers();
                     break;
             }

@@ -20,7 +20,7 @@ namespace com.syvefen.fra.ui
         /// Each call creates a new dialogue instance; callers can use DialogueExists to avoid
         /// stacking them.
         /// </summary>
-        public static void Create(String headerText, String bodyText, Action yes, Action no, Action cancel)
+        public static void Create(String headerText, String bodyText, Action yes, Action no = null, Action cancel = null)
         {
             var prefab = (GameObject) Resources.Load("Prefab/UI/ModalDialogue");
             var newGo = (GameObject) Instantiate(prefab);
@@ -28,7 +28,7 @@ namespace com.syvefen.fra.ui
             newGo.GetComponent<ModalDialogue>().Setup(headerText, bodyText, yes, no, cancel);
         }
         
-        public static void CreateForceYes(String headerText, String bodyText, Action yes)
+        public static void CreateForceYes(String headerText, String bodyText, Action yes = null)
         {
             var prefab = (GameObject) Resources.Load("Prefab/UI/ModalDialogue");
             var newGo = (GameObject) Instantiate(prefab);

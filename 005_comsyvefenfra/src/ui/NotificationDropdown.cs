@@ -1,11 +1,9 @@
 using com.syvefen.fra.gamePlay;
 using UnityEngine;
 using UnityEngine.UI;
-using com.syvefen.fra.gamePlay.physics;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.partyserver;
-using com.syvefen.fra.network.ServerCommunication;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.utils;
 

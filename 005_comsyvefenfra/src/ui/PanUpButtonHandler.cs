@@ -39,10 +39,10 @@ namespace com.syvefen.fra.ui
 			{
 				var msg = new PartyServerMessage
 				{
-					type = MessageType.SET_PREGAME_STATE,
+					type = com.syvefen.fra.network.partyserver.MessageType.SET_PREGAME_STATE,
 					setPregameStateMessage = new SetPregameStateMessage
 					{
-						pregameState = SetPregameStateMessage.PregameState.READY_BUTTON_NOT_PUSHED
+						pregameState = SetPregameStateMessage.PregameState.CANCEL
 					}
 				};
 

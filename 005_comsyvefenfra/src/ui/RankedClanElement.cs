@@ -1,6 +1,5 @@
 using com.syvefen.core.log;
 using com.syvefen.fra.model;
-using com.syvefen.fra.scenes.Leaderboard;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 using UnityEngine;
@@ -104,7 +103,7 @@ namespace com.syvefen.fra.ui
 
         private void CheckAndCreateDetails()
         {
-            _details = ClanDetails.GetNextDetails();
+            _details = com.syvefen.fra.scenes.Leaderboard.ClanDetails.GetNextDetails();
             _details.transform.SetParent(ExpandedLayoutElement.gameObject.transform, false);
             _details.LeftLabels.text = string.Empty;
             _details.RightLabel.text = string.Empty;

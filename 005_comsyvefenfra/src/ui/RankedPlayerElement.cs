@@ -1,6 +1,5 @@
 using com.syvefen.core.log;
 using com.syvefen.fra.model;
-using com.syvefen.fra.scenes.Leaderboard;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 using UnityEngine;

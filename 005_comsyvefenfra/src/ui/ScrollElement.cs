@@ -71,9 +71,9 @@ namespace com.syvefen.fra.ui
 
         /// <summary>
         /// Forces elements with the given id to show for a positive time, or to hide for a negative
-        /// one, in seconds.
+        /// one, in seconds; 0 ends a forced state.
         /// </summary>
-        public static void TriggerSpecial(ESpecialTrigger type, float time)
+        public static void TriggerSpecial(ESpecialTrigger type, float time = 0f)
         {
             for (int i = 0; i < Elements.Count; i++)
             {

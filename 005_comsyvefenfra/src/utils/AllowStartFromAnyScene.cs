@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using com.syvefen.fra.globals;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.message;
-using com.syvefen.fra.network.auth;
 
 namespace com.syvefen.fra.utils
 {
@@ -29,7 +28,7 @@ namespace com.syvefen.fra.utils
             if (!mainFound && GameObject.Find("Globals") == null) // BOOTSTRAP the project
             {
                 SceneManager.LoadScene("main", LoadSceneMode.Additive);
-                if (PersistantOverlay != ChangeScene.PersistantOverlays.None)
+                if (PersistantOverlay != ChangeScene.PersistantOverlays.NONE)
                 {
                     SceneManager.LoadScene(PersistantOverlay.ToString().ToLower(), LoadSceneMode.Additive);
                 }

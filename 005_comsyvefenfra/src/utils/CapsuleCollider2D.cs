@@ -75,6 +75,25 @@ namespace com.syvefen.fra.utils
 			_base.offset = baseoffset;
 		}
 
+		/// <summary>
+		/// An upright capsule of the given width and total height, centred on offset: a box for the
+		/// straight middle and a circle of half the width at each end. For example width 0.5 and
+		/// height 1 give a 0.5 x 0.5 box and two circles of radius 0.25 at offset +-0.25. A capsule
+		/// lower than it is wide becomes a single circle (no straight part).
+		/// </summary>
+		public static void ComputeSize(float width, float height, Vector2 offset, out Vector2 bodysize, out Vector2 bodyoffset,
+			out float topradius, out Vector2 topoffset, out float baseradius, out Vector2 baseoffset)
+		{
+			float radius = Mathf.Min(width, height) * 0.5f;
+			float straight = Mathf.Max(0f, height - 2f * radius);
+			bodysize = new Vector2(width, straight);
+			bodyoffset = offset;
+			topradius = radius;
+			topoffset = new Vector2(offset.x, offset.y + straight * 0.5f);
+			baseradius = radius;
+			baseoffset = new Vector2(offset.x, offset.y - straight * 0.5f);
+		}
+
 		//-------------------------
 		public void Start()
 		{

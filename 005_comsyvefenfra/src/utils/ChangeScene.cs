@@ -237,12 +237,13 @@ namespace com.syvefen.fra.utils
 		}
 
 		/// <summary>
-		/// Overload to quickly add if to remove on Android back button click.
+		/// Overload to quickly add if to remove on Android back button click (backCounts: the back
+		/// button closes this overlay).
 		/// </summary>
-		public static void LoadScene(LoadableScene scene, bool additive, bool removeOnAndroidBackButton)
+		public static void LoadScene(LoadableScene scene, bool additive, bool backCounts)
 		{
 			// Set before loading, even if the load is then skipped as a duplicate.
-			if (removeOnAndroidBackButton)
+			if (backCounts)
 				OverlayToRemove = scene;
 
 			LoadScene(scene,additive);

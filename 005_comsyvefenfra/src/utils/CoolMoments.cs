@@ -167,7 +167,7 @@ namespace com.syvefen.fra.utils
 
         #region CoolMoment
 
-        public void AddNextFrame(float coolness, MomentType type, float additionalDelay)
+        public void AddNextFrame(float coolness, MomentType type, float additionalDelay = 0)
         {
             // While a capture is pending, only an equal or cooler event replaces it; a weaker one
             // is dropped.

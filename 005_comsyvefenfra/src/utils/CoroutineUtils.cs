@@ -63,7 +63,7 @@ namespace com.syvefen.fra.utils
             }
         }
 
-        public static IEnumerator ScaleInCoroutine(GameObject obj, float offset, float speed, Vector3 from, Vector3 to, bool bounce,
+        public static IEnumerator ScaleInCoroutine(GameObject obj, float offset, float speed, Vector3 from, Vector3 to, bool bounce = true,
             Vector3 scaleOffset = new Vector3())
         {
             // The starting scale is applied before the delay so the object does not show at its

@@ -1,8 +1,5 @@
 using UnityEngine;
-using com.syvefen.fra.input;
-using com.syvefen.fra.settings;
 using com.syvefen.fra.gamePlay;
-using com.syvefen.core.androidNative;
 
 namespace com.syvefen.fra.utils{
 	[ExecuteInEditMode]

@@ -1,11 +1,6 @@
 using UnityEngine.UI;
 using com.syvefen.fra.audio;
-using com.syvefen.fra.controls;
 using com.syvefen.fra.gamePlay;
-using com.syvefen.fra.multiplayer;
-using com.syvefen.fra.ui.hud;
-using com.gamenetworking.configSchemas;
-using MultiplayerServices;
 using UnityEngine;
 
 namespace com.syvefen.fra.utils

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-using MultiplayerServices;
-using com.syvefen.fra.multiplayer;
 using UnityEngine.Events;
 
 namespace com.syvefen.fra.utils
@@ -138,7 +136,7 @@ namespace com.syvefen.fra.utils
             CreateNotification(true, tag, toAttachTo, numberToDisplay, onClickAction, offset, small, newIcon);
         }
 
-        public static void CreateRedNotification(string tag, Transform toAttachTo, int numberToDisplay, Action onClickAction, Vector3 offset)
+        public static void CreateRedNotification(string tag, Transform toAttachTo, int numberToDisplay, Action onClickAction = null, Vector3 offset = new Vector3())
         {
             CreateNotification(false, tag, toAttachTo, numberToDisplay, onClickAction, offset);
         }

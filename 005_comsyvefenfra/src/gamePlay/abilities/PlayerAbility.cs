@@ -1,21 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Exitgames;
 using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.config;
 using com.syvefen.fra.utils;
 using com.syvefen.fra.powerups;
-using com.syvefen.fra.sound;
 using UnityEngine.UI;
-using com.syvefen.fra.service;
-using com.syvefen.fra.storage;
-using com.syvefen.fra.gamePlay.gameModes;
 using UnityEngine.SceneManagement;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.gamePlay.ai;
-using com.syvefen.fra.gamePlay.decisions;
  
 namespace com.syvefen.fra.gamePlay.abilities {
 	/// <summary>
@@ -23,6 +17,8 @@ namespace com.syvefen.fra.gamePlay.abilities {
 	/// buff tracking.
 	/// </summary>
 	public class PlayerAbility : MonoBehaviour {
+		protected const int GROUND_LAYERMASK = Player.GROUND_MASK;
+
 		public Player Owner {
 			get;
 			set;

@@ -1,17 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
-using com.syvefen.fra.gamePlay.triggers;
-using com.syvefen.fra.powerups.player;
-using com.syvefen.fra.storage;
 using System.Linq;
 using System;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.model;
-using com.syvefen.fra.gamePlay.objects.player;
 using com.syvefen.fra.gamePlay.ai;
-using com.syvefen.fra.service;
 using com.syvefen.fra.utils;
-using com.syvefen.fra.gamePlay.gameModes;
 using com.syvefen.fra.gamePlay.objects;
 
 namespace com.syvefen.fra.gamePlay.abilities {

@@ -1,17 +1,11 @@
 using UnityEngine;
-using Exitgames;
 using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.config;
 using com.syvefen.fra.utils;
 using com.syvefen.fra.powerups;
-using com.syvefen.fra.sound;
 using UnityEngine.UI;
-using com.syvefen.fra.service;
-using com.syvefen.fra.storage;
-using com.syvefen.fra.gamePlay.gameModes;
 using UnityEngine.SceneManagement;
-using com.syvefen.fra.fakes;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.gamePlay.objects;
  

@@ -1,4 +1,3 @@
-using com.syvefen.fra.levelScripting;
 using UnityEngine;
 using UnityEngine.UI;
 

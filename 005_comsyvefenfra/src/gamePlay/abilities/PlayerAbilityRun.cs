@@ -1,11 +1,8 @@
 using UnityEngine;
 using System;
 using com.syvefen.fra.gamePlay.objects;
-using com.syvefen.fra.gamePlay.skins;
 using com.syvefen.fra.model;
 using com.syvefen.fra.powerups;
-using com.syvefen.fraFight.common.model;
-using com.syvefen.fra.relics;
 using com.syvefen.core.log;
 
 
@@ -66,7 +63,7 @@ namespace com.syvefen.fra.gamePlay.abilities
             {
                 // Only bots, and only before onboarding reaches the powerup step, get the pace
                 // limit.
-                if (Storage.Instance.OnboardingState != null && Storage.Instance.OnboardingState.GetCurrentOnboardingState() < Onboarding.EOnboardingStates.POWERUPSTEP)
+                if (Storage.Instance.OnboardingState != null && Storage.Instance.OnboardingState.GetCurrentOnboardingState() < OnboardingState.PowerupStep)
                 {
                     _useCustomBotLogic = true;
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.syvefen.fra.powerups;
 using com.syvefen.core.log;
 using com.syvefen.fra.ui;
-using GFX;
 
 namespace com.syvefen.fra.gamePlay.objects {
 	/// <summary>

@@ -5,7 +5,6 @@ using com.syvefen.core.log;
 using com.syvefen.fra.utils;
 using com.syvefen.fra.gamePlay.abilities;
 using System.Linq;
-using GFX;
 
 namespace com.syvefen.fra.gamePlay.objects {
 	public class Breakable : MonoBehaviour

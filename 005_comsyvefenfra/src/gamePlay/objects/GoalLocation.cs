@@ -1,5 +1,4 @@
 using UnityEngine;
-using GFX;
 
 using com.syvefen.fra.powerups;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.syvefen.fra;
-using GFX; 
 
 namespace com.syvefen.fra.gamePlay.objects {
 	public class IcePad : Pad

@@ -1,6 +1,5 @@
 using UnityEngine; 
 using com.syvefen.fra;
-using GFX;
 using Spine.Unity;
 
 namespace com.syvefen.fra.gamePlay.objects {

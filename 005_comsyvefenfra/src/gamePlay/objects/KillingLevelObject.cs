@@ -111,11 +111,11 @@ namespace com.syvefen.fra.gamePlay.objects
         {
             AudioClip clip = null;
             // Any other hit type leaves clip null, and PlaySound then does nothing.
-            if (hitType == PlayerHitMessage.HitType.KILLEDPLAYER || hitType == PlayerHitMessage.HitType.KILLEDBYMARBLE)
+            if (hitType == PlayerHitMessage.HitType.LETHAL)
             {
                 clip = hitClip;
             }
-            else if (hitType == PlayerHitMessage.HitType.BLOCKBYMARBLE)
+            else if (hitType == PlayerHitMessage.HitType.BLOCK)
             {
                 clip = blockedClip;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.syvefen.fra.SaveSystem;
 using Spine.Unity;
 using UnityEngine;
 using com.syvefen.fra;

@@ -37,7 +37,7 @@ namespace com.syvefen.fra.gamePlay.objects
         public SpineObjects[] SkeletonAnimations;
         public SpriteObjects[] SpriteRenderers;
 
-        private Theme theme = Theme.Invalid;
+        private Theme theme = Theme.None;
 
         void OnEnable()
         {
@@ -68,7 +68,7 @@ namespace com.syvefen.fra.gamePlay.objects
                 }
             }
 
-            if (theme == Theme.Invalid)
+            if (theme == Theme.None)
             {
                 Loggers.System.Error(
                     "Could not find theme for object {0} in scene |{1}|. Object not placed in a scene with a MapTheme Object or MapTheme Object is missing MapTheme tag.",
@@ -82,7 +82,7 @@ namespace com.syvefen.fra.gamePlay.objects
         {
             FindTheme();
 
-            if (theme == Theme.Invalid)
+            if (theme == Theme.None)
             {
                 return;
             }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.syvefen.fra.SaveSystem;
 using com.syvefen.fra.model;
 using Spine.Unity;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using com.syvefen.fra.SaveSystem;
 using UnityEngine;
 
 namespace com.syvefen.fra.gamePlay.objects

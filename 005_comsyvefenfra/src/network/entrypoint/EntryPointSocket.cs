@@ -5,7 +5,6 @@ using com.syvefen.core.network.socket;
 using com.syvefen.fra.network.partyserver;
 using System.Net.Sockets;
 using com.syvefen.fra.utils;
-using com.syvefen.fra.network.socialserver.message;
 using com.syvefen.core.log;
 
 namespace com.syvefen.fra.network.entrypoint

@@ -5,10 +5,7 @@ using com.syvefen.core.network.json;
 using com.syvefen.core.network.socket;
 using System;
 using com.syvefen.fra.network.message;
-using com.syvefen.core.session;
-using com.syvefen.core.account;
 using com.syvefen.fra.model;
-using com.syvefen.fra.session;
 using com.syvefen.fra.scenes;
 
 namespace com.syvefen.fra.network.entrypoint

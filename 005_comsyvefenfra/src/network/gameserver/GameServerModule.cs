@@ -61,17 +61,17 @@ namespace com.syvefen.fra.network.gameserver
 		void SendConnectionMessage ()
 		{
 			GameServerMessage connectMessage = new GameServerMessage ();
-			connectMessage.type = MessageType.CONNECTION_REQUEST;
+			connectMessage.type = MessageType.CONNECT;
 
 			ConnectionRequest connectionRequest = new ConnectionRequest ();
 
 			// A mode not listed here leaves requestType at its default value.
 			if (_target.GameMode == GameMode.TwoVersusTwo) {
-				connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.JOIN_OR_CREATE_2V2;
+				connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.TWO_VERSUS_TWO;
 			} else if (_target.GameMode == GameMode.Arena) {
-				connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.JOIN_OR_CREATE_ARENA;
-			} else if (_target.GameMode == GameMode.Regular) {
-				connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.JOIN_OR_CREATE_1V1;
+				connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.ARENA;
+			} else if (_target.GameMode == GameMode.QuickPlay) {
+				connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.QUICK_PLAY;
 			} else if (_target.GameMode == GameMode.Custom) {
 				PartyModule partyModule = PartyModule.Instance;
 
@@ -81,12 +81,12 @@ namespace com.syvefen.fra.network.gameserver
 					connectionRequest.mapId = partyModule.GetCustomGameMap ();
 					connectionRequest.botsEnabled = partyModule.IsBotsEnabled ();
 					connectionRequest.powerUpsEnabled = partyModule.IsPowerUpsEnabled ();
-					connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.JOIN_OR_CREATE_CUSTOM;
+					connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.CUSTOM;
 				} else {
 					connectionRequest.mapId = Storage.Instance.GameStateData.Settings.CurrentLevel;
 					connectionRequest.botsEnabled = Storage.Instance.GameStateData.Settings.UseBots;
 					connectionRequest.powerUpsEnabled = Storage.Instance.GameStateData.Settings.UsePowerUps;
-					connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.JOIN_OR_CREATE_CUSTOM;
+					connectionRequest.requestType = ConnectionRequest.ConnectionRequestType.CUSTOM;
 				}
 			}
 
@@ -200,7 +200,7 @@ namespace com.syvefen.fra.network.gameserver
 					if (_tcpSocket.ShouldSendKeepAlivePing ()) {
 						Loggers.NetworkGame.Debug ("Sending keep alive ping");
 						GameServerMessage message = new GameServerMessage ();
-						message.type = MessageType.PING;
+						message.type = MessageType.HEARTBEAT;
 						SendWithTcp (message);
 					}
 				} else if (_tcpSocket.IsDisconnected () && !_disconnectCalled) {
@@ -306,9 +306,9 @@ namespace com.syvefen.fra.network.gameserver
 						}	
 					}
 				}
-			} else if (message.type == MessageType.GAME_STATE_UPDATE) {
+			} else if (message.type == MessageType.GAME_STATE_CHANGE) {
 				// Each PLAYING update restarts match time from zero.
-				if (message.gameStateUpdate.state == GameStateUpdate.GameState.PLAYING) {
+				if (message.gameStateUpdate.state == GameStateUpdate.GameState.START) {
 					_hasGottenStartMessage = true;
 					_gameTime = 0f;
 				}
@@ -324,7 +324,7 @@ namespace com.syvefen.fra.network.gameserver
 		void StartPeer2PeerSocketIfNeeded (GameServerMessage message)
 		{
 			// Each P2P_MESSAGE opens a new socket, even for a peer already in the list.
-			if (message.type == MessageType.P2P_MESSAGE) {
+			if (message.type == MessageType.P2P_CLIENT_INFO) {
 				P2PMessage messageToPeer = message.p2pMessage;
 				Loggers.NetworkGame.Info(string.Format("Contacting peer {0}:{1}, player: {2} {3}", messageToPeer.address, messageToPeer.port, messageToPeer.identity, messageToPeer.playerId));
 				GameServerUdpSocket socket = new GameServerUdpSocket (messageToPeer.address, messageToPeer.port);
@@ -337,12 +337,12 @@ namespace com.syvefen.fra.network.gameserver
 
 		void NotifyServerAboutPeer2PeerConnectionIfNeeded (GameServerMessage message)
 		{
-			if (message.type == MessageType.UDP_CONNECTED_TO_PEER) {
+			if (message.type == MessageType.P2P_CONNECTED_TO_SERVER) {
 				int connectedToIdentity = message.P2PConnectedToUdpMessage.senderIdentity;
 				Loggers.NetworkGame.Info ("Connected to peer 2 peer! " + connectedToIdentity);
 
 				GameServerMessage connectedToPeerMessage = new GameServerMessage ();
-				connectedToPeerMessage.type = MessageType.TCP_CONNECTED_TO_PEER;
+				connectedToPeerMessage.type = MessageType.P2P_CONNECTED_TO_PEER;
 				connectedToPeerMessage.p2pconnectedToPeer = new P2PConnectedToPeerMessage ();
 				connectedToPeerMessage.p2pconnectedToPeer.connectedToIdentity = connectedToIdentity;
 				MemoryStream stream = new MemoryStream ();

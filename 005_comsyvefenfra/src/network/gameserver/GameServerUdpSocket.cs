@@ -94,7 +94,7 @@ namespace com.syvefen.fra.network.gameserver
             try
             {
                 var message = new GameServerMessage();
-                message.type = MessageType.P2PConnect;
+                message.type = MessageType.P2P_CONNECT;
                 message.p2pConnectMessage = new P2PConnectMessage();
                 message.p2pConnectMessage.myPlayerId = Storage.Instance.PlayerAccount.PlayerId;
 

@@ -59,23 +59,23 @@ namespace com.syvefen.fra.network.gameserver
         }
 
         /// <summary>
-        /// Ack carries no sequence number of its own. MoveResult uses the latest-wins update
-        /// sequence. P2PConnect is neither numbered nor acknowledged. Every other type is delivered
+        /// ACK carries no sequence number of its own. UPDATE_POSITION uses the latest-wins update
+        /// sequence. P2P_CONNECT is neither numbered nor acknowledged. Every other type is delivered
         /// strictly in order.
         /// </summary>
         public static UdpSequenceType GetSequenceTypeForMessageType(MessageType type)
         {
-            if (type == MessageType.Ack)
+            if (type == MessageType.ACK)
             {
                 return UdpSequenceType.Ack;
             }
             
-            if (type == MessageType.MoveResult)
+            if (type == MessageType.UPDATE_POSITION)
             {
                 return UdpSequenceType.UpdateSequenceNumber;
             }
 
-            if (type == MessageType.P2PConnect)
+            if (type == MessageType.P2P_CONNECT)
             {
                 return UdpSequenceType.NoAck;
             }
@@ -86,7 +86,7 @@ namespace com.syvefen.fra.network.gameserver
         /// <summary>
         /// Update and strictly ordered messages have separate counters, so the same number can
         /// appear in both streams. For example, if the last strict number was 4, this returns 5.
-        /// Ack and P2PConnect get 0, and the socket then leaves the message's sequenceNumber unset.
+        /// ACK and P2P_CONNECT get 0, and the socket then leaves the message's sequenceNumber unset.
         /// </summary>
         public long CreateMyNextSequenceNumber(MessageType type)
         {
@@ -137,12 +137,12 @@ namespace com.syvefen.fra.network.gameserver
             }
             else
             {
-                if (msg.type == MessageType.P2PConnect)
+                if (msg.type == MessageType.P2P_CONNECT)
                 {
                     // Receiving the peer's P2PConnect counts as confirmed contact. A PingRequest
                     // is sent back so the peer also gets traffic from this endpoint.
                     GameServerMessage message = new GameServerMessage();
-                    message.type = MessageType.PingRequest;
+                    message.type = MessageType.HEARTBEAT;
                     _channel.SendMessage(message);
                     _receivedContactConfirmation = true;
                 }
@@ -250,7 +250,7 @@ namespace com.syvefen.fra.network.gameserver
         private void AcknowledgeMessage(GameServerMessage toAck)
         {
             GameServerMessage ack = new GameServerMessage();
-            ack.type = MessageType.Ack;
+            ack.type = MessageType.ACK;
             ack.ackMessage = new AckMessage();
             ack.ackMessage.sequenceNumberAck = toAck.sequenceNumber;
             _channel.SendMessage(ack);
@@ -341,7 +341,7 @@ namespace com.syvefen.fra.network.gameserver
         /// </summary>
         private bool MessageRequiresAck(MessageType type)
         {
-            if (type == MessageType.Ack)
+            if (type == MessageType.ACK)
             {
                 return false;
             }

@@ -11,7 +11,6 @@ using com.syvefen.fra.analytics;
 using System.Collections.Generic;
 using System;
 using com.syvefen.fra.ads;
-using com.syvefen.fra.gameData;
 using com.syvefen.fra.network.entrypoint;
 
 namespace com.syvefen.fra.network.message
@@ -353,7 +352,7 @@ namespace com.syvefen.fra.network.message
 			// past completed is reported back rather than stored locally.
 			if (OnboardingState != null)
 			{
-				if (OnboardingState >= (int)OnboardingProcess.OnboardingStates.completed)
+				if (OnboardingState >= model.OnboardingState.Completed)
 				{
 					SocialServer.Instance.QueueRequest(new NewOnboardingStateRequest((int) OnboardingState.Value, true));
 				}
@@ -362,7 +361,7 @@ namespace com.syvefen.fra.network.message
 					storage.CreateOnboardingState((int) OnboardingState.Value, OnboardingChallengesClaimed);
 					// Players stopped at the store step open the shop straight away on the main
 					// menu.
-					if (OnboardingState.Value == (int)  OnboardingProcess.OnboardingStates.showStore)
+					if (OnboardingState.Value == model.OnboardingState.ShowStore)
 					{
 						MainMenu.InstantLoadShop = true;
 					}
@@ -422,7 +421,7 @@ namespace com.syvefen.fra.network.message
             // yet.
             if(Storage.Instance.PlayerAccount.IsInClan() && Storage.Instance.PlayerAccount.ClanDetails == null)
             {
-                Scenes.Clan.RequestClanDetails();
+                scenes.Clan.RequestClanDetails();
             }
 				
 			// The reload runs last so the new scene starts with all state from this response

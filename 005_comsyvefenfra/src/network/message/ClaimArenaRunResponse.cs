@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using com.syvefen.fra.model;
-using com.syvefen.fra.scenes.unitySurveys.scripts;
 using com.syvefen.core.log;
 
 namespace com.syvefen.fra.network.message

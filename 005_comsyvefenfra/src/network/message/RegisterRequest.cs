@@ -30,7 +30,7 @@ namespace com.syvefen.fra.network.message
         /// Sent under the secure request type, not the normal one.
         /// </summary>
         public RegisterRequest(string username, string deviceId, string language, string architecture, string model, 
-            string platform, string version, string googleAuthToken, string applePlayerId) : base(FraRequestTypes.Secure.Register)
+            string platform, string version, string googleAuthToken = null, string applePlayerId = null) : base(FraRequestTypes.Secure.Register)
         {
             Username = username;
             DeviceId = deviceId;

@@ -176,12 +176,12 @@ namespace com.syvefen.fra.network.partyserver
 			{
 				ConnectionRequest connectionRequest = message.connectionRequest;
 				Loggers.Party.Warn("Received connectionRequest error code: {0}", connectionRequest.errorCode);
-			    if (connectionRequest.errorCode == ConnectionRequest.ConnectionErrorCode.PartyFull)
+			    if (connectionRequest.errorCode == ConnectionRequest.ConnectionErrorCode.PARTY_FULL)
 			    {
 			        LeaveParty();
                     ModalDialogue.CreateForceYes("Party Full", "The party you tried to join is full");
 			    }
-			    else if (connectionRequest.errorCode == ConnectionRequest.ConnectionErrorCode.PartyIdInvalid)
+			    else if (connectionRequest.errorCode == ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND)
 			    {
                     LeaveParty();
                     ModalDialogue.CreateForceYes("Party Disbanded", "The party you tried to join has been disbanded");
@@ -306,11 +306,11 @@ namespace com.syvefen.fra.network.partyserver
 				_party.CustomGameSettings.BotsEnabled = message.setGameType.useBots;
 				_party.CustomGameSettings.AllowPowerUps = message.setGameType.allowPowerUps;
 
-				SetGameMode(message.setGameType.gameType);
+				SetGameMode((GameMode) message.setGameType.gameType);
 			}
 			else if (message.setArenaLobbyState != null)
 			{
-				if (message.setArenaLobbyState.arenaLobbyState == SetArenaLobbyState.ArenaLobbyState.Ready)
+				if (message.setArenaLobbyState.arenaLobbyState == SetArenaLobbyState.ArenaLobbyState.PLAYER_READY)
 				{
 					PlayerLobbyState player = _party.GetPlayer(message.setArenaLobbyState.playerId);
 					// GetPlayer is dereferenced without a null check, so a ready message is
@@ -318,7 +318,7 @@ namespace com.syvefen.fra.network.partyserver
 					player.arenaReadyToPlay = true;
 					StartArenaIfEveryoneIsReady();
 				}
-				else if (message.setArenaLobbyState.arenaLobbyState == SetArenaLobbyState.ArenaLobbyState.Cancel)
+				else if (message.setArenaLobbyState.arenaLobbyState == SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED)
 				{
 					_party.ResetArenaLobby();
 					_party.InArena = false;
@@ -335,7 +335,7 @@ namespace com.syvefen.fra.network.partyserver
 			}
 			else if (message.setPregameStateMessage != null)
 			{
-				if (message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.FindingMatchStarted)
+				if (message.setPregameStateMessage.pregameState == SetPregameStateMessage.PregameState.FIND_GAME)
 				{
 					_party.ResetArenaLobby();
 					_hostCalledForArenaVote = false;
@@ -391,18 +391,18 @@ namespace com.syvefen.fra.network.partyserver
 		private void SendConnectionMessage()
 		{
 			PartyServerMessage outgoingMessage = new PartyServerMessage();
-			outgoingMessage.type = MessageType.ConnectionRequest;
+			outgoingMessage.type = MessageType.CONNECT;
 
 			ConnectionRequest request = new ConnectionRequest();
 			// A null or empty party id means this client creates a new party. Any other id means
 			// it joins that party.
 			if (string.IsNullOrEmpty(_target.partyId))
 			{
-				request.requestType = ConnectionRequest.PartyRequestType.Create;
+				request.requestType = ConnectionRequest.PartyRequestType.CREATE;
 			}
 			else
 			{
-				request.requestType = ConnectionRequest.PartyRequestType.Join;
+				request.requestType = ConnectionRequest.PartyRequestType.JOIN;
 				request.partyId = _target.partyId;
 			}
 
@@ -436,7 +436,7 @@ namespace com.syvefen.fra.network.partyserver
 					{
 						Loggers.NetworkParty.Debug("Sending keep alive ping");
 						PartyServerMessage outgoingMessage = new PartyServerMessage();
-						outgoingMessage.type = MessageType.KeepAlive;
+						outgoingMessage.type = MessageType.HEARTBEAT;
 						_tcpSocket.SendData(outgoingMessage);
 					}
 					
@@ -545,7 +545,7 @@ namespace com.syvefen.fra.network.partyserver
 				Loggers.Party.Debug("Own outfit changed. Notifying party members.");
 				Outfit activeOutfit = Storage.Instance.PlayerAccount.GetActiveOutfit();
 				PartyServerMessage message = new PartyServerMessage();
-				message.type = MessageType.OutfitUpdate;
+				message.type = MessageType.UPDATE_OUTFIT;
 				OutfitUpdate outfitUpdate = new OutfitUpdate();
 				outfitUpdate.playerId = Storage.Instance.PlayerAccount.PlayerId;
 				outfitUpdate.outfit.AddRange(activeOutfit.AvatarComponentList);
@@ -569,7 +569,7 @@ namespace com.syvefen.fra.network.partyserver
 			{
 				PartyServerMessage message = new PartyServerMessage
 				{
-					type = MessageType.PlayerStateUpdate,
+					type = MessageType.UPDATE_STATE,
 					playerStateUpdate = new PlayerStateUpdate
 					{
 						playerId = Storage.Instance.PlayerAccount.PlayerId,
@@ -721,9 +721,9 @@ namespace com.syvefen.fra.network.partyserver
 		private void MulticastNewGameModeState(GameMode mode, int level, bool useBots, bool usePowerups)
 		{
 			PartyServerMessage outgoingMessage = new PartyServerMessage();
-			outgoingMessage.type = MessageType.SetGameMode;
+			outgoingMessage.type = MessageType.SET_GAME_TYPE;
 			SetGameType setGameType = new SetGameType();
-			setGameType.gameType = mode;
+			setGameType.gameType = (SetGameType.GameType) mode;
 			setGameType.customMap = level;
 			setGameType.useBots = useBots;
 			setGameType.allowPowerUps = usePowerups;
@@ -768,9 +768,9 @@ namespace com.syvefen.fra.network.partyserver
 				GetGameServerRequest request = new GetGameServerRequest(GameMode.Arena);
 
 				PartyServerMessage outgoingMessage = new PartyServerMessage();
-				outgoingMessage.type = MessageType.SetPregameState;
+				outgoingMessage.type = MessageType.SET_PREGAME_STATE;
 				outgoingMessage.setPregameStateMessage = new SetPregameStateMessage();
-				outgoingMessage.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.FindingMatchStarted;
+				outgoingMessage.setPregameStateMessage.pregameState = SetPregameStateMessage.PregameState.FIND_GAME;
 				Send(outgoingMessage);
 
 				request.PartyMembers = GetParty().Count();
@@ -813,12 +813,12 @@ namespace com.syvefen.fra.network.partyserver
 				player.arenaReadyToPlay = false;
 			}
 			ResetArenaReadyToPlayVotes();
-			SendArenaLobbyState(SetArenaLobbyState.ArenaLobbyState.Cancel);
+			SendArenaLobbyState(SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED);
 		}
 
 		public void JoinArena()
 		{
-			SendArenaLobbyState(SetArenaLobbyState.ArenaLobbyState.Enter);
+			SendArenaLobbyState(SetArenaLobbyState.ArenaLobbyState.PLAYER_IN_LOBBY);
 
 			ChangeScene.UnloadScene(ChangeScene.LoadableScene.Friends);
 			ChangeScene.UnloadScene(ChangeScene.LoadableScene.ArenaEnter);
@@ -830,7 +830,7 @@ namespace com.syvefen.fra.network.partyserver
 
 		public void ReadyArena()
 		{
-			SendArenaLobbyState(SetArenaLobbyState.ArenaLobbyState.Ready);
+			SendArenaLobbyState(SetArenaLobbyState.ArenaLobbyState.PLAYER_READY);
 			// The local vote is set directly because the server is not relied on to echo it back
 			// before the readiness check.
 			GetParty().GetPlayer(Storage.Instance.PlayerAccount.PlayerId).arenaReadyToPlay = true;
@@ -866,7 +866,7 @@ namespace com.syvefen.fra.network.partyserver
 
 			PartyServerMessage outgoingMessage = new PartyServerMessage
 			{
-				type = MessageType.SetPlayerLobbyState,
+				type = MessageType.SET_PLAYER_LOBBY_STATE,
 				setPlayerLobbyState = new SetPlayerLobbyState
 				{
 					playerId = playerId,
@@ -1009,7 +1009,7 @@ namespace com.syvefen.fra.network.partyserver
 			{
 				Loggers.Party.Debug("Sending arena lobby state " + newState);
 				PartyServerMessage outgoingMessage = new PartyServerMessage();
-                outgoingMessage.type = MessageType.SetArenaLobbyState;
+                outgoingMessage.type = MessageType.SET_ARENA_LOBBY_STATE;
 				SetArenaLobbyState setArenaLobbyState = new SetArenaLobbyState();
 				setArenaLobbyState.arenaLobbyState = newState;
 				setArenaLobbyState.playerId = Storage.Instance.PlayerAccount.PlayerId;
@@ -1025,7 +1025,7 @@ namespace com.syvefen.fra.network.partyserver
 				Loggers.Party.Debug("Sending chat msg " + text);
 				PartyServerMessage outgoingMessage = new PartyServerMessage
 				{
-					type = MessageType.ChatMessage,
+					type = MessageType.CHAT,
 					chatMessage = new ChatMessage
 					{
 						playerId = Storage.Instance.PlayerAccount.PlayerId,

@@ -8,7 +8,6 @@ using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.message.arena;
 using com.syvefen.fra.network.partyserver;
-using com.syvefen.fra.scenes.playerProfile;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
@@ -115,7 +114,7 @@ namespace com.syvefen.fra.scenes.arena
             {
                 // Marks the local player as in the lobby on their own panel. The index comes from
                 // the party lookup, and SetStatusIcon logs an error if there is no panel for it.
-                SetStatusIcon(PartyModule.Instance.GetParty().GetPlayerIndex(Storage.Instance.PlayerAccount.PlayerId), SetArenaLobbyState.ArenaLobbyState.InLobby);
+                SetStatusIcon(PartyModule.Instance.GetParty().GetPlayerIndex(Storage.Instance.PlayerAccount.PlayerId), SetArenaLobbyState.ArenaLobbyState.PLAYER_IN_LOBBY);
             }
         }
 
@@ -213,7 +212,7 @@ namespace com.syvefen.fra.scenes.arena
                 SetStatusIcon(index, newState);
             }
 
-            if (newState == SetArenaLobbyState.ArenaLobbyState.Ready)
+            if (newState == SetArenaLobbyState.ArenaLobbyState.PLAYER_READY)
             {
                 // Only a Ready change can complete the lobby. The overlay is unloaded once every
                 // member is ready.
@@ -222,7 +221,7 @@ namespace com.syvefen.fra.scenes.arena
                     ChangeScene.UnloadScene(ChangeScene.LoadableScene.ArenaEnter);
                 }
             }
-            else if (newState == SetArenaLobbyState.ArenaLobbyState.Rejected)
+            else if (newState == SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED)
             {
                 PlayerCancelledArenaLobby();
             }
@@ -255,19 +254,19 @@ namespace com.syvefen.fra.scenes.arena
             }
             Image icon = _arenaPanels[index].SawbladeIcon;
 
-            if (newState == SetArenaLobbyState.ArenaLobbyState.WaitingForPlayer)
+            if (newState == SetArenaLobbyState.ArenaLobbyState.WAITING_FOR_PLAYER)
             {
                 icon.sprite = WaitingForPlayerSawblade;
             }
-            else if (newState == SetArenaLobbyState.ArenaLobbyState.InLobby)
+            else if (newState == SetArenaLobbyState.ArenaLobbyState.PLAYER_IN_LOBBY)
             {
                 icon.sprite = PlayerInLobbySawblade;
             }
-            else if (newState == SetArenaLobbyState.ArenaLobbyState.Rejected)
+            else if (newState == SetArenaLobbyState.ArenaLobbyState.PLAYER_CANCELLED)
             {
                 icon.sprite = PlayerRejectedSawblade;
             }
-            else if (newState == SetArenaLobbyState.ArenaLobbyState.Ready)
+            else if (newState == SetArenaLobbyState.ArenaLobbyState.PLAYER_READY)
             {
                 icon.sprite = PlayerReadySawblade;
             }
@@ -303,7 +302,7 @@ namespace com.syvefen.fra.scenes.arena
             // ready needs a SetStatusIcon call.
             if (player.arenaReadyToPlay)
             {
-                SetStatusIcon(index, SetArenaLobbyState.ArenaLobbyState.Ready);
+                SetStatusIcon(index, SetArenaLobbyState.ArenaLobbyState.PLAYER_READY);
             }
             _arenaPanels[index].TextInfo.gameObject.SetActive(false);
             if (activeRun)
@@ -491,7 +490,7 @@ namespace com.syvefen.fra.scenes.arena
             ReadyToPlayButton.SetActive(false);
             if (PartyModule.Instance.InParty())
             {
-                SetStatusIcon(PartyModule.Instance.GetParty().GetPlayerIndex(Storage.Instance.PlayerAccount.PlayerId), SetArenaLobbyState.ArenaLobbyState.Ready);
+                SetStatusIcon(PartyModule.Instance.GetParty().GetPlayerIndex(Storage.Instance.PlayerAccount.PlayerId), SetArenaLobbyState.ArenaLobbyState.PLAYER_READY);
                 PartyModule.Instance.ReadyArena();
                 if (PartyModule.Instance.IsEveryoneReadyToStartArena())
                 {

@@ -6,11 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 using com.syvefen.core.log;
 using com.syvefen.fra.analytics;
-using com.syvefen.fra.assets;
-using com.syvefen.fra.assets.sprites;
 using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.gamePlay.objects;
-using com.syvefen.fra.gamePlay.powerups;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
@@ -688,7 +685,7 @@ namespace com.syvefen.fra.scenes.postGame
 
             CoolMoments.Get().StorePodium(Camera.main, _podium.transform.position + offset);
 
-            CoolMoments.Get().AttachToRawImages(toattach, saveScreenshot: false);
+            CoolMoments.Get().AttachToRawImages(toattach, createGibBubblesWithText: false);
         }
 
         private Vector3 GetPodiumScreenshotOffsetByGameMode(GameMode mode)

@@ -1,5 +1,4 @@
 using com.syvefen.fra.network.gameserver;
-using com.syvefen.fra.network.serializer;
 
 namespace com.syvefen.fra.scenes.postGame
 {

@@ -1,7 +1,4 @@
 using UnityEngine;
-using GameNetworkingSerializer;
-using com.syvefen.networking.GameNetworking;
-using com.syvefen.utils;
 using com.syvefen.fra.utils;
 
 namespace com.syvefen.fra.scenes.postGame

@@ -22,7 +22,7 @@ namespace com.syvefen.fra.scenes.preGame
             base.Start();
 
             SocialServer.Instance.SendPlayerStateRequest(model.PlayerState.Playing);
-            PartyModule.Instance.PlayerChangedBubbleState(network.partyserver.PlayerState.PLAYING);
+            PartyModule.Instance.PlayerChangedBubbleState(network.partyserver.PlayerState.IN_GAME);
             
             // Counted when the lobby starts, before the race.
             Storage.Instance.PlayerAccount.QuickPlayGamesPlayed++;

@@ -4,13 +4,9 @@ using com.syvefen.core.log;
 using com.syvefen.fra.analytics;
 using com.syvefen.fra.map;
 using com.syvefen.fra.model;
-using com.syvefen.fra.model.store;
-using com.syvefen.fra.model.store.model;
 using com.syvefen.fra.network.gameserver;
-using com.syvefen.fra.network.serializer;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.ui;
-using com.syvefen.fra.ui.shop;
 using com.syvefen.fra.utils;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,7 +41,7 @@ namespace com.syvefen.fra.scenes.preGame
             
             // despite of whoever you are in the game this _always_ need to set your own game state when entering this screen
             network.entrypoint.SocialServer.Instance.SendPlayerStateRequest(PlayerState.Playing);
-            network.partyserver.PartyModule.Instance.PlayerChangedBubbleState(network.partyserver.PlayerState.InGame);
+            network.partyserver.PartyModule.Instance.PlayerChangedBubbleState(network.partyserver.PlayerState.IN_GAME);
 
             // Win labels stay empty for half a second and are then filled once a 2v2 state is
             // known.

@@ -19,7 +19,7 @@ namespace com.syvefen.fra.scenes.preGame
         public override void GameServerCallback(GameServerMessage message)
         {
             base.GameServerCallback(message);
-            if (message.type == MessageType.CLAN_TWO_VS_TWO_STATE)
+            if (message.type == MessageType.CLAN_TWO_VS_TO_STATS)
             {
                 // Only stored here; the screen reads it on its next Update.
                 PreGame2v2.LatestTwoVsTwoState = message.clanTwoVsTwoState;

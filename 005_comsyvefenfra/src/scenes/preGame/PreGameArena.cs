@@ -1,14 +1,11 @@
 using com.syvefen.fra.analytics;
 using com.syvefen.fra.model;
-using com.syvefen.fra.network.canvasserver;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.gameserver;
 using com.syvefen.fra.network.partyserver;
-using com.syvefen.fra.network.serializer;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 using UnityEngine;
-using com.syvefen.fra.scene;
 using com.syvefen.fra.spine;
 
 namespace com.syvefen.fra.scenes.preGame
@@ -22,7 +19,7 @@ namespace com.syvefen.fra.scenes.preGame
         {
             base.Start();
             SocialServer.Instance.SendPlayerStateRequest(model.PlayerState.Arena);
-            PartyModule.Instance.PlayerChangedBubbleState(network.partyserver.PlayerState.InGame);
+            PartyModule.Instance.PlayerChangedBubbleState(network.partyserver.PlayerState.IN_GAME);
             FraAnalytics.PlayedArena();
         }
 

@@ -39,13 +39,13 @@ namespace com.syvefen.fra.scenes.preGame
         {
             try
             {
-                if (message.type == MessageType.AVATAR_STATE)
+                if (message.type == MessageType.LOBBY_STATE)
                 {
 
                 }
-                else if (message.type == MessageType.GAME_STATE_UPDATE)
+                else if (message.type == MessageType.GAME_STATE_CHANGE)
                 {
-                    if (message.gameStateUpdate.state == GameStateUpdate.GameState.LEVEL_LOADING)
+                    if (message.gameStateUpdate.state == GameStateUpdate.GameState.COUNTDOWN)
                     {
                         // The countdown start is stored with the time so the game scene can work
                         // out how much of it is left.
@@ -105,7 +105,7 @@ namespace com.syvefen.fra.scenes.preGame
                         }
                     }
                 }
-                else if (message.type == MessageType.DISCONNECTED_MESSAGE)
+                else if (message.type == MessageType.DISCONNECTED)
                 {
                     if (Storage.Instance.GameStateData.AccumulatedDisconnectionMessages != null)
                     {

@@ -5,10 +5,8 @@ using com.syvefen.fra.analytics;
 using com.syvefen.fra.gamePlay.objects;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.gameserver;
-using com.syvefen.fra.network.serializer;
 using com.syvefen.fra.spine;
 using com.syvefen.fra.ui;
-using com.syvefen.fra.ui.shop;
 using com.syvefen.fra.utils;
 using UnityEngine;
 
@@ -142,7 +140,7 @@ namespace com.syvefen.fra.scenes.preGame
         /// generic network error. The action argument is not used; the dialogue always returns to
         /// the main menu.
         /// </summary>
-        public static void ShowErrorDialogue(int errorCode, Action action)
+        public static void ShowErrorDialogue(int errorCode, Action action = null)
         {
             string title = "Disconnected";
             string message = "Network error, check your Internet and try again";
@@ -231,12 +229,12 @@ namespace com.syvefen.fra.scenes.preGame
                     RefreshLobby();
                 }
             }
-            else if (message.type == MessageType.DISCONNECTED_MESSAGE)
+            else if (message.type == MessageType.DISCONNECTED)
             {
                 // Unlike the Arena listener there is no null check, so the list must exist.
                 Storage.Instance.GameStateData.AccumulatedDisconnectionMessages.Add(message.disconnectedMessage);
             }
-            else if (message.type == MessageType.ERROR_MESSAGE)
+            else if (message.type == MessageType.SERVER_CLOSES_CONNECTION)
             {
                 if (message.errorMessage != null)
                 {

@@ -12,6 +12,7 @@ using com.syvefen.fra.ui;
 using UnityEngine.UI;
 using System.Linq;
 using System;
+using MessageType = com.syvefen.fra.network.gameserver.MessageType;
 
 namespace com.syvefen.fra.scenes.preGame
 {
@@ -236,7 +237,7 @@ namespace com.syvefen.fra.scenes.preGame
 
         public override void GameServerCallback(GameServerMessage message)
         {
-            if (message.type == MessageType.MapVote)
+            if (message.type == MessageType.MAP_VOTING)
             {
                 int identity = message.mapVoteMessage.senderIdentity;
                 int mapVote = message.mapVoteMessage.mapVote;
@@ -247,16 +248,16 @@ namespace com.syvefen.fra.scenes.preGame
                     Vote(identity, mapVote);
                 }
             }
-            else if (message.type == MessageType.MapShuffle)
+            else if (message.type == MessageType.LOBBY_STATE)
             {
                 // A shuffle only restarts voting when the offered pair changed, so a repeat of the
                 // same maps keeps the current votes.
                 if (message.lobbyState.mapA != _map1 || message.lobbyState.mapB != _map2)
                     ReVote(message);
             }
-            else if (message.type == MessageType.GameStateUpdate)
+            else if (message.type == MessageType.GAME_STATE_CHANGE)
             {
-                if(message.gameStateUpdate.state == GameStateUpdate.GameState.Lobby)
+                if(message.gameStateUpdate.state == GameStateUpdate.GameState.COUNTDOWN)
                 {
                     Storage.Instance.GameStateData.CountdownTime = message.gameStateUpdate.time;
                     Storage.Instance.GameStateData.CountdownStartTime = DateTime.UtcNow;
@@ -271,7 +272,7 @@ namespace com.syvefen.fra.scenes.preGame
                     Loggers.NetworkGame.Debug("Map stats " + _mapToLoad + " " + GameController.RandomSeed);
                 }
             }
-            else if (message.type == MessageType.DisconnectedMessage)
+            else if (message.type == MessageType.DISCONNECTED)
             {
                 Storage.Instance.GameStateData.AccumulatedDisconnectionMessages.Add(message.disconnectedMessage);
             }
@@ -500,7 +501,7 @@ namespace com.syvefen.fra.scenes.preGame
         void SendMapVote(int senderIdentity, int vote)
         {
             GameServerMessage message = new GameServerMessage();
-            message.type = MessageType.MapVote;
+            message.type = MessageType.MAP_VOTING;
             message.mapVoteMessage = new MapVoteMessage();
             message.mapVoteMessage.senderIdentity = senderIdentity;
             message.mapVoteMessage.mapVote = vote;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using com.syvefen.core.log;
 using com.syvefen.fra.config;
 using com.syvefen.fra.model;
-using com.syvefen.fra.model.API;
 using com.syvefen.fra.utils;
 using com.syvefen.fra.ui;
 using System;
@@ -573,7 +572,7 @@ namespace com.syvefen.fra.scenes.shop
                 {
                     // IAP prices come from the store as a localised string keyed by base path plus
                     // item id, and the text is centred. Zero-priced items show empty text.
-                    if (price > 0 && currency == Product.ECurrency.Iap)
+                    if (price > 0 && currency == config.Product.ECurrency.Iap)
                     {
                         Price.GetComponent<Text>().text = InAppPurchase.GetInstance().GetLocalPrice(InAppPurchase.BaseProductPath + _product.ItemId);
                         Price.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, Price.GetComponent<RectTransform>().anchoredPosition.y);
@@ -609,15 +608,15 @@ namespace com.syvefen.fra.scenes.shop
 
                     switch (currency)
                     {
-                        case Product.ECurrency.COINS:
+                        case config.Product.ECurrency.COINS:
                             PriceIcon.GetComponent<Image>().sprite = CurrencyIcons[0];
                             break;
-                        case Product.ECurrency.GEMS:
+                        case config.Product.ECurrency.GEMS:
                             // Index 2 is used for gems, so CurrencyIcons needs at least three
                             // entries whenever a gem price is shown.
                             PriceIcon.GetComponent<Image>().sprite = CurrencyIcons[2];
                             break;
-                        case Product.ECurrency.Iap:
+                        case config.Product.ECurrency.Iap:
                             // IAP prices carry their own currency in the text, so the icon is
                             // hidden.
                             PriceIcon.SetActive(false);
@@ -758,7 +757,7 @@ namespace com.syvefen.fra.scenes.shop
                     }
                 }
 
-                if (_product.GetProductType() == ShopProduct.EProductType.OUTFIT)
+                if (_product.GetProductType() == ShopProduct.EProductType.ACCESSORY)
                 {
                     // Equip an outfit
                     bool isOwned = _product.GetProductState() == ShopProduct.EProductState.OWNED;

@@ -33,7 +33,7 @@ namespace com.syvefen.fra.scenes.shop
 			}
 
 			// Hats are the default group until a tab click or an auto-goto product picks another.
-			_groupIndex = Tabs.EOverlayTab.GROUP1;
+			_groupIndex = ui.Tabs.EOverlayTab.GROUP1;
 			base.Awake();
 		}
 
@@ -121,25 +121,25 @@ namespace com.syvefen.fra.scenes.shop
                     switch (product.AccessoryType)
                     {
                         case AccessoriesIndecies.Hat:
-                            _groupIndex = Tabs.EOverlayTab.GROUP1;
+                            _groupIndex = ui.Tabs.EOverlayTab.GROUP1;
                             break;
                         case AccessoriesIndecies.Glasses:
-                            _groupIndex = Tabs.EOverlayTab.GROUP2;
+                            _groupIndex = ui.Tabs.EOverlayTab.GROUP2;
                             break;
                         case AccessoriesIndecies.Neck:
-                            _groupIndex = Tabs.EOverlayTab.GROUP3;
+                            _groupIndex = ui.Tabs.EOverlayTab.GROUP3;
                             break;
                         case AccessoriesIndecies.Chest:
-                            _groupIndex = Tabs.EOverlayTab.GROUP4;
+                            _groupIndex = ui.Tabs.EOverlayTab.GROUP4;
                             break;
                         case AccessoriesIndecies.Handheld:
-                            _groupIndex = Tabs.EOverlayTab.GROUP5;
+                            _groupIndex = ui.Tabs.EOverlayTab.GROUP5;
                             break;
                         case AccessoriesIndecies.Feet:
-                            _groupIndex = Tabs.EOverlayTab.GROUP6;
+                            _groupIndex = ui.Tabs.EOverlayTab.GROUP6;
                             break;
                         case AccessoriesIndecies.Trail:
-                            _groupIndex = Tabs.EOverlayTab.GROUP7;
+                            _groupIndex = ui.Tabs.EOverlayTab.GROUP7;
                             break;
                         default:
                             // Product is not an accessory; _groupIndex keeps its prior value and
@@ -150,7 +150,7 @@ namespace com.syvefen.fra.scenes.shop
                 }
 
                 // Runs even when the product lookup fails, then reclicking the current group.
-                Tabs.ForceClickTab(_groupIndex);
+                ui.Tabs.ForceClickTab(_groupIndex);
             }
 		}
 		
@@ -160,25 +160,25 @@ namespace com.syvefen.fra.scenes.shop
 			IDictionary<int, ShopProduct> groupProducts = null;
 			switch (group)
 			{
-				case Tabs.EOverlayTab.GROUP1:
+				case ui.Tabs.EOverlayTab.GROUP1:
 					groupProducts = Config.Instance.StoreConfig.hats;
 					break;
-				case Tabs.EOverlayTab.GROUP2:
+				case ui.Tabs.EOverlayTab.GROUP2:
 					groupProducts = Config.Instance.StoreConfig.glasses;
 					break;
-				case Tabs.EOverlayTab.GROUP3:
+				case ui.Tabs.EOverlayTab.GROUP3:
 					groupProducts = Config.Instance.StoreConfig.necks;
 					break;
-				case Tabs.EOverlayTab.GROUP4:
+				case ui.Tabs.EOverlayTab.GROUP4:
 					groupProducts = Config.Instance.StoreConfig.chest;
 					break;
-				case Tabs.EOverlayTab.GROUP5:
+				case ui.Tabs.EOverlayTab.GROUP5:
 					groupProducts = Config.Instance.StoreConfig.handheld;
 					break;
-				case Tabs.EOverlayTab.GROUP6:
+				case ui.Tabs.EOverlayTab.GROUP6:
 					groupProducts = Config.Instance.StoreConfig.feet;
 					break;
-				case Tabs.EOverlayTab.GROUP7:
+				case ui.Tabs.EOverlayTab.GROUP7:
 					groupProducts = Config.Instance.StoreConfig.trails;
 					break;
 			}

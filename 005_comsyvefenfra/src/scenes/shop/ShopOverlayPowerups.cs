@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.syvefen.fra.behaviours.notification;
 using com.syvefen.fra.config;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
@@ -40,7 +39,7 @@ namespace com.syvefen.fra.scenes.shop
 		protected override void Awake()
         {
 			// Default filter before any tab or equip button is clicked.
-			_groupIndex.Add(Tabs.EOverlayTab.GROUP0);
+			_groupIndex.Add(ui.Tabs.EOverlayTab.GROUP0);
 			base.Awake();
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using com.syvefen.core.network.data;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.analytics;
 using com.syvefen.fra.config;
@@ -9,7 +8,6 @@ using com.syvefen.fra.network.message.iap;
 using com.syvefen.fra.scenes.arena;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
-using com.syvefen.util;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -193,7 +193,7 @@ namespace com.syvefen.fra.ui.container
                     {
                         SetClanMemberElement(newOrRecycled, dataModel, element);
                     }
-                    else if (category == FriendListCategory.GiftList)
+                    else if (category == FriendListCategory.Gifts)
                     {
                         SetGiftElement(newOrRecycled, dataModel, element);
                     }

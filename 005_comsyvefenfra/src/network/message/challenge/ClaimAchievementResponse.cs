@@ -1,4 +1,3 @@
-using com.syvefen.core.helpers;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.config;
 using com.syvefen.fra.gameServices;

@@ -71,7 +71,7 @@ namespace com.syvefen.fra.network.message.challenge
         /// <summary>
         /// Any other type gets a request with Type left at its default value and XpToMultiply of 0.
         /// </summary>
-        public static Request CreateClaimReward(RewardType rewardTypeChestToCreate, int xpGained)
+        public static Request CreateClaimReward(RewardType rewardTypeChestToCreate, int xpGained = 0)
         {
             if (rewardTypeChestToCreate == RewardType.CoinChest)
             {

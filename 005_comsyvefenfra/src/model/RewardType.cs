@@ -1,0 +1,19 @@
+namespace com.syvefen.fra.model
+{
+    /// <summary>
+    /// A daily reward, a chest or a rewarded video. Sent as an integer (ClaimDailyReward "a" and "b");
+    /// 0 is Invalid, so a missing value never reads as a reward.
+    /// </summary>
+    public enum RewardType
+    {
+        Invalid = 0,
+        CoinChest = 1,
+        GemChest = 2,
+        XpBoostChest = 3,
+        CoinVideo = 4,
+        GemVideo = 5,
+        ConsecutiveLoginVideo = 6,
+        StarterPack = 7,
+        NoReward = 8
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Threading;
+using com.syvefen.core.log;
+using com.syvefen.fra.model;
+using com.syvefen.fra.utils;
+using Xunit;
+using Logger = com.syvefen.core.log.Logger;
+
+namespace Tests
+{
+    [Collection("Console")]
+    public class ClientRulesTests
+    {
+        [Theory]
+        [InlineData("Bob_42", true, true, false, "Bob42")]            // accepts letters and digits, drops the rest
+        [InlineData("  Big  Clan ", false, true, false, "Big  Clan")] // the final check trims the ends
+        [InlineData("Big Clan ", false, false, false, "Big Clan ")]   // while typing the end is kept
+        [InlineData(" Bob!#12#3 ", true, true, true, "Bob#123")]      // one '#' for name#code, whitespace removed
+        [InlineData("Bob#12", true, true, false, "Bob12")]           // '#' rejected where no code is allowed
+        [InlineData("$%&", true, true, true, "")]
+        [InlineData(null, true, true, true, "")]
+        public void CheckInputStringAcceptsTrimsAndRejects(string input, bool removeWhitespace, bool final, bool allowHashTag, string expected)
+        {
+            Assert.Equal(expected, InputChecker.CheckInputString(input, removeWhitespace, final, allowHashTag, null));
+        }
+
+        [Fact]
+        public void LoggerWritesOnlyAtOrAboveItsLevel()
+        {
+            Logger logger = Loggers.Sound;
+            LogLevel before = logger.level;
+            TextWriter oldOut = Console.Out, oldError = Console.Error;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            Console.SetError(output);
+            try
+            {
+                logger.level = LogLevel.Warn;
+                logger.Trace("rules-trace");
+                logger.Debug("rules-debug");
+                logger.Info("rules-info {0}", 1);
+                logger.Warn("rules-warn {0}", 2);
+                logger.Error("rules-error {0}", 3);
+            }
+            finally
+            {
+                Console.SetOut(oldOut);
+                Console.SetError(oldError);
+                logger.level = before;
+            }
+            string written = output.ToString();
+            Assert.DoesNotContain("rules-trace", written);
+            Assert.DoesNotContain("rules-debug", written);
+            Assert.DoesNotContain("rules-info", written);
+            Assert.Contains("Sound:rules-warn 2", written);
+            Assert.Contains("Sound:rules-error 3", written);
+        }
+
+        [Fact]
+        public void TimeContainerCountsDownToZero()
+        {
+            var timer = new TimeContainer(2);
+            Assert.Equal(2, timer.GetSecondsRemaining());
+            timer.SetSecondsRemaining(1);
+            Thread.Sleep(1100);
+            Assert.Equal(0, timer.GetSecondsRemaining());
+            timer.SetSecondsRemaining(-5);
+            Assert.Equal(0, timer.GetSecondsRemaining());
+        }
+    }
+}
