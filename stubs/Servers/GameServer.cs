@@ -303,7 +303,7 @@ namespace Servers
                     }
                     break;
                 case MessageType.PLAYER_FINISH:
-                    if (msg.finishMessage != null && Manages(l, h, msg.finishMessage.senderIdentity))
+                    if (l.Phase == Phase.Racing && msg.finishMessage != null && Manages(l, h, msg.finishMessage.senderIdentity))
                         Finish(l, msg.finishMessage.senderIdentity, msg.finishMessage);
                     break;
             }

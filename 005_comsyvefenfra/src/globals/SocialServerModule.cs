@@ -28,10 +28,13 @@ namespace com.syvefen.fra.globals
         public void Awake()
         {
             var serverInstance = SocialServer.Instance;
-            // The override points both the TCP socket and the HTTPS requests at the same host.
-            string address = _overrideEntryPointAddress ? _overriddenAddress : ENTRYPOINT_ADDRESS;
-            serverInstance.TargetAddress = address;
-            serverInstance.TargetPOSTAddress = "https://" + address + ":6389";
+            serverInstance.TargetAddress = ENTRYPOINT_ADDRESS;
+            serverInstance.TargetPOSTAddress = "https://" + ENTRYPOINT_ADDRESS + ":6389";
+            if (_overrideEntryPointAddress)
+            {
+                serverInstance.TargetAddress = _overriddenAddress;
+                serverInstance.TargetPOSTAddress = "https://" + _overriddenAddress + ":6389";
+            }
             
             // The HTTP socket must sit on this same GameObject, otherwise null is passed in.
             serverInstance.SetHTTPComponentReference(gameObject.GetComponent<DirtyHTTPSocket>());

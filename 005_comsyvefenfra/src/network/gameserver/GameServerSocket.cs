@@ -53,7 +53,7 @@ namespace com.syvefen.fra.network.gameserver
             _tcpSocket = new Socket(_ipAddress.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             _tcpSocket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.NoDelay, true);
             // NoDelay sends small game messages at once instead of batching them.
-            _tcpSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.DontLinger, true);
+            _tcpSocket.LingerState = new LingerOption(false, 0);
         }
 
         public override void Connect()
