@@ -23,85 +23,8 @@ namespace Tests
     /// stand-in on 127.0.0.1: register over HTTPS, authenticate over TCP, then requests through the socket.
     /// </summary>
     [Collection("Client")]
-    public class EntryPointTests : IDisposable
+    public class EntryPointTests : SocialTestBase
     {
-        readonly ServerSettings _settings = new ServerSettings { EntryPointPort = 0, HttpsPort = 0 };
-        readonly AccountStore _store = new AccountStore();
-        readonly EntryPointServer _server;
-        readonly GameObject _globals = new GameObject("Globals");
-        readonly List<Response> _replies = new List<Response>();
-
-        class Recorder : BaseScene
-        {
-            public List<Response> Replies;
-
-            public override void SuccessCallback(Response response)
-            {
-                Replies.Add(response);
-            }
-
-            public override void ErrorCallback(Response response)
-            {
-                Replies.Add(response);
-            }
-        }
-
-        public EntryPointTests()
-        {
-            _server = new EntryPointServer(_settings, _store);
-            _server.Start();
-            // The components of the Globals object that the authentication reply reaches.
-            _globals.AddComponent<DirtyHTTPSocket>();
-            _globals.AddComponent<FyberHandler>();
-            // Its Awake points SocialServer at the fixed host, and its Update pumps it every frame.
-            _globals.AddComponent<SocialServerModule>();
-            SocialServer social = SocialServer.Instance;
-            social.TargetAddress = _settings.Host;
-            social.TargetPort = _settings.EntryPointPort;
-            social.TargetPOSTAddress = "https://" + _settings.Host + ":" + _settings.HttpsPort;
-            _globals.AddComponent<Recorder>().Replies = _replies;
-        }
-
-        public void Dispose()
-        {
-            SocialServer.Instance.SetShouldReconnect(false);
-            SocialServer.Instance.Disconnect();
-            Object.DestroyImmediate(_globals);
-            _server.Stop();
-        }
-
-        static void Until(Func<bool> done)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out");
-                UnityHost.RunFrame();
-                Thread.Sleep(10);
-            }
-        }
-
-        T Reply<T>() where T : Response
-        {
-            T reply = null;
-            Until(() => (reply = _replies.OfType<T>().FirstOrDefault()) != null);
-            _replies.Remove(reply);
-            return reply;
-        }
-
-        /// <summary>Registers a new player over HTTPS, then connects and authenticates over TCP.</summary>
-        Account SignIn(string name)
-        {
-            SocialServer.Instance.PostSecureRequest(new RegisterRequest(name, "device-" + name, "English", "cpu", "model", "LinuxPlayer", "1.0", null, null));
-            RegisterResponse registered = Reply<RegisterResponse>();
-            Assert.Equal(registered.playerId, Storage.Instance.PlayerAccount.PlayerId);
-            SocialServer.Instance.SetShouldReconnect(true);
-            SocialServer.Instance.Connect();
-            Reply<AuthenticationResponse>();
-            Assert.True(SocialServer.Instance.Authenticated);
-            return _store.Find(registered.playerId);
-        }
-
         [Fact]
         public void RegisterThenAuthenticateFillsThePlayerAccount()
         {
