@@ -23,7 +23,7 @@ namespace Tests
 
             Assert.False(Config.CorruptConfigFiles);
             Assert.Equal("1.7.0", config.CurrentVersion);
-            Assert.Equal(ShopProduct.EProductType.ACCESSORY, config.StoreConfig.GetProduct(1001).GetProductType());
+            Assert.Equal(ShopProduct.EProductType.ACCESSORY, config.StoreConfig.GetProduct(1006).GetProductType());
             Assert.True(config.StoreConfig.GetProduct(13001).IsCrate());
             Assert.Equal(3, config.StoreConfig.outfitSlots.Count);
             // Golden rarity-2 hat: MajorAccessory[2] 3000 times goldFactor[2] 3.

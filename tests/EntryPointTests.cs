@@ -38,9 +38,9 @@ namespace Tests
             Assert.Equal(account.AuthToken, player.AuthToken);
             Assert.Equal(account.Coins, player.SoftCurrency);
             // The pre-owned items of the bundled store config, and one outfit wearing its avatar.
-            Assert.Contains(1001, player.ItemsOwned);
+            Assert.Contains(1006, player.ItemsOwned);
             Assert.Contains(10008, player.ItemsOwned);
-            Assert.Equal(1001, player.Outfits.Single().Avatar);
+            Assert.Equal(1006, player.Outfits.Single().Avatar);
         }
 
         [Fact]

@@ -21,11 +21,6 @@ namespace GooglePlayGames {
 			PlayGamesPlatform.Log("Authenticate: no Google Play Games here, not signed in");
 			if (callback != null) callback(false);
 		}
-
-		public void Authenticate(Action<bool, string> callback) {
-			PlayGamesPlatform.Log("Authenticate: no Google Play Games here, not signed in");
-			if (callback != null) callback(false, "No Google Play Games to sign in to");
-		}
 	}
 
 	public class PlayGamesPlatform : ISocialPlatform {

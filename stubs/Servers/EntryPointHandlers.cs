@@ -66,8 +66,9 @@ namespace Servers
                 { Normal.SetPlayerIcon, SetPlayerIcon },
                 { Normal.ChangeUsername, ChangeUsername },
                 // progress and rewards
-                { Normal.RequestDailyChallenges, (a, j) => new GetDailyChallengesResponse
-                    { DailyChallenges = ChallengesOf(a), SecondsToNextDailyChallengeUnlock = SecondsUntil(a.ChallengeUnlockAt) } },
+                // Asked for again when the unlock timer runs out, which brings the new challenges.
+                { Normal.RequestDailyChallenges, (a, j) => { FillChallenges(a); return new GetDailyChallengesResponse
+                    { DailyChallenges = ChallengesOf(a), SecondsToNextDailyChallengeUnlock = SecondsUntil(a.ChallengeUnlockAt) }; } },
                 { Normal.ClaimDailyChallenge, ClaimDailyChallenge },
                 { Normal.TossDailyChallenge, TossDailyChallenge },
                 { Normal.ClaimDailyReward, ClaimDailyReward },
@@ -115,7 +116,7 @@ namespace Servers
                     { OpenClans = _store.Clans.Values.Where(c => c.Open && c.Members.Count < ClanMaxMembers).Select(OpenClanOf).ToList() } },
                 { Normal.ChangeClanRank, ChangeClanRank },
                 { Normal.KickPlayerFromClan, Kick },
-                { Normal.SetClanMotd, (a, j) => ClanAdmin(a, c => { c.Motd = (string)j["a"] ?? ""; ClanEventTo(c, ClanEvent.Motd, c.Motd, a.Username); }) },
+                { Normal.SetClanMotd, (a, j) => ClanAdmin(a, c => { c.Motd = (string)j["a"] ?? ""; ClanEventTo(c, ClanEvent.Motd, c.Motd, a.Username); }, 117, 118) },
                 { Normal.SetClanSettings, (a, j) => ClanAdmin(a, c =>
                     {
                         c.Open = (bool)j["a"];
@@ -279,8 +280,11 @@ namespace Servers
             var q = Read<ClaimConsecutiveLoginRequest>(j);
             DateTime today = DateTime.UtcNow.Date;
             ConsecutiveChallengeConfig config;
-            if (a.LoginClaimedDay == today || q.DayToClaim != a.LoginDay || !_awards.ConsecutiveLoginConfigs.TryGetValue(q.DayToClaim, out config)) return Error(79);
+            int day = StreakDay(a);
+            // The server counts the streak; days past the last configured one pay as that one.
+            if (a.LoginClaimedDay == today || !_awards.ConsecutiveLoginConfigs.TryGetValue(Math.Min(day, _awards.ConsecutiveLoginConfigs.Count), out config)) return Error(79);
             int factor = q.SeenAd ? 2 : 1;
+            a.LoginDay = day;
             a.LoginClaimedDay = today;
             a.TopLoginDay = Math.Max(a.TopLoginDay, a.LoginDay);
             Give(a, config.SoftCurrencyReward * factor, 0, config.SpinReward * factor, 0);
@@ -289,7 +293,8 @@ namespace Servers
 
         object Spin(Account a, bool clan)
         {
-            if ((clan ? a.ClanSpins : a.Spins) <= 0) return Error(74);
+            // The clan wheel tells "not in a clan" (1) from "nothing to claim" (2).
+            if ((clan ? a.ClanSpins : a.Spins) <= 0) return Error(!clan ? 74 : a.ClanId == null ? 1 : 2);
             if (clan) a.ClanSpins--; else a.Spins--;
             var result = new SpinReward
             {
@@ -368,7 +373,8 @@ namespace Servers
 
         bool NewChallenge(Account a, int slot)
         {
-            var used = new HashSet<int>(a.Challenges.Values.Select(c => c.Id));
+            // Only the other slots' challenges are kept out: a pool of one gives its challenge again.
+            var used = new HashSet<int>(a.Challenges.Where(c => c.Key != slot).Select(c => c.Value.Id));
             var pool = _awards.dailyChallenges.challenges.Values.Where(d => d.pool == slot && !d.hidden && !used.Contains(d.id)).ToList();
             if (pool.Count == 0) return false;
             a.Challenges[slot] = new DailyChallenge { Id = pool[_random.Next(pool.Count)].id };
@@ -405,7 +411,9 @@ namespace Servers
         {
             int slot = (int)j["s"];
             DailyChallenge challenge;
-            if (!a.Challenges.TryGetValue(slot, out challenge) || challenge.Claimed || !NewChallenge(a, slot)) return Error(52);
+            if (!a.Challenges.TryGetValue(slot, out challenge) || challenge.Claimed) return Error(52);
+            // A tossed challenge pays nothing and its slot waits for the next unlock, as the client tells the player.
+            challenge.Claimed = true;
             return new TossDailyChallengeResponse { SlotClaimed = slot, DailyChallenges = ChallengesOf(a), SecondsToNextDailyChallengeUnlock = SecondsUntil(a.ChallengeUnlockAt) };
         }
 
@@ -595,7 +603,8 @@ namespace Servers
             var q = Read<SmackTalkRequest>(j);
             foreach (string id in (q.ToSendTo ?? new List<string>()).Where(id => id != a.PlayerId))
                 Push(id, new SmackTalkResponse { RequestType = (int)Normal.SmackTalk, SenderPlayerId = a.PlayerId, SmackTalkId = q.SmackTalkId });
-            return new SmackTalkResponse { SenderPlayerId = a.PlayerId, SmackTalkId = q.SmackTalkId };
+            // No reply: the sender shows its own bubble as it sends, and the post-game scenes show one for every 64 they get.
+            return null;
         }
 
         object SetPlayerState(Account a, JObject j)
@@ -620,10 +629,11 @@ namespace Servers
             var q = Read<PayForArenaRunRequest>(j);
             if (a.HasArenaRun) return Error(1004);
             var reply = new PayForArenaRunResponse();
-            if (q.video == true || (!q.coins.HasValue && !q.gems.HasValue && a.FreeArenaRuns > 0))
+            if (q.video == true || (!q.coins.HasValue && !q.gems.HasValue && (a.FreeArenaRuns > 0 || a.ArenaRunsStarted == 0)))
             {
-                if (a.FreeArenaRuns <= 0) return Error(1003);
-                a.FreeArenaRuns--;
+                // The very first run is free and leaves the cycle's free runs, as the client counts them.
+                if (a.ArenaRunsStarted > 0 && a.FreeArenaRuns <= 0) return Error(1003);
+                if (a.ArenaRunsStarted > 0) a.FreeArenaRuns--;
             }
             else
             {
@@ -842,11 +852,11 @@ namespace Servers
             ClanPost(c, new ClanMessage { Type = ClanMessageType.Event, EventType = kind, Timestamp = Unix(DateTime.UtcNow), Arguments = arguments.ToList() });
         }
 
-        object ClanAdmin(Account a, Action<Clan> change)
+        object ClanAdmin(Account a, Action<Clan> change, int noClan = 103, int noPermission = 104)
         {
             Clan c = _store.FindClan(a.ClanId);
-            if (c == null) return Error(103);
-            if (c.Members[a.PlayerId] < ClanRank.Admin) return Error(104);
+            if (c == null) return Error(noClan);
+            if (c.Members[a.PlayerId] < ClanRank.Admin) return Error(noPermission);
             change(c);
             return new JObject();
         }
@@ -877,7 +887,9 @@ namespace Servers
             if (c == null) return Error(invited ? 97 : 105);
             if (a.ClanId != null) return Error(invited ? 99 : 108);
             if (invited && !a.ClanInvites.Contains(clanId)) return Error(97);
-            if (!invited && (!c.Open || (c.LeagueRequired ?? 0) > a.League)) return Error(107);
+            if (!invited && !c.Open) return Error(107);
+            // The code the clan page reads as "requirements not met".
+            if (!invited && (c.LeagueRequired ?? 0) > a.League) return Error(125);
             if (c.Members.Count >= ClanMaxMembers) return Error(invited ? 98 : 106);
             a.ClanInvites.Remove(clanId);
             c.Members[a.PlayerId] = ClanRank.Member;
@@ -911,7 +923,10 @@ namespace Servers
             if (c == null) return Error(95);
             if (other == a) return Error(91);
             if (other == null) return Error(92);
+            if (c.Members[a.PlayerId] < ClanRank.Admin) return Error(96);
             if (other.ClanId != null) return Error(94);
+            // The clan page stays locked below this level until a first prestige.
+            if (other.Level < com.syvefen.fra.scenes.Clan.MinInviteClanLevel && other.Prestige == 0) return Error(2);
             if (c.Members.Count >= ClanMaxMembers) return Error(93);
             if (other.ClanInvites.Add(c.Id))
                 Push(other.PlayerId, new GotInviteToClanResponse
@@ -942,7 +957,11 @@ namespace Servers
             if (c.Members[a.PlayerId] < ClanRank.Admin || current >= c.Members[a.PlayerId] || rank > c.Members[a.PlayerId]) return Error(110);
             if (rank == current) return Error(112);
             // Handing over the lead makes the old leader an admin.
-            if (rank == ClanRank.Leader) c.Members[a.PlayerId] = ClanRank.Admin;
+            if (rank == ClanRank.Leader)
+            {
+                c.Members[a.PlayerId] = ClanRank.Admin;
+                ClanEventTo(c, ClanEvent.Demote, a.PlayerId, a.Username, ((int)ClanRank.Admin).ToString());
+            }
             c.Members[id] = rank;
             ClanEventTo(c, rank > current ? ClanEvent.Promote : ClanEvent.Demote, id, _store.Find(id).Username, ((int)rank).ToString());
             return new ChangeClanRankResponse();
@@ -953,9 +972,11 @@ namespace Servers
             Clan c = _store.FindClan(a.ClanId);
             string id = (string)j["a"];
             ClanRank rank;
-            if (c == null) return Error(103);
-            if (!c.Members.TryGetValue(id, out rank) || id == a.PlayerId) return Error(111);
-            if (c.Members[a.PlayerId] < ClanRank.Lieutenant || rank >= c.Members[a.PlayerId]) return Error(104);
+            if (c == null) return Error(120);
+            if (id == a.PlayerId) return Error(123);
+            if (!c.Members.TryGetValue(id, out rank)) return Error(121);
+            if (rank == ClanRank.Leader) return Error(124);
+            if (c.Members[a.PlayerId] < ClanRank.Lieutenant || rank >= c.Members[a.PlayerId]) return Error(122);
             ClanEventTo(c, ClanEvent.Kick, a.PlayerId, id, a.Username);
             Account kicked = _store.Find(id);
             kicked.KickedMessage = new ClanInviteDetails { ClanState = ClanStateOf(c), Player = FriendOf(a.PlayerId) };

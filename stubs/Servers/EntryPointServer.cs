@@ -445,7 +445,8 @@ namespace Servers
             Account a = _store.Authenticate(q.PlayerId, q.AuthToken);
             if (a == null) return Error(1);
             if (a.GoogleId == null && a.AppleId == null) return Error(2);
-            string code = _random.Next(100000, 1000000).ToString();
+            // Twelve characters: the new device takes only a code of that length, shown in groups of four.
+            string code = NewId().Substring(0, 12).ToUpperInvariant();
             _linkCodes[code] = new KeyValuePair<string, DateTime>(a.PlayerId, DateTime.UtcNow.AddSeconds(LinkCodeSeconds));
             return new StartLinkDeviceResponse { TokenToDisplay = code, SecondsRemaining = LinkCodeSeconds };
         }
@@ -539,7 +540,7 @@ namespace Servers
                 ItemsOwned = new HashSet<int>(a.Items), Outfits = OutfitsOf(a), SelectedOutfitIndex = a.SelectedOutfit, UsingRandomOutfit = a.RandomOutfit,
                 RemainingDailyRewards = a.DailyRewards,
                 ActiveConsecutiveLogin = new ConsecutiveLogin { Claimed = a.LoginClaimedDay == now.Date ? 1 : 0 },
-                ConsecutiveLoginCount = a.LoginDay, TopConsecutiveLoginCount = a.TopLoginDay,
+                ConsecutiveLoginCount = StreakDay(a), TopConsecutiveLoginCount = a.TopLoginDay,
                 MinutesBeforeNewConsecutiveLogin = (int)Math.Ceiling((now.Date.AddDays(1) - now).TotalMinutes),
                 PrimaryTheme = _themes[day % _themes.Count], SecondaryTheme = _themes[(day + 1) % _themes.Count],
                 NextTheme = _themes[(day + 2) % _themes.Count], ThemeChangeTimer = SecondsUntil(now.Date.AddDays(1)),
@@ -559,7 +560,7 @@ namespace Servers
             };
         }
 
-        /// <summary>A new UTC day refills the daily rewards and reports and moves the login streak on.</summary>
+        /// <summary>A new UTC day refills the daily rewards and reports.</summary>
         void RollDay(Account a)
         {
             DateTime today = DateTime.UtcNow.Date;
@@ -575,9 +576,14 @@ namespace Servers
                 a.ReportsLeft = ReportsPerDay;
                 a.ReportsRefillAt = today.AddDays(1);
             }
-            if (a.LoginClaimedDay != today)
-                a.LoginDay = a.LoginClaimedDay == today.AddDays(-1) ? a.LoginDay % _awards.ConsecutiveLoginConfigs.Count + 1 : 1;
             FillChallenges(a);
+        }
+
+        /// <summary>Today's day of the login streak: the last claimed day, one more if that was yesterday, else a new streak.</summary>
+        static int StreakDay(Account a)
+        {
+            DateTime today = DateTime.UtcNow.Date;
+            return a.LoginClaimedDay == today ? a.LoginDay : a.LoginClaimedDay == today.AddDays(-1) ? a.LoginDay + 1 : 1;
         }
 
         static long SecondsUntil(DateTime at)
@@ -604,7 +610,8 @@ namespace Servers
             return new Friend
             {
                 PlayerId = o.PlayerId, Username = o.Username, UsernameCode = o.UsernameCode, Picture = o.Icon,
-                LastOnline = Unix(o.LastOnline), ClanState = clan == null ? null : ClanStateOf(clan),
+                // The client counts this in minutes since the player was last seen.
+                LastOnline = (long)(DateTime.UtcNow - o.LastOnline).TotalMinutes, ClanState = clan == null ? null : ClanStateOf(clan),
                 ClanSupporter = o.ClanBoostEnd > DateTime.UtcNow ? SecondsUntil(o.ClanBoostEnd) : (long?)null
             };
         }

@@ -1,7 +1,7 @@
 // Stand-in for the Spine runtime (namespace Spine): animation tracks as state. SetAnimation/AddAnimation queue
-// TrackEntry objects per track; Update(delta) advances them, fires the Event callbacks keyed in the animation as
-// their time passes, moves to a queued entry when its delay is reached, clears a track whose non-looping animation
-// has ended, and fires End on every entry that is replaced or cleared.
+// TrackEntry objects per track; Update(delta) advances them, moves to a queued entry when its delay is reached, clears
+// a track whose non-looping animation has ended, and fires End on every entry that is replaced or cleared. No skeleton
+// data files exist here, so no animation has keyed events and an entry's Event never fires.
 using System.Collections.Generic;
 
 namespace Spine {
@@ -11,12 +11,6 @@ namespace Spine {
 
 	public class Event {
 		public EventData Data;
-		public float Time;
-
-		public Event(string name, float time) {
-			Data = new EventData { Name = name };
-			Time = time;
-		}
 	}
 
 	public class AnimationStateData {
@@ -45,20 +39,17 @@ namespace Spine {
 		public float Time { get; set; }
 		/// <summary>Seconds after the previous entry's start at which this queued entry starts.</summary>
 		public float Delay { get; internal set; }
-		internal float LastTime = -1;
 		internal TrackEntry Next;
 
 		public float EndTime { get { return Animation.Duration; } }
 
 		public event AnimationState.StartEndDelegate End;
+#pragma warning disable CS0067 // never raised: no animation has keyed events here
 		public event AnimationState.EventDelegate Event;
+#pragma warning restore CS0067
 
 		internal void OnEnd(AnimationState state, int trackIndex) {
 			if (End != null) End(state, trackIndex);
-		}
-
-		internal void OnEvent(AnimationState state, int trackIndex, Event e) {
-			if (Event != null) Event(state, trackIndex, e);
 		}
 
 		public override string ToString() {
@@ -121,12 +112,10 @@ namespace Spine {
 				TrackEntry current = _tracks[i];
 				if (current == null) continue;
 				current.Time += delta;
-				FireEvents(current, i);
 				TrackEntry next = current.Next;
 				if (next != null && current.Time >= next.Delay) {
 					next.Time = current.Time - next.Delay;
 					SetCurrent(i, next);
-					FireEvents(next, i);
 				} else if (next == null && !current.Loop && current.Time >= current.EndTime) {
 					ClearTrack(i);
 				}
@@ -144,26 +133,6 @@ namespace Spine {
 			if (previous != null && previous != entry) {
 				previous.Next = null;
 				previous.OnEnd(this, trackIndex);
-			}
-		}
-
-		/// <summary>Fires each keyed event whose time lies in (LastTime, Time], once per loop cycle passed.</summary>
-		private void FireEvents(TrackEntry entry, int trackIndex) {
-			float duration = entry.Animation.Duration;
-			float from = entry.LastTime, to = entry.Time;
-			entry.LastTime = to;
-			if (to <= from || entry.Animation.Events.Count == 0) return;
-			if (!entry.Loop || duration <= 0) {
-				foreach (Event e in entry.Animation.Events.ToArray()) {
-					if (e.Time > from && e.Time <= to) entry.OnEvent(this, trackIndex, e);
-				}
-				return;
-			}
-			for (int cycle = System.Math.Max(0, (int)System.Math.Floor(from / duration)); cycle * duration <= to; cycle++) {
-				foreach (Event e in entry.Animation.Events.ToArray()) {
-					float at = cycle * duration + e.Time;
-					if (at > from && at <= to) entry.OnEvent(this, trackIndex, e);
-				}
 			}
 		}
 	}

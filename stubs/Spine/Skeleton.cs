@@ -22,8 +22,6 @@ namespace Spine {
 	public class Animation {
 		public string Name;
 		public float Duration;
-		/// <summary>Events keyed in this animation, each at its Time in seconds.</summary>
-		public List<Event> Events = new List<Event>();
 
 		public Animation(string name, float duration) {
 			Name = name;
@@ -64,27 +62,18 @@ namespace Spine {
 		public SlotData Data;
 		public Bone Bone;
 		public Attachment Attachment;
-		public float R = 1, G = 1, B = 1, A = 1;
 
 		public Slot(string name, Bone bone) {
 			Data = new SlotData { name = name };
 			Bone = bone;
 		}
 
+		/// <summary>The slot's tint is drawing state; nothing is drawn here.</summary>
 		public void SetColor(Color color) {
-			R = color.r;
-			G = color.g;
-			B = color.b;
-			A = color.a;
 		}
 	}
 
 	public class Skin {
-		public string Name { get; private set; }
-
-		public Skin(string name) {
-			Name = name;
-		}
 	}
 
 	public class Skeleton {
@@ -139,7 +128,7 @@ namespace Spine {
 
 		public void SetSkin(string skinName) {
 			if (skinName == null) throw new System.ArgumentNullException("skinName");
-			Skin = new Skin(skinName);
+			Skin = new Skin();
 		}
 
 		public void SetToSetupPose() {
@@ -149,7 +138,6 @@ namespace Spine {
 			}
 			foreach (Slot slot in slots) {
 				slot.Attachment = null;
-				slot.SetColor(Color.white);
 			}
 		}
 

@@ -315,6 +315,8 @@ namespace com.syvefen.fra.scenes
 				// Party members use the party's game mode, because GameServerAddress carries only
 				// address, port and party id.
 				GameMode gameMode = PartyModule.Instance.GetGameMode();
+				// The main menu's listener kept a copy too; used here, so a later search does not replay it.
+				MainMenuPartyNetworking.PrematureGameServerAddress = null;
 
 				ConnectionRequest.PartyRequest partyRequest = new ConnectionRequest.PartyRequest();
 				partyRequest.partyId = PartyModule.Instance.GetParty().partyId;

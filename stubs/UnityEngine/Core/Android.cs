@@ -1,10 +1,8 @@
 // Stand-in for the Unity engine (headless): AndroidJavaObject and AndroidJavaClass. There is no Android (no Java VM) here:
 // every call is reported and answers the default value of its type.
-using System;
-
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string m_ClassName;
 
@@ -18,10 +16,8 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Absent<object>(methodName); }
         public T Call<T>(string methodName, params object[] args) { return Absent<T>(methodName); }
-        public void CallStatic(string methodName, params object[] args) { Absent<object>(methodName); }
         public T CallStatic<T>(string methodName, params object[] args) { return Absent<T>(methodName); }
         public T GetStatic<T>(string fieldName) { return Absent<T>(fieldName); }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -230,12 +230,10 @@ namespace UnityEngine
             for (int i = 0; i < m_Transform.childCount; i++) m_Transform.GetChild(i).gameObject.Collect(list, true, includeInactive);
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
             var list = new List<T>();
-            Collect(list, true, includeInactive);
+            Collect(list, true, false);
             return list.Count > 0 ? list[0] : default(T);
         }
 
@@ -285,8 +283,6 @@ namespace UnityEngine
             GameObject[] all = FindGameObjectsWithTag(tag);
             return all.Length > 0 ? all[0] : null;
         }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

@@ -68,7 +68,7 @@ namespace UnityEngine
         internal void CancelAll()
         {
             StopAllCoroutines();
-            CancelInvoke();
+            UnityHost.CancelInvokes(this);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -79,49 +79,14 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return UnityHost.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = FindMethod(GetType(), methodName);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            if (gameObject == null || !gameObject.activeInHierarchy) return StartCoroutine(routine);
-            return UnityHost.Start(this, routine, methodName);
+            return UnityHost.Start(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }
 
-        public void StopCoroutine(IEnumerator routine) { UnityHost.StopCoroutines(this, c => c.m_Root == routine); }
+        public void StopAllCoroutines() { UnityHost.StopCoroutines(this); }
 
-        public void StopCoroutine(string methodName) { UnityHost.StopCoroutines(this, c => c.m_MethodName == methodName); }
-
-        public void StopAllCoroutines() { UnityHost.StopCoroutines(this, c => true); }
-
-        public void Invoke(string methodName, float time) { UnityHost.AddInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            if (repeatRate <= 0f) throw new UnityException("Invoke repeat rate has to be larger than 0.00001F");
-            UnityHost.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke() { UnityHost.CancelInvokes(this, null); }
-
-        public void CancelInvoke(string methodName) { UnityHost.CancelInvokes(this, methodName); }
-
-        public bool IsInvoking() { return UnityHost.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return UnityHost.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void Invoke(string methodName, float time) { UnityHost.AddInvoke(this, methodName, time); }
     }
 
     public class UnityException : Exception

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
 
-        public int GetInstanceID() { return m_Id; }
-
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
@@ -43,7 +41,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, false, default(Vector3), default(Quaternion)); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, false, default(Vector3), default(Quaternion)); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, true, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, true, position, rotation); }
 
         static Object Clone(Object original, Transform parent, bool worldStays, bool setPose, Vector3 position, Quaternion rotation)
         {
@@ -100,22 +97,13 @@ namespace UnityEngine
                 foreach (object item in (IList)value) copy.Add(CopyValue(item, map));
                 return copy;
             }
-            // Events get fresh instances: listeners added at run time belong to the original only.
-            if (t.IsClass && t.Namespace == "UnityEngine.Events" && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
             return value;
         }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj)) return;
-            UnityHost.ScheduleDestroy(obj, t);
-        }
+        // Destroy takes effect at the end of the frame, as in Unity.
+        public static void Destroy(Object obj) { if (!IsNull(obj)) UnityHost.ScheduleDestroy(obj); }
 
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
@@ -141,8 +129,6 @@ namespace UnityEngine
             foreach (Object o in FindLive(typeof(T))) list.Add((T)o);
             return list.ToArray();
         }
-
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(FindLive(type)).ToArray(); }
 
         static IEnumerable<Object> FindLive(Type type)
         {

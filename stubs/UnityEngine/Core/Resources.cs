@@ -67,8 +67,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
         // UTF-8 text; a byte-order mark is not part of it.
@@ -80,7 +78,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
         public override string ToString() { return text; }
     }
 

@@ -223,14 +223,12 @@ namespace UnityEngine.SceneManagement
         {
             foreach (Pending p in s_Pending.ToArray())
             {
-                if (!p.Unload && !p.Operation.allowSceneActivation) { p.Operation.progress = 0.9f; continue; }
                 s_Pending.Remove(p);
                 if (p.Unload) { Unload(p.Scene); Raise(p.Operation.Complete); continue; }
                 if (p.Mode == LoadSceneMode.Single)
                 {
                     foreach (SceneData other in s_Scenes.ToArray())
                         if (other != p.Scene && other.Loaded) Unload(other);
-                    Time.s_LevelLoadTime = Time.s_Time;
                 }
                 p.Scene.Loaded = true;
                 if (p.Mode == LoadSceneMode.Single || s_Active == 0) SetActive(p.Scene);

@@ -4,16 +4,9 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
         bool authenticated { get; }
     }
 
@@ -24,11 +17,8 @@ namespace UnityEngine.SocialPlatforms
 
     sealed class LocalUser : ILocalUser
     {
-        public string userName { get { return ""; } }
-        public string id { get { return "0"; } }
         public bool authenticated { get { return false; } }
         public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
-        public void Authenticate(Action<bool, string> callback) { callback?.Invoke(false, "No game service to sign in to"); }
     }
 
     sealed class LocalPlatform : ISocialPlatform

@@ -17,7 +17,7 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public string Method;
-            public float At, Repeat;
+            public float At;
             public bool Cancelled;
         }
 
@@ -25,7 +25,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
-        static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
+        static readonly List<Object> s_Destroys = new List<Object>();
         static bool s_InFrame, s_QuitPending;
         static int s_Pass;
         internal static bool InFixedStep;
@@ -116,16 +116,16 @@ namespace UnityEngine
                 if (!mb.m_Destroyed && mb.m_EnabledCalled && mb.m_Started) mb.Send(message);
         }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { m_Owner = owner, m_Root = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             s_Coroutines.Add(c);
             Step(c);
             return c;
         }
 
-        // Runs the coroutine to its next yield; a yielded IEnumerator (also a CustomYieldInstruction or WWW) runs nested.
+        // Runs the coroutine to its next yield; a yielded IEnumerator (also a WWW) runs nested.
         static void Step(Coroutine c)
         {
             while (!c.m_Done)
@@ -169,26 +169,21 @@ namespace UnityEngine
             s_Coroutines.RemoveAll(c => c.m_Done);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_Coroutines)
-                if (c.m_Owner == (object)owner && match(c)) c.m_Done = true;
+                if (c.m_Owner == (object)owner) c.m_Done = true;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.time + time, Repeat = repeat });
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.time + time });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
             foreach (InvokeEntry e in s_Invokes)
-                if (e.Owner == (object)owner && (method == null || e.Method == method)) e.Cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(e => !e.Cancelled && e.Owner == (object)owner && (method == null || e.Method == method));
+                if (e.Owner == (object)owner) e.Cancelled = true;
         }
 
         static void RunInvokes()
@@ -197,7 +192,7 @@ namespace UnityEngine
             {
                 if (e.Cancelled || e.Owner.m_Destroyed) { e.Cancelled = true; continue; }
                 if (Time.time < e.At) continue;
-                if (e.Repeat > 0f) e.At += e.Repeat; else e.Cancelled = true;
+                e.Cancelled = true;
                 MethodInfo m = MonoBehaviour.FindMethod(e.Owner.GetType(), e.Method);
                 if (m == null || m.GetParameters().Length != 0)
                 {
@@ -210,18 +205,14 @@ namespace UnityEngine
             s_Invokes.RemoveAll(e => e.Cancelled);
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
-        {
-            s_Destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + Math.Max(0f, delay)));
-        }
+        internal static void ScheduleDestroy(Object obj) { s_Destroys.Add(obj); }
 
         static void RunDestroys()
         {
-            foreach (var pair in s_Destroys.ToArray())
+            foreach (Object obj in s_Destroys.ToArray())
             {
-                if (Time.time < pair.Value) continue;
-                s_Destroys.Remove(pair);
-                if (pair.Key) pair.Key.DestroyNow();
+                s_Destroys.Remove(obj);
+                if (obj) obj.DestroyNow();
             }
             s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
         }
@@ -231,16 +222,11 @@ namespace UnityEngine
     {
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static double s_LastReal;
-        internal static float s_Time, s_FixedTime, s_LevelLoadTime;
-        static float s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime;
+        internal static float s_Time, s_FixedTime;
+        static float s_DeltaTime;
 
         public static float time { get { return UnityHost.InFixedStep ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return UnityHost.InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float fixedTime { get { return s_FixedTime; } }
-        public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
-        public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -252,8 +238,6 @@ namespace UnityEngine
             double now = s_Clock.Elapsed.TotalSeconds;
             float real = (float)(now - s_LastReal);
             s_LastReal = now;
-            s_UnscaledDeltaTime = real;
-            s_UnscaledTime += real;
             s_DeltaTime = Math.Min(real, maximumDeltaTime) * timeScale;
             s_Time += s_DeltaTime;
             frameCount++;

@@ -2,7 +2,7 @@
 // length on the game clock (a blank placeholder clip is silent, so it ends at once).
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
 
     public class AudioClip : Object
     {

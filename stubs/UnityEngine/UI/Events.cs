@@ -5,32 +5,16 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
+    [Serializable]
+    public class UnityEvent
     {
-        readonly List<Delegate> m_Calls = new List<Delegate>();
+        readonly List<UnityAction> m_Calls = new List<UnityAction>();
 
-        protected void Add(Delegate call) { if (call != null) m_Calls.Add(call); }
-        protected void Remove(Delegate call) { int i = m_Calls.IndexOf(call); if (i >= 0) m_Calls.RemoveAt(i); }
+        public void AddListener(UnityAction call) { if (call != null) m_Calls.Add(call); }
+        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        // A copy, so that a listener may add or remove listeners while the event runs.
-        protected Delegate[] Calls() { return m_Calls.ToArray(); }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-        public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
+        // Over a copy, so that a listener may add or remove listeners while the event runs.
+        public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
     }
 }

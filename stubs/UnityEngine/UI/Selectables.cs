@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (headless): selectable UI controls (Button, Toggle, InputField, ScrollRect) as state
-// holders whose events really call their listeners.
+// holders; a button's click event really calls its listeners.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -39,23 +39,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
-        bool m_IsOn;
-        public ToggleEvent onValueChanged { get; } = new ToggleEvent();
-
-        /// Setting a new value tells the listeners, as Unity does.
-        public bool isOn
-        {
-            get { return m_IsOn; }
-            set
-            {
-                if (m_IsOn == value) return;
-                m_IsOn = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public bool isOn { get; set; }
     }
 
     public class InputField : Selectable
@@ -72,7 +56,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        public bool horizontal = true, vertical = true;
+        public bool horizontal = true;
         public float horizontalNormalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; }
         /// Headless there is no drag movement, so the content never has speed.

@@ -123,7 +123,7 @@ namespace com.syvefen.fra.scenes.arena
                 Shop.Currency = product.GetCurrency();
                 Shop.ArenaPurchase = true;
                 ScrollElement.TriggerSpecial(ScrollElement.ESpecialTrigger.GEMS, 999999);
-                ChangeScene.LoadScene(ChangeScene.LoadableScene.GemTopUp);
+                ChangeScene.LoadScene(ChangeScene.LoadableScene.GemTopUp, true);
                 return true;
             }
             return false;

@@ -171,7 +171,7 @@ namespace com.syvefen.fra.scenes.arena
 			_itemId = itemId;
             _crateId = crateId; //NB: We're cheating for gifts and bundles, as we're not sending a gift id, but we don't need it anwys
 			FromText = fromName;
-			ChangeScene.LoadScene(ChangeScene.LoadableScene.ItemReward);
+			ChangeScene.LoadScene(ChangeScene.LoadableScene.ItemReward, true);
 		}
 
 

@@ -1,0 +1,532 @@
+using System;
+using System.Buffers.Binary;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using com.syvefen.core.network.json;
+using com.syvefen.fra.globals;
+using com.syvefen.fra.model;
+using com.syvefen.fra.network.entrypoint;
+using com.syvefen.fra.network.gameserver;
+using com.syvefen.fra.network.message;
+using com.syvefen.fra.scenes;
+using com.syvefen.fra.scenes.arena;
+using com.syvefen.fra.ui;
+using com.syvefen.fra.utils;
+using Newtonsoft.Json.Linq;
+using Servers;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+using Party = com.syvefen.fra.network.partyserver;
+using RequestType = com.syvefen.fra.network.gameserver.ConnectionRequest.ConnectionRequestType;
+
+namespace Tests
+{
+    /// <summary>
+    /// Play and party jobs through the client's own chain, against all three stand-ins on one store: the Play button
+    /// of the menu, the finding scene (created when the program loads it, as its scene file would hold it) with the
+    /// game-server prefab, the PartyModule on Globals. Second players speak over raw sockets.
+    /// </summary>
+    [Collection("Client")]
+    public class PlayJobsTests : SocialTestBase, IDisposable
+    {
+        readonly GameServer _game;
+        readonly PartyServer _party;
+        readonly List<GameServerMessage> _seen = new List<GameServerMessage>();
+
+        class Recorder : GameNetworkListener
+        {
+            public List<GameServerMessage> Seen;
+
+            public override void GameServerCallback(GameServerMessage message)
+            {
+                Seen.Add(message);
+            }
+        }
+
+        public PlayJobsTests()
+        {
+            // Globals lives through scene loads, as its DoNotDestroy keeps it in the game.
+            Object.DontDestroyOnLoad(_globals);
+            _globals.AddComponent<Party.PartyModule>();
+            _globals.AddComponent<MobileKeyboardController>();
+            _globals.AddComponent<Recorder>().Seen = _seen;
+            _settings.GamePort = 0;
+            _settings.GameUdpPort = 9991;
+            _game = new GameServer(_settings, _store) { LobbyWaitMs = 100, VoteMs = 100, CountdownMs = 100 };
+            _game.Start();
+            _party = new PartyServer(_settings, _store);
+            _party.Start();
+            SceneManager.sceneLoaded += OnSceneLoaded;
+            Storage.Instance.GameStateData.Settings = new GameSettings();
+            Storage.Instance.GameStateData.LobbyState = null;
+            Storage.Instance.PlayerAccount.LastStartGameClickTime = DateTime.MinValue;
+            // The build's scene order, and each job starts in the main menu: scenes an earlier test left go.
+            SceneManager.BuildIndexes["loadingassets"] = 0;
+            SceneManager.BuildIndexes["mainmenu"] = 1;
+            ChangeScene.UnloadScene(ChangeScene.LoadableScene.mainMenu);
+            ChangeScene.LoadMainMenu();
+            UnityHost.RunFrame();
+        }
+
+        public new void Dispose()
+        {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+            // The game server goes first, so no datagram lands while the client closes its UDP socket.
+            _game.Stop();
+            _party.Stop();
+            Thread.Sleep(50);
+            for (GameObject go; (go = GameObject.Find("GameServerNetworking(Clone)")) != null;) Object.DestroyImmediate(go);
+            base.Dispose();
+        }
+
+        [Fact]
+        public void PlayConnectsToTheGameServerTheEntryPointNames()
+        {
+            Account me = SignIn("Racer");
+
+            PressPlay(GameMode.QuickPlay);
+            LobbyState lobby = Lobby();
+
+            GameServerTarget target = Storage.Instance.GameStateData.GameServerTarget;
+            Assert.Equal((_settings.Host, _settings.GamePort), (target.address, target.port));
+            Assert.Equal(me.PlayerId, lobby.players.Single().playerId);
+            Assert.Equal(3, lobby.bots.Count);
+            Assert.Equal("pregame", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void SoloCustomGameRacesTheChosenMapWithoutBots()
+        {
+            SignIn("Solo");
+            Storage.Instance.GameStateData.Settings.CurrentLevel = 3;
+            Storage.Instance.GameStateData.Settings.UseBots = false;
+
+            PressPlay(GameMode.Custom);
+            LobbyState lobby = Lobby();
+
+            Assert.Empty(lobby.bots);
+            Assert.Equal(0, lobby.mapA);
+            Assert.Equal(3, Seen(MessageType.GAME_STATE_CHANGE).gameStateUpdate.mapId);
+        }
+
+        [Fact]
+        public void RaceResultShowsInTheNextSignIn()
+        {
+            Account me = SignIn("Winner");
+            lock (_store.Lock) me.Rating = 100;
+            _game.LobbySize = 2;
+            PressPlay(GameMode.QuickPlay);
+            LobbyState lobby = Lobby();
+            Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
+
+            // The player first, then the bot it manages.
+            foreach (int identity in new[] { GameServerModule.Identity, lobby.bots.Single().identity })
+                Finish(identity);
+            GameResultMessage result = Seen(MessageType.GAME_RESULT).gameResultMessage;
+            Assert.Equal(120, result.totalRating);
+
+            SignInAgain();
+            PlayerAccount account = Storage.Instance.PlayerAccount;
+            Assert.Equal((120, result.totalExperience, result.totalLevel), (account.Rating, account.GetExperience(), account.GetLevel()));
+        }
+
+        [Fact]
+        public void SmackTalkReachesTheOtherRacer()
+        {
+            Account me = SignIn("Taunter");
+            using (var rival = new RawSocial(_settings.EntryPointPort, Player("rival")))
+            {
+                rival.Send(new SmackTalkRequest(new List<string> { me.PlayerId }, 3));
+                SmackTalkResponse heard = Reply<SmackTalkResponse>();
+                Assert.Equal(("rival", 3), (heard.SenderPlayerId, heard.SmackTalkId));
+
+                SocialServer.Instance.SendRequest(new SmackTalkRequest(new List<string> { "rival" }, 5));
+                JObject pushed = rival.Next(64);
+                Assert.Equal((me.PlayerId, 5), ((string)pushed["a"], (int)pushed["b"]));
+            }
+        }
+
+        [Fact]
+        public void InviteCreatesThePartyThenReachesTheFriend()
+        {
+            Account me = SignIn("Host");
+            using (var pal = new RawSocial(_settings.EntryPointPort, Player("pal", me)))
+            {
+                // As the Friends screen invites while not in a party yet.
+                SocialServer.Instance.SendRequest(new GetPartyServerRequest());
+                Party.PartyModule.Instance.InviteFriendToParty("pal");
+                Until(() => Party.PartyModule.Instance.InParty());
+
+                JObject invite = pal.Next(140);
+                Assert.Equal(me.PlayerId, (string)invite["p"]);
+                Assert.Equal(_settings.Host, (string)invite["a"]);
+                Assert.Equal(Party.PartyModule.Instance.GetParty().partyId, (string)invite["i"]);
+                Assert.True(Party.PartyModule.Instance.IsPartyLeader());
+            }
+        }
+
+        [Fact]
+        public void AcceptedInviteJoinsTheInvitersParty()
+        {
+            Account me = SignIn("Guest");
+            Account host = Player("host", me);
+            using (var hostParty = new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort))
+            using (var hostSocial = new RawSocial(_settings.EntryPointPort, host))
+            {
+                string partyId = CreateParty(hostParty, "host");
+                hostSocial.Send(new InviteFriendToPartyRequest(me.PlayerId, _settings.Host, partyId));
+                ReceivePartyInviteResponse invite = Reply<ReceivePartyInviteResponse>();
+                Assert.Same(invite, Storage.Instance.FriendsState.GetPartyInvites().Single());
+
+                // What the invite's dropdown and the Friends list do on accept.
+                Storage.Instance.FriendsState.RemoveAllGameInvitesFrom(invite.playerId);
+                Party.PartyModule.Instance.LeaveParty();
+                Party.PartyModule.Instance.JoinParty(invite.serverAddress, invite.partyId);
+
+                Until(() => Party.PartyModule.Instance.InParty());
+                Assert.Equal(new[] { "host", me.PlayerId }, Party.PartyModule.Instance.GetParty().Players().Select(p => p.playerId));
+                Assert.False(Party.PartyModule.Instance.IsPartyLeader());
+                Assert.Equal(me.PlayerId, hostParty.Next(m => m.playerJoinedMessage != null).playerJoinedMessage.state.playerId);
+            }
+        }
+
+        [Fact]
+        public void OutfitStateAndLobbyStateReachTheOtherMember()
+        {
+            SignIn("Dresser");
+            Party.PartyModule party = Party.PartyModule.Instance;
+            using (RawClient<Party.PartyServerMessage> pal = PartyWith(Player("pal")))
+            {
+                party.PlayerChangedOutfit();
+                Assert.Equal(Storage.Instance.PlayerAccount.GetActiveOutfit().AvatarComponentList, pal.Next(m => m.outfitUpdate != null).outfitUpdate.outfit);
+                party.NewPlayerLobbyState();
+                Assert.Equal(Storage.Instance.PlayerAccount.GetLevel(), pal.Next(m => m.setPlayerLobbyState != null).setPlayerLobbyState.lobbyState.level);
+
+                pal.Send(new Party.PartyServerMessage
+                {
+                    type = Party.MessageType.UPDATE_STATE, playerStateUpdate = new Party.PlayerStateUpdate { playerId = "pal", playerState = Party.PlayerState.IN_STORE }
+                });
+                var lobbyState = new Party.SetPlayerLobbyState { playerId = "pal", lobbyState = new Party.PlayerLobbyState { level = 7, arenaWins = 2, clanName = "Owls" } };
+                pal.Send(new Party.PartyServerMessage { type = Party.MessageType.SET_PLAYER_LOBBY_STATE, setPlayerLobbyState = lobbyState });
+                Until(() => party.GetParty().GetPlayer("pal").level == 7);
+                Party.PlayerLobbyState seen = party.GetParty().GetPlayer("pal");
+                Assert.Equal((Party.PlayerState.IN_STORE, 2, "Owls"), (seen.state, seen.arenaWins, seen.clanName));
+            }
+        }
+
+        [Fact]
+        public void GameModeSettingsReachTheParty()
+        {
+            SignIn("Organiser");
+            Party.PartyModule party = Party.PartyModule.Instance;
+            using (RawClient<Party.PartyServerMessage> pal = PartyWith(Player("pal")))
+            {
+                // What the custom game settings screen calls for the party's leader.
+                party.SetGameMode(GameMode.Custom);
+                party.SetCustomGameMap(2);
+                party.ToggleBotsEnabled();
+                party.TogglePowerUpsEnabled();
+
+                Party.SetGameType type = null;
+                for (int i = 0; i < 4; i++) type = pal.Next(m => m.setGameType != null).setGameType;
+                Assert.Equal((Party.SetGameType.GameType.CUSTOM, 2, true, false), (type.gameType, type.customMap, type.useBots, type.allowPowerUps));
+            }
+        }
+
+        [Fact]
+        public void PartyLeaderTakesTheClanMateIntoOneClanBattle()
+        {
+            Account me = SignIn("Leader");
+            Account pal = Player("pal");
+            lock (_store.Lock)
+            {
+                var clan = new Servers.Clan { Id = "owls", Name = "Owls" };
+                clan.Members[me.PlayerId] = ClanRank.Leader;
+                clan.Members["pal"] = ClanRank.Member;
+                _store.Clans[clan.Id] = clan;
+                me.ClanId = pal.ClanId = clan.Id;
+            }
+            // The clan and its members reach the client with the next sign-in.
+            SignInAgain();
+            using (RawClient<Party.PartyServerMessage> palParty = PartyWith(pal))
+            {
+                PressPlay(GameMode.TwoVersusTwo);
+                Assert.Equal(Party.SetPregameStateMessage.PregameState.FIND_GAME, palParty.Next(m => m.setPregameStateMessage != null).setPregameStateMessage.pregameState);
+                Party.GameServerAddress address = palParty.Next(m => m.gameServerAddress != null).gameServerAddress;
+                Assert.Equal((_settings.Host, _settings.GamePort), (address.address, address.port));
+
+                var join = new ConnectionRequest.PartyRequest { partyId = address.partyId, partyRequestType = ConnectionRequest.PartyRequest.PartyRequestType.JOIN };
+                using (var palGame = new RawClient<GameServerMessage>(GameSerializer.Instance, address.port))
+                {
+                    palGame.Send(GameConnect(pal, RequestType.TWO_VERSUS_TWO, join));
+                    Assert.Equal(new[] { me.PlayerId, "pal" }, Lobby().players.Select(p => p.playerId));
+                    Assert.Equal("pregame2v2", SceneManager.GetActiveScene().name);
+                    Assert.Equal(2, palGame.Next(m => m.lobbyState != null).lobbyState.players.Count);
+                }
+            }
+        }
+
+        [Fact]
+        public void PartyMemberFollowsTheLeaderIntoItsGame()
+        {
+            Account me = SignIn("Member");
+            Account boss = Player("boss");
+            // The main menu's party listener.
+            new GameObject("mainMenu").AddComponent<MainMenuPartyNetworking>();
+            using (var bossParty = new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort))
+            using (var bossGame = new RawClient<GameServerMessage>(GameSerializer.Instance, _settings.GamePort))
+            {
+                string partyId = CreateParty(bossParty, "boss");
+                Party.PartyModule.Instance.JoinParty(_settings.Host, partyId);
+                Until(() => Party.PartyModule.Instance.InParty());
+
+                var pregame = new Party.SetPregameStateMessage { pregameState = Party.SetPregameStateMessage.PregameState.FIND_GAME };
+                bossParty.Send(new Party.PartyServerMessage { type = Party.MessageType.SET_PREGAME_STATE, setPregameStateMessage = pregame });
+                var create = new ConnectionRequest.PartyRequest { partyId = partyId, partyRequestType = ConnectionRequest.PartyRequest.PartyRequestType.CREATE, partySize = 2 };
+                bossGame.Send(GameConnect(boss, RequestType.QUICK_PLAY, create));
+                bossGame.Next(m => m.type == MessageType.CONNECT);
+                var address = new Party.GameServerAddress { address = _settings.Host, port = _settings.GamePort, partyId = partyId };
+                bossParty.Send(new Party.PartyServerMessage { type = Party.MessageType.GAME_SERVER_ADDRESS, gameServerAddress = address });
+
+                Assert.Equal(new[] { "boss", me.PlayerId }, Lobby().players.Select(p => p.playerId));
+                Assert.Equal(ConnectionRequest.PartyRequest.PartyRequestType.JOIN, Storage.Instance.GameStateData.GameServerTarget.PartyRequest.partyRequestType);
+            }
+        }
+
+        [Fact]
+        public void ArenaRaceEliminatesTheOneBehindAndCountsTheRun()
+        {
+            Account me = SignIn("Gladiator");
+            Account rival = Player("rival");
+            lock (_store.Lock) me.HasArenaRun = rival.HasArenaRun = true;
+            _game.LobbySize = 2;
+            using (var rivalGame = new RawClient<GameServerMessage>(GameSerializer.Instance, _settings.GamePort))
+            {
+                rivalGame.Send(GameConnect(rival, RequestType.ARENA));
+                Unawoken<ArenaButtonHandler>().OnArenaPlayButtonPressed();
+                LobbyState lobby = Lobby();
+                Assert.Equal("pregamearena", SceneManager.GetActiveScene().name);
+                Assert.Equal(2, lobby.arenaMap.moduleIds.Count);
+                Assert.NotNull(Storage.Instance.ArenaState.ActiveArenaRun);
+
+                Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
+                int identity = GameServerModule.Identity;
+                Module().Send(new GameServerMessage { type = MessageType.PLAYER_PASSED_CHECKPOINT, checkpointPassedMessage = new CheckpointPassedMessage { identity = identity, checkpointPassed = 1 } });
+                Assert.Equal(1 - identity, Seen(MessageType.PLAYER_ELIMINATION).eliminationMessage.identity);
+                Finish(identity);
+
+                GameResultMessage result = Seen(MessageType.GAME_RESULT).gameResultMessage;
+                Assert.Equal((1, 0), (result.arenaWins, result.arenaLosses));
+                Assert.Equal((1, 1), (me.ArenaWins, rival.ArenaLosses));
+            }
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void OnlyALeaderLeftAloneKeepsTheParty(bool clientLeads)
+        {
+            SignIn("Stayer");
+            Account other = Player("other");
+            Party.PartyModule party = Party.PartyModule.Instance;
+            RawClient<Party.PartyServerMessage> raw = clientLeads ? PartyWith(other) : new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort);
+            if (!clientLeads)
+            {
+                party.JoinParty(_settings.Host, CreateParty(raw, "other"));
+                Until(() => party.InParty());
+            }
+
+            raw.Dispose();
+            Until(() => party.GetParty()?.Count() != 2);
+            Assert.Equal(clientLeads, party.InParty());
+        }
+
+        [Fact]
+        public void ArenaWithoutARunGetsNoGameServer()
+        {
+            SignIn("Runless");
+            SocialServer.Instance.SendRequest(GetGameServerRequest.RequestArenaGame());
+            GetGameServerResponse refused = Reply<GetGameServerResponse>();
+            Assert.Equal((1002, 0), (refused.ErrorCode, refused.Port));
+            Assert.Null(Storage.Instance.ArenaState.ActiveArenaRun);
+        }
+
+        /// <summary>What the finding scenes' files hold: the scene object with its listeners and the game-server prefab.</summary>
+        static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            Type type = scene.name == "findinggame" ? typeof(FindingGame) : scene.name == "findingarena" ? typeof(FindingArena) : null;
+            if (type == null) return;
+            var go = new GameObject(scene.name);
+            go.SetActive(false);
+            var finding = (FindingBase)go.AddComponent(type);
+            var prefab = Resources.Load<GameServerModule>("GameServerNetworking").gameObject;
+            // It outlives the finding scene: the pre-game and race scenes find it by name.
+            if (!prefab.GetComponent<DoNotDestroy>()) prefab.AddComponent<DoNotDestroy>();
+            finding.NetworkingPrefab = prefab;
+            finding.EstimatedTimeLabel = go.AddComponent<Text>();
+            finding.ElapsedTimeLabel = go.AddComponent<Text>();
+            finding.Canvas = go.AddComponent<Canvas>();
+            go.AddComponent<FindingGameNetworkListener>();
+            go.AddComponent<FindingGamePartyNetworkListener>();
+            go.SetActive(true);
+        }
+
+        static T Unawoken<T>() where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>The Play button of the main menu, with the mode chosen in the game settings.</summary>
+        static void PressPlay(GameMode mode)
+        {
+            Storage.Instance.GameStateData.Settings.CurrentGameMode = mode;
+            Unawoken<MainMenu>().OnPlayButtonPressed();
+        }
+
+        /// <summary>Runs frames until the finding scene has stored the lobby and asked for a pre-game scene.</summary>
+        static LobbyState Lobby()
+        {
+            Until(() => Storage.Instance.GameStateData.LobbyState != null && SceneManager.GetActiveScene().name.StartsWith("pregame"));
+            return Storage.Instance.GameStateData.LobbyState;
+        }
+
+        GameServerMessage Seen(MessageType type)
+        {
+            GameServerMessage found = null;
+            Until(() => (found = _seen.FirstOrDefault(m => m.type == type)) != null);
+            return found;
+        }
+
+        void SignInAgain()
+        {
+            SocialServer.Instance.Disconnect();
+            SocialServer.Instance.Connect();
+            Reply<AuthenticationResponse>();
+        }
+
+        /// <summary>A finish sent as the client's Player sends it.</summary>
+        static void Finish(int identity)
+        {
+            Module().Send(new GameServerMessage { type = MessageType.PLAYER_FINISH, finishMessage = new FinishMessage { senderIdentity = identity, timestamp = 9000 } });
+        }
+
+        static GameServerModule Module()
+        {
+            return GameObject.Find("GameServerNetworking(Clone)").GetComponent<GameServerModule>();
+        }
+
+        Account Player(string id, params Account[] friends)
+        {
+            var a = new Account { PlayerId = id, AuthToken = "token-" + id, Username = "name-" + id };
+            lock (_store.Lock)
+            {
+                _store.Accounts[id] = a;
+                foreach (Account f in friends)
+                {
+                    a.Friends.Add(f.PlayerId);
+                    f.Friends.Add(id);
+                }
+            }
+            return a;
+        }
+
+        static Party.PartyServerMessage PartyConnect(string playerId, Party.ConnectionRequest.PartyRequestType type, string partyId)
+        {
+            var request = new Party.ConnectionRequest { playerId = playerId, requestType = type, partyId = partyId };
+            return new Party.PartyServerMessage { type = Party.MessageType.CONNECT, connectionRequest = request };
+        }
+
+        static GameServerMessage GameConnect(Account a, RequestType type, ConnectionRequest.PartyRequest party = null)
+        {
+            var request = new ConnectionRequest { playerId = a.PlayerId, authToken = a.AuthToken, requestType = type, partyRequest = party };
+            return new GameServerMessage { type = MessageType.CONNECT, connectionRequest = request };
+        }
+
+        /// <summary>Another player creates a party over a raw socket: its id.</summary>
+        static string CreateParty(RawClient<Party.PartyServerMessage> host, string playerId)
+        {
+            host.Send(PartyConnect(playerId, Party.ConnectionRequest.PartyRequestType.CREATE, null));
+            return host.Next(m => m.partyState != null).partyState.partyId;
+        }
+
+        /// <summary>The client creates a party, as the reply to 138 does, and the other player joins it over a raw socket.</summary>
+        RawClient<Party.PartyServerMessage> PartyWith(Account other)
+        {
+            Party.PartyModule.Instance.CreateParty(_settings.Host);
+            Until(() => Party.PartyModule.Instance.InParty());
+            var raw = new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort);
+            raw.Send(PartyConnect(other.PlayerId, Party.ConnectionRequest.PartyRequestType.JOIN, Party.PartyModule.Instance.GetParty().partyId));
+            Until(() => Party.PartyModule.Instance.GetParty().Count() == 2);
+            return raw;
+        }
+    }
+
+    /// <summary>A second player on the entry point over a raw socket, framed as the client's EntryPointSocket frames.</summary>
+    sealed class RawSocial : IDisposable
+    {
+        readonly TcpClient _tcp;
+        readonly BlockingCollection<JObject> _received = new BlockingCollection<JObject>();
+
+        public RawSocial(int port, Account account)
+        {
+            _tcp = new TcpClient("127.0.0.1", port);
+            new Thread(Read) { IsBackground = true }.Start();
+            Send(new JObject { ["m"] = 1, ["p"] = account.PlayerId, ["a"] = account.AuthToken, ["b"] = 93 }.ToString(Newtonsoft.Json.Formatting.None));
+            Assert.Equal(0, (int)Next(1)["r"]);
+        }
+
+        void Read()
+        {
+            var header = new byte[4];
+            try
+            {
+                Stream stream = _tcp.GetStream();
+                while (true)
+                {
+                    stream.ReadExactly(header);
+                    var body = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
+                    stream.ReadExactly(body);
+                    _received.Add(JObject.Parse(Encoding.UTF8.GetString(body)));
+                }
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is EndOfStreamException) { }
+        }
+
+        public void Send(string json)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(json);
+            var frame = new byte[4 + body.Length];
+            BinaryPrimitives.WriteInt32BigEndian(frame, body.Length);
+            body.CopyTo(frame, 4);
+            _tcp.GetStream().Write(frame);
+        }
+
+        public void Send(Request request)
+        {
+            Send(request.Serialize());
+        }
+
+        /// <summary>The next message with this code, skipping others; the client's frames keep running meanwhile.</summary>
+        public JObject Next(int code)
+        {
+            JObject found = null;
+            GameServerTests.Until(() => _received.TryTake(out JObject m) && (int)m["m"] == code && (found = m) != null);
+            return found;
+        }
+
+        public void Dispose()
+        {
+            _tcp.Close();
+        }
+    }
+}

@@ -1,0 +1,302 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using com.syvefen.core.log;
+using com.syvefen.fra.config;
+using com.syvefen.fra.gameServices;
+using com.syvefen.fra.model;
+using com.syvefen.fra.network.entrypoint;
+using com.syvefen.fra.network.message;
+using com.syvefen.fra.network.message.challenge;
+using com.syvefen.fra.network.message.secure;
+using com.syvefen.fra.scenes.settings;
+using com.syvefen.fra.touchconsole;
+using com.syvefen.fra.ui;
+using com.syvefen.fra.utils;
+using Newtonsoft.Json.Linq;
+using Opencoding.CommandHandlerSystem;
+using Servers;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Logger = com.syvefen.core.log.Logger;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>The session, settings, onboarding and tools jobs, through the client's own screens and messages.</summary>
+    [Collection("Client")]
+    public class SessionJobsTests : SocialTestBase
+    {
+        public SessionJobsTests()
+        {
+            // The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.
+            var prefab = (GameObject)Resources.Load("Prefab/UI/ModalDialogue");
+            if (prefab.GetComponent<ModalDialogue>() == null)
+            {
+                Fill(prefab.AddComponent<ModalDialogue>()).yesButton.gameObject.AddComponent<Text>();
+            }
+            _globals.AddComponent<MobileKeyboardController>();
+        }
+
+        /// <summary>Gives every unset UI part of a serialized component an object of its own, under the component.</summary>
+        static T Fill<T>(T component) where T : Component
+        {
+            foreach (FieldInfo f in typeof(T).GetFields())
+            {
+                bool isObject = f.FieldType == typeof(GameObject);
+                if (f.GetValue(component) != null || !(isObject || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
+                var part = new GameObject(f.Name, isObject ? new[] { typeof(RectTransform) } : new[] { typeof(RectTransform), f.FieldType });
+                part.transform.SetParent(component.transform, false);
+                f.SetValue(component, isObject ? (object)part : part.GetComponent(f.FieldType));
+            }
+            return component;
+        }
+
+        /// <summary>The settings screen as its scene holds it, with the change-name popup, started.</summary>
+        static SettingsGeneral OpenSettings()
+        {
+            var root = new GameObject("SettingsGeneral");
+            root.SetActive(false);
+            SettingsGeneral settings = root.AddComponent<SettingsGeneral>();
+            settings.ChangeNamePopup = new GameObject("ChangeNamePopup", typeof(Canvas));
+            settings.ChangeNamePopup.SetActive(false);
+            settings.ChangeNamePopup.transform.SetParent(root.transform);
+            Fill(settings.ChangeNamePopup.AddComponent<ChangeName>());
+            Fill(settings);
+            root.SetActive(true);
+            UnityHost.RunFrame();
+            return settings;
+        }
+
+        [Theory]
+        [InlineData("{\"m\":63,\"a\":\"Back soon\",\"b\":600}", "maintenance")]
+        [InlineData("{\"m\":58,\"a\":3600}", "banned")]
+        [InlineData("{\"m\":1,\"hf\":94}", "updateapp")] // a server minimum above this build's 93
+        public void ServerPushesForceTheirExitScene(string push, string scene)
+        {
+            Account account = SignIn("Player");
+            _server.Push(account.PlayerId, JObject.Parse(push));
+
+            Until(() => SceneManager.GetActiveScene().name == scene);
+            // The update exit applies none of the reply's account.
+            Assert.Equal("Player", Storage.Instance.PlayerAccount.Username);
+        }
+
+        [Fact]
+        public void BundledConfigVersionFromTheServerDropsADownloadedConfig()
+        {
+            string[] files = { StoreConfiguration.Path, PowerupConfiguration.Path, AwardConfiguration.Path, MapConfiguration.Path, PlayerIconConfiguration.Path };
+            string version = Config.GetPath(ConfigFileLocation.Downloaded, DownloadedVersion.Path);
+            Directory.CreateDirectory(Path.GetDirectoryName(version));
+            foreach (string name in files)
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", Config.GetPath(ConfigFileLocation.Package, name) + ".json"), Config.GetPath(ConfigFileLocation.Downloaded, name), true);
+            File.WriteAllText(version, "{\"downloadedVersion\":\"1.6.9\"}");
+            PlayerPrefs.DeleteAll();
+            Object.DestroyImmediate(_globals);
+            // ChangeScene's record of loaded scenes outlives an earlier boot in this process; a restart clears it.
+            ChangeScene.LoadScene(ChangeScene.LoadableScene.loadingAssets);
+            try
+            {
+                Start.Program.Boot(_settings.Host);
+                SocialServer.Instance.TargetPort = _settings.EntryPointPort;
+                SocialServer.Instance.TargetPOSTAddress = "https://" + _settings.Host + ":" + _settings.HttpsPort;
+
+                Until(() => SceneManager.GetActiveScene().name == "mainmenu");
+                Assert.False(File.Exists(version));
+                Assert.Equal(ApplicationConfig.LocalConfigVersion, Config.Instance.CurrentVersion);
+            }
+            finally
+            {
+                Object.DestroyImmediate(GameObject.Find("Globals"));
+                ChangeScene.LoadScene(ChangeScene.LoadableScene.loadingAssets);
+                UnityHost.RunFrame();
+            }
+        }
+
+        [Fact]
+        public void LeavingSettingsSendsTheChangedPushSettings()
+        {
+            Account account = SignIn("Quiet");
+            var stored = Storage.Instance.Settings;
+            bool friends = stored.FriendRequestNotificationsEnabled, clan = stored.ClanMOTD;
+
+            SettingsGeneral settings = OpenSettings();
+            settings.ToggleFriendRequest();
+            settings.ToggleClanMOTD();
+            Object.Destroy(settings.gameObject);
+
+            Until(() => account.PushSettings != null);
+            Assert.Equal(friends ? 0 : 1, (int)account.PushSettings["sb"]);
+            Assert.Equal(clan ? 0 : 1, (int)account.PushSettings["sd"]);
+            Assert.Equal(stored.GameInviteNotificationsEnabled ? 1 : 0, (int)account.PushSettings["sa"]);
+            Assert.Equal(stored.NotificationsEnabled ? 1 : 0, (int)account.PushSettings["sc"]);
+        }
+
+        [Fact]
+        public void NameChangeTakesTheNextFreeCodeOnlyOnce()
+        {
+            _store.Accounts["other"] = new Account { PlayerId = "other", AuthToken = "t", Username = "Racer", UsernameCode = 1000 };
+            Account account = SignIn("Rookie");
+            SettingsGeneral settings = OpenSettings();
+            ChangeName popup = settings.ChangeNamePopup.GetComponent<ChangeName>();
+
+            settings.ChangeName();
+            popup.UsernernameInputField.text = "Racer";
+            popup.OnChangeNameButtonPress();
+            Reply<ChangeUsernameResponse>();
+
+            Assert.Equal(1001, Storage.Instance.PlayerAccount.UsernameCode);
+            Assert.Equal("Racer<color=#888888>#1001</color>", settings.PlayerName.text);
+            Assert.False(settings.ChangeNamePopup.activeSelf);
+            Assert.Equal("Racer", account.Username);
+            Assert.False(account.FreeNameChange);
+            // Opened again, the popup offers no second change.
+            settings.ChangeName();
+            Assert.False(popup.ChangeNameButton.activeSelf);
+        }
+
+        [Fact]
+        public void RefusedNameChangeLetsThePlayerTryAgain()
+        {
+            Account account = SignIn("Rookie");
+            lock (_store.Lock) account.FreeNameChange = false; // spent on another device
+            SettingsGeneral settings = OpenSettings();
+            ChangeName popup = settings.ChangeNamePopup.GetComponent<ChangeName>();
+
+            settings.ChangeName();
+            popup.UsernernameInputField.text = "Rookie2";
+            popup.OnChangeNameButtonPress();
+
+            Assert.Equal(16, Reply<ChangeUsernameResponse>().ErrorCode);
+            Assert.Equal("Invalid name, try again", popup.ErrorText.text);
+            Assert.Equal("Rookie", Storage.Instance.PlayerAccount.Username);
+            popup.OnChangeNameButtonPress();
+            Assert.Equal(16, Reply<ChangeUsernameResponse>().ErrorCode);
+        }
+
+        [Fact]
+        public void GameServiceButtonOnlyUnlinksWhenItCannotSignIn()
+        {
+            Account account = SignIn("Linked");
+            lock (_store.Lock) account.GoogleId = "google-1";
+            SettingsGeneral settings = OpenSettings();
+            // Signed out of the game service (as log-out does): the button removes the server's link; signing in
+            // again needs Android or iOS, and no sign-in succeeds here, so no new link is asked for.
+            GameServicesSingleton.Get().Service().Invalidate();
+
+            settings.ConnectGameCenter();
+
+            Reply<RemovePlayServicesResponse>();
+            Assert.Null(account.GoogleId);
+            Assert.Equal("Disconnected", settings.GamecenterButtonText.text);
+            Assert.Empty(_replies.OfType<RegisterGameServiceResponse>());
+        }
+
+        [Fact]
+        public void LinkCodeHandsTheNewDevicesGameServiceToTheOldAccount()
+        {
+            Account old = SignIn("OldDevice");
+            lock (_store.Lock) old.AppleId = "apple-old";
+            SocialServer.Instance.PostSecureRequest(new StartLinkDeviceRequest(old.PlayerId, old.AuthToken, -1));
+            StartLinkDeviceResponse started = Reply<StartLinkDeviceResponse>();
+            // The length the new device's LinkDevice.EnteredCode takes.
+            Assert.Equal(12, started.TokenToDisplay.Length);
+
+            Account fresh = SignIn("NewDevice");
+            PlayerPrefs.DeleteKey("MarkPlayerPrefsForDeletion");
+            var complete = new CompleteLinkDeviceRequest(fresh.PlayerId, fresh.AuthToken, -1, started.TokenToDisplay, null, "google-new");
+            SocialServer.Instance.PostSecureRequest(complete);
+            Assert.Equal(0, Reply<CompleteLinkDeviceResponse>().ErrorCode);
+            // This device's account is wiped on the next start, which then signs in to the linked one.
+            Assert.Equal(1, PlayerPrefs.GetInt("MarkPlayerPrefsForDeletion"));
+            PlayerPrefs.DeleteKey("MarkPlayerPrefsForDeletion");
+            Assert.Equal("google-new", old.GoogleId);
+            // A code links once.
+            SocialServer.Instance.PostSecureRequest(complete);
+            Assert.Equal(2, Reply<CompleteLinkDeviceResponse>().ErrorCode);
+        }
+
+        [Fact]
+        public void LogoutWipesTheAccountAndStartsOverAsANewPlayer()
+        {
+            SignIn("Leaver");
+            SettingsGeneral settings = OpenSettings();
+
+            settings.ShowLogoutPopup();
+            Assert.Contains(Object.FindObjectsOfType<ModalDialogue>(), d => d.headerText.text == "Logout?");
+            // Its Yes runs Logout; no input presses a button here.
+            typeof(SettingsGeneral).GetMethod("Logout", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(settings, null);
+
+            Assert.True(Storage.Instance.Settings.IsNewUser());
+            Assert.Equal("", Storage.Instance.PlayerAccount.PlayerId);
+            Assert.True(GameServicesSingleton.Get().Service().IsInvalidated());
+            Until(() => SceneManager.GetActiveScene().name == "loadingassets");
+        }
+
+        [Fact]
+        public void OnboardingChallengePaysOnceAndMovesTheStageOn()
+        {
+            PlayerPrefs.DeleteKey("OnboardingChallenges");
+            Account account = SignIn("Rookie");
+            lock (_store.Lock) account.OnboardingState = OnboardingState.WaitingForName;
+            SocialServer.Instance.Disconnect();
+            SocialServer.Instance.Connect();
+            Reply<AuthenticationResponse>();
+            int coins = Storage.Instance.PlayerAccount.SoftCurrency;
+
+            // As the onboarding challenge panel claims "play a race".
+            SocialServer.Instance.QueueRequest(new ClaimOnboardingChallengeRequest(1001));
+            Assert.Equal(1001, Reply<ClaimOnboardingChallengeResponse>().ChallengeId);
+            Assert.Equal(coins + Config.Instance.AwardConfig.OnboardingChallenges[1001].rewardAmount, Storage.Instance.PlayerAccount.SoftCurrency);
+            Assert.Equal(OnboardingState.PowerupStep, Storage.Instance.OnboardingState.GetCurrentOnboardingState());
+            Until(() => account.OnboardingState == OnboardingState.PowerupStep);
+
+            SocialServer.Instance.QueueRequest(new ClaimOnboardingChallengeRequest(1001));
+            Assert.Equal(45, Reply<ClaimOnboardingChallengeResponse>().ErrorCode);
+            PlayerPrefs.DeleteKey("OnboardingChallenges");
+        }
+
+        [Fact]
+        public void ConsoleCommandsSetLoggerLevelsAndQuality()
+        {
+            _globals.AddComponent<StaticCommandLoader>();
+            try
+            {
+                Assert.True(CommandHandlers.ExecuteCommand("ChangeLogLevel Root Warn"));
+                Assert.True(CommandHandlers.ExecuteCommand("ChangeLogLevel Sound Error"));
+                Assert.All(typeof(Loggers).GetProperties().Select(p => (Logger)p.GetValue(null)).Where(l => l != Loggers.Sound),
+                    l => Assert.Equal(LogLevel.Warn, l.level));
+                Assert.Equal(LogLevel.Error, Loggers.Sound.level);
+
+                Assert.True(CommandHandlers.ExecuteCommand("ChangeQualitySettings \"Very High\""));
+                Assert.Equal(4, QualitySettings.GetQualityLevel());
+                // Quality names must match exactly: another spelling changes nothing.
+                CommandHandlers.ExecuteCommand("ChangeQualitySettings low");
+                Assert.Equal(4, QualitySettings.GetQualityLevel());
+            }
+            finally
+            {
+                CommandHandlers.ExecuteCommand("ChangeLogLevel Root Info");
+            }
+        }
+
+        [Fact]
+        public void SocialProtocolReadsEachChannelByItsOwnCodes()
+        {
+            // Code 1 is authentication on the socket and registration over HTTPS.
+            Assert.Equal(43, Assert.IsType<AuthenticationResponse>(FraRequestMaps.Normal.Parse("{\"m\":1,\"r\":43}")).ErrorCode);
+            Assert.Equal("id", Assert.IsType<RegisterResponse>(FraRequestMaps.Secure.Parse("{\"m\":1,\"r\":0,\"p\":\"id\",\"a\":\"tok\"}")).playerId);
+            Assert.Equal(90, Assert.IsType<MaintenanceResponse>(FraRequestMaps.Normal.Parse("{\"m\":63,\"r\":0,\"a\":\"Soon\",\"b\":90}")).secondsRemaining);
+            // Codes without a class on that channel.
+            Assert.IsType<UnknownResponse>(FraRequestMaps.Normal.Parse("{\"m\":93,\"r\":0}"));
+            Assert.IsType<UnknownResponse>(FraRequestMaps.Secure.Parse("{\"m\":63,\"r\":0}"));
+
+            // Requests carry their code in "m" and leave out unset fields.
+            JObject request = JObject.Parse(new RegisterGameServiceRequest("id", "tok", null, "google").Serialize());
+            Assert.True(JToken.DeepEquals(JObject.Parse("{\"m\":27,\"p\":\"id\",\"a\":\"tok\",\"s\":\"google\"}"), request));
+        }
+    }
+}

@@ -1,0 +1,418 @@
+using System;
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using com.syvefen.core.network.json;
+using com.syvefen.fra.ads;
+using com.syvefen.fra.config;
+using com.syvefen.fra.iap;
+using com.syvefen.fra.model;
+using com.syvefen.fra.network.entrypoint;
+using com.syvefen.fra.network.message;
+using com.syvefen.fra.network.message.arena;
+using com.syvefen.fra.network.message.iap;
+using com.syvefen.fra.network.partyserver;
+using com.syvefen.fra.scenes;
+using com.syvefen.fra.scenes.arena;
+using com.syvefen.fra.scenes.shop;
+using com.syvefen.fra.ui;
+using Newtonsoft.Json.Linq;
+using Servers;
+using UnityEngine;
+using Xunit;
+using Clan = Servers.Clan;
+using Currency = com.syvefen.fra.config.Product.ECurrency;
+using StandInStore = UnityEngine.Purchasing.StandInStore;
+
+namespace Tests
+{
+    /// <summary>
+    /// The shop, economy and arena-entry jobs through the client's request and response classes and the methods
+    /// its screens call, against the entry-point stand-in.
+    /// </summary>
+    [Collection("Client")]
+    public class ShopJobsTests : SocialTestBase
+    {
+        /// <summary>A screen's component on an inactive object, so none of its scene messages run.</summary>
+        T Screen<T>() where T : Component
+        {
+            var screen = new GameObject(typeof(T).Name);
+            screen.SetActive(false);
+            screen.transform.SetParent(_globals.transform);
+            return screen.AddComponent<T>();
+        }
+
+        /// <summary>Waits until every earlier reply is handled: the server answers a connection in order.</summary>
+        void Settle()
+        {
+            _replies.Clear();
+            SocialServer.Instance.SendRequest(new HeartbeatRequest());
+            Reply<HeartbeatResponse>();
+        }
+
+        void JoinClan(Account a)
+        {
+            var clan = new Clan { Id = "clan-" + a.PlayerId, Name = "Wheelers", Tag = "WHEE", Emblem = new Emblem() };
+            clan.Members[a.PlayerId] = ClanRank.Leader;
+            _store.Clans[clan.Id] = clan;
+            a.ClanId = clan.Id;
+        }
+
+        [Fact]
+        public void BuyingAnOutfitSlotAddsAnOutfitOnBothSides()
+        {
+            Account account = SignIn("Dresser");
+            ShopProduct slot = Config.Instance.StoreConfig.outfitSlots.Values.First(p => !p.IsPreOwned() && p.GetPrestige() == 0);
+            lock (_store.Lock) { account.Level = slot.GetLvl(); account.Gems = slot.GetPrice(); }
+            // As LoadingAssets fills it once the player is logged in.
+            Shop.OutfitSlots = Config.Instance.StoreConfig.outfitSlots;
+
+            SocialServer.Instance.SendRequest(new PurchaseItemRequest(slot.ItemId));
+            Assert.Equal(0, Reply<PurchaseItemResponse>().ErrorCode);
+            Assert.Equal(2, Storage.Instance.PlayerAccount.Outfits.Count);
+            Assert.Equal(2, account.OutfitParts.Count);
+            Assert.Equal(0, Storage.Instance.PlayerAccount.HardCurrency);
+
+            // Every slot holds an outfit now, so no other can be made.
+            SocialServer.Instance.SendRequest(new CreateOutfitRequest(Storage.Instance.PlayerAccount.Outfits[0]));
+            Assert.Equal(73, Reply<CreateOutfitResponse>().ErrorCode);
+        }
+
+        [Fact]
+        public void OutfitIsChangedChosenAndRandomized()
+        {
+            Account account = SignIn("Stylist");
+            lock (_store.Lock)
+            {
+                account.Items.Add(3001);
+                account.OutfitParts.Add(new List<int>(account.OutfitParts[0]));
+                account.OutfitPowerups.Add(new List<int>(account.OutfitPowerups[0]));
+            }
+            Outfit outfit = Storage.Instance.PlayerAccount.Outfits[0];
+            outfit.Hat = 3001;
+            SocialServer.Instance.SendRequest(new ChangeOutfitRequest(0, outfit));
+            Assert.Equal(3001, Reply<ChangeOutfitResponse>().NewOutfit.Hat);
+            Assert.Equal(3001, account.OutfitParts[0][(int)AccessoriesIndecies.Hat]);
+
+            outfit.Glasses = 4001;
+            SocialServer.Instance.SendRequest(new ChangeOutfitRequest(0, outfit));
+            Assert.Equal(73, Reply<ChangeOutfitResponse>().ErrorCode);
+            Assert.Equal(0, account.OutfitParts[0][(int)AccessoriesIndecies.Glasses]);
+
+            SocialServer.Instance.SendRequest(new ChooseOutfitRequest(1));
+            Assert.Equal(1, Reply<ChooseOutfitResponse>().IndexChoosed);
+            Assert.Equal(1, account.SelectedOutfit);
+
+            Screen<OutfitsPanel>().ToggleRandom(true);
+            Assert.True(Storage.Instance.PlayerAccount.RandomOutfit);
+            Until(() => account.RandomOutfit);
+        }
+
+        [Theory]
+        [InlineData(2001, 0, 0)]   // a skin, priced in gems
+        [InlineData(2001, -1, 24)] // a gem short
+        [InlineData(2002, 0, 73)]  // a skin whose avatar is not owned
+        [InlineData(1002, 0, 73)]  // an avatar above the player's level
+        [InlineData(1006, 0, 25)]  // owned already
+        public void GemPurchaseTakesTheGemsOrIsRefused(int itemId, int gemsOverPrice, int error)
+        {
+            Account account = SignIn("Gemmer");
+            int gems = Config.Instance.StoreConfig.GetProduct(itemId).GetPrice() + gemsOverPrice;
+            lock (_store.Lock) account.Gems = gems;
+
+            SocialServer.Instance.SendRequest(new PurchaseItemRequest(itemId));
+            Assert.Equal(error, Reply<PurchaseItemResponse>().ErrorCode);
+            Assert.Equal(error == 0 ? 0 : gems, account.Gems);
+            Assert.Equal(error == 0 || error == 25, Storage.Instance.PlayerAccount.ItemsOwned.Contains(itemId));
+        }
+
+        [Fact]
+        public void TopUpPaysTheMissingCoinsWithGems()
+        {
+            Account account = SignIn("Topper");
+            ShopProduct hat = Config.Instance.StoreConfig.GetProduct(3001);
+            PlayerAccount player = Storage.Instance.PlayerAccount;
+            lock (_store.Lock) { player.SoftCurrency = account.Coins = hat.GetPrice() - 150; player.HardCurrency = account.Gems = 5; }
+
+            // The buy button's check opens the top-up with the shortfall; agreeing buys with coins and gems.
+            Assert.False(Screen<Shop>().HandleTopup(hat));
+            Screen<ShopTopup>().ClickAgree();
+            PurchaseItemResponse bought = Reply<PurchaseItemResponse>();
+            Assert.Equal(2, bought.CurrencySpent[Currency.GEMS]);
+            Assert.Equal(0, player.SoftCurrency);
+            Assert.Equal(3, player.HardCurrency);
+            Assert.Contains(3001, account.Items);
+        }
+
+        [Fact]
+        public void CrateBoughtForSelfIsCountedAndClaimed()
+        {
+            Account account = SignIn("Opener");
+            ShopProduct crate = Config.Instance.StoreConfig.crates.Values.First();
+            GiftContainer crates = Storage.Instance.PlayerAccount.CratesReceived;
+            lock (_store.Lock) account.Gems = crate.GetPrice();
+            SocialServer.Instance.SendRequest(new PurchaseCrateRequest(crate.ItemId, account.PlayerId));
+            Assert.Equal(0, Reply<PurchaseCrateResponse>().ErrorCode);
+            Assert.Equal(0, Storage.Instance.PlayerAccount.HardCurrency);
+
+            SocialServer.Instance.SendRequest(new ClaimCrateRequest(crates.GiftsReceived.Single().Id));
+            int item = Reply<ClaimCrateResponse>().RewardItemId;
+            Assert.Contains(item, crate.GetCrate().contents);
+            Assert.Contains(item, Storage.Instance.PlayerAccount.ItemsOwned);
+            Assert.Empty(crates.GiftsReceived);
+            Assert.Empty(account.Gifts);
+
+            SocialServer.Instance.SendRequest(new GetCrateStatusRequest(crate.ItemId));
+            Assert.Equal(1, Reply<GetCrateStatusResponse>().CrateItemsOwned[account.PlayerId]);
+        }
+
+        [Fact]
+        public void CrateOfOwnedItemsRefundsItsGems()
+        {
+            Account account = SignIn("Collector");
+            ShopProduct crate = Config.Instance.StoreConfig.crates.Values.First();
+            lock (_store.Lock) { account.Items.UnionWith(crate.GetCrate().contents); account.Gems = crate.GetPrice(); }
+            SocialServer.Instance.SendRequest(new PurchaseCrateRequest(crate.ItemId, account.PlayerId));
+            Reply<PurchaseCrateResponse>();
+
+            SocialServer.Instance.SendRequest(new ClaimCrateRequest(Storage.Instance.PlayerAccount.CratesReceived.GiftsReceived.Single().Id));
+            // The client adds the refund itself (then tells the player in a dialog).
+            Until(() => Storage.Instance.PlayerAccount.HardCurrency == crate.GetPrice());
+            Assert.Equal(crate.GetPrice(), account.Gems);
+            Assert.Empty(Storage.Instance.PlayerAccount.CratesReceived.GiftsReceived);
+        }
+
+        static void Frame(Stream stream, string json)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(json);
+            var head = new byte[4];
+            BinaryPrimitives.WriteInt32BigEndian(head, body.Length);
+            stream.Write(head);
+            stream.Write(body);
+        }
+
+        [Fact]
+        public void GiftBoughtAndSentByAFriendArrivesAndIsClaimed()
+        {
+            Account me = SignIn("Taker");
+            var friend = new Account { PlayerId = "giver", AuthToken = "token", Username = "Giver", UsernameCode = 1000, Gems = 100 };
+            int giftId = Config.Instance.StoreConfig.boosts.Keys.First(Config.Instance.StoreConfig.IsAccessoryGift);
+            lock (_store.Lock) { _store.Accounts[friend.PlayerId] = friend; friend.Friends.Add(me.PlayerId); me.Friends.Add(friend.PlayerId); }
+
+            // The friend's client logs in, buys the gift and sends it.
+            using (var peer = new TcpClient(_settings.Host, _settings.EntryPointPort))
+            {
+                Frame(peer.GetStream(), new JObject { ["m"] = 1, ["p"] = friend.PlayerId, ["a"] = friend.AuthToken }.ToString());
+                Frame(peer.GetStream(), new PurchaseGiftRequest(giftId).Serialize());
+                Frame(peer.GetStream(), new SendGiftRequest(me.PlayerId, giftId).Serialize());
+                Assert.Equal("Giver", Reply<YouGotGiftResponse>().Username);
+            }
+            Assert.Equal(100 - Config.Instance.StoreConfig.GetProduct(giftId).GetPrice(), friend.Gems);
+            Assert.Equal(0, friend.AccessoryGiftsToSend);
+
+            GiftModel gift = Storage.Instance.PlayerAccount.AccessoryGifts.GiftsReceived.Single();
+            SocialServer.Instance.SendRequest(new ClaimGiftRequest(gift.Id, gift.GiftId));
+            int item = Reply<ClaimGiftResponse>().ItemId;
+            Assert.Contains(item, Storage.Instance.PlayerAccount.ItemsOwned);
+            Assert.Contains(item, me.Items);
+            Assert.Empty(Storage.Instance.PlayerAccount.AccessoryGifts.GiftsReceived);
+            Assert.Empty(me.Gifts);
+        }
+
+        [Fact]
+        public void UnpaidPurchaseFailsAndCreditsNothing()
+        {
+            Account account = SignIn("Payer");
+            InAppPurchase.GetInstance().InitializePurchasing();
+            InAppPurchase.GetInstance().BuyProductId(InAppPurchase.BaseProductPath + "2");
+
+            Assert.False(Storage.Instance.PlayerAccount.CurrentlyDoingIAP);
+            Assert.False(Storage.Instance.InAppPurchaseRecovery.HasPendingReceipts());
+            Assert.Empty(StandInStore.Current.PendingPurchases);
+            Settle();
+            Assert.Equal(0, Storage.Instance.PlayerAccount.HardCurrency);
+            Assert.Equal(0, account.Gems);
+        }
+
+        [Theory]
+        [InlineData(true, 4, false)]  // a receipt no store vouches for: refused for good, dropped
+        [InlineData(false, 3, true)]  // an old log-in: kept to send again
+        public void RecoveredReceiptIsDroppedOrKeptAsTheServerAnswers(bool currentToken, int error, bool kept)
+        {
+            Account account = SignIn("Restorer");
+            InAppPurchaseRecovery recovery = Storage.Instance.InAppPurchaseRecovery;
+            ReceiptToRecover receipt = ReceiptToRecover.CreateGemReceipt("{\"orderId\":\"" + account.PlayerId + "\"}", "c2lnbmVk");
+            recovery.AddReceipt(receipt);
+
+            // What RecoverIap sends for a gem receipt on Android.
+            string token = currentToken ? account.AuthToken : "old-token";
+            SocialServer.Instance.PostSecureRequest(new BuyGemsAndroidRequest(account.PlayerId, token, receipt.Receipt, receipt.EncodedSignature));
+            Assert.Equal(error, Reply<BuyGemsAndroidResponse>().ErrorCode);
+            Assert.Equal(kept, recovery.HasPendingReceipts());
+            Assert.Equal(0, Storage.Instance.PlayerAccount.HardCurrency);
+            Assert.Equal(0, account.Gems);
+            recovery.RemoveReceipt(receipt.Receipt);
+        }
+
+        [Fact]
+        public void FreeGemsOfferPaysOnce()
+        {
+            Account account = SignIn("Follower");
+            FreeGemsConfig offer = Config.Instance.AwardConfig.FreeGems.Values.First();
+            // What the free-gems popup asks when it opens.
+            SocialServer.Instance.SendRequest(new GetEarnCurrencyStatusRequest());
+            Assert.Empty(Reply<GetEarnCurrencyStatusResponse>().CurrentlyClaimedIds);
+
+            FreeGemsElement element = Screen<FreeGemsElement>();
+            element.Id = offer.Id;
+            element.Link = offer.Link;
+            element.OnClick();
+            Assert.Equal(offer.Reward, Reply<ClaimEarnCurrencyResponse>().RewardContainer.HardCurrencyReward);
+            Assert.Equal(offer.Reward, Storage.Instance.PlayerAccount.HardCurrency);
+            Assert.Contains(offer.Id, Storage.Instance.PlayerAccount.FreeGemsComplete);
+
+            SocialServer.Instance.SendRequest(new ClaimEarnCurrencyRequest(offer.Id));
+            Settle();
+            Assert.Equal(offer.Reward, account.Gems);
+        }
+
+        [Fact]
+        public void SpinPaysWhatTheWheelShowsUntilNoneAreLeft()
+        {
+            Account account = SignIn("Spinner");
+            lock (_store.Lock) account.Spins = 1;
+            Screen<SpinningWheel>().SendUseSpinRequest();
+            UseSpinResponse spin = Reply<UseSpinResponse>();
+            Assert.Equal(spin.SpinResult.CoinReward, spin.Reward.SoftCurrencyReward);
+            Assert.Equal(spin.SpinResult.CoinReward, account.Coins);
+            Assert.Equal(0, Storage.Instance.PlayerAccount.Spins);
+
+            Screen<SpinningWheel>().SendUseSpinRequest();
+            Assert.Equal(74, Reply<UseSpinResponse>().ErrorCode);
+        }
+
+        [Theory]
+        [InlineData(true, 1, 0)]
+        [InlineData(true, 0, 2)]  // nothing to claim
+        [InlineData(false, 0, 1)] // not in a clan
+        public void ClanSpinPaysOrTellsWhyNot(bool inClan, int spins, int error)
+        {
+            Account account = SignIn("ClanSpinner");
+            lock (_store.Lock) { account.ClanSpins = spins; if (inClan) JoinClan(account); }
+            Screen<SpinningWheelClan>().SendUseSpinRequest();
+            UseClanSpinResponse spin = Reply<UseClanSpinResponse>();
+            Assert.Equal(error, spin.ErrorCode);
+            Assert.Equal(error == 0 ? spin.SpinResult.CoinReward : 0, account.Coins);
+        }
+
+        [Theory]
+        [InlineData(11003)]
+        [InlineData(11004)]
+        public void XpBoostRunsForItsTimeAndIsNotSoldTwice(int productId)
+        {
+            Account account = SignIn("Booster");
+            bool clanBoost = Config.Instance.StoreConfig.IsClanBoost(productId);
+            int price = Config.Instance.StoreConfig.GetProduct(productId).GetPrice();
+            lock (_store.Lock) { account.Gems = price * 2; if (clanBoost) JoinClan(account); }
+            PlayerAccount player = Storage.Instance.PlayerAccount;
+
+            // As Shop.PurchaseRequest queues it; the reply also redraws the player bar, which no scene here holds.
+            SocialServer.Instance.QueueRequest(clanBoost ? new PurchaseClanXpBoostRequest() : (Request)new PurchasePotionXpBoostRequest());
+            Until(() => (clanBoost ? player.ClanSelfXpBoostTimeLeft : player.XpPotionBoostTimeLeft) > 0);
+            Assert.Equal(price, player.HardCurrency);
+
+            SocialServer.Instance.QueueRequest(clanBoost ? new PurchaseClanXpBoostRequest() : (Request)new PurchasePotionXpBoostRequest());
+            Settle();
+            Assert.Equal(price, account.Gems);
+        }
+
+        [Fact]
+        public void BonusXpVideoIsClaimedOnlyWhileVideosAreLeft()
+        {
+            Account account = SignIn("Watcher");
+            lock (_store.Lock) account.DailyRewards.RemainingDailyXpBonusVideos = 1;
+            // What the ads handler sends once a video has been watched.
+            SocialServer.Instance.SendRequest(new ClaimXpBonusVideoRequest());
+            Assert.Equal(0, Reply<ClaimXpBonusVideoResponse>().ErrorCode);
+            Assert.True(Storage.Instance.PlayerAccount.BonusXpTimeLeft > 0);
+
+            SocialServer.Instance.SendRequest(new ClaimXpBonusVideoRequest());
+            Assert.Equal(66, Reply<ClaimXpBonusVideoResponse>().ErrorCode);
+        }
+
+        [Fact]
+        public void BonusXpVideoWithNoAdGrantsNothing()
+        {
+            Account account = SignIn("Viewer");
+            _globals.AddComponent<PartyModule>();
+            // AdInterface keeps the FyberHandler of the first Globals it finds; the program has only one Globals.
+            typeof(AdInterface).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // The wait screen's prefab, a blank placeholder here, with the one component the handler sets up.
+            Resources.Load<GameObject>("Prefab/UI/AdOverlay").AddComponent<Canvas>();
+            int videos = account.DailyRewards.RemainingDailyXpBonusVideos;
+
+            Screen<MainMenu>().OnBonusExpButtonPressed();
+            // The claim would go out when the 4-second wait for an ad ran out; "no ad" ends the wait at once.
+            DateTime end = DateTime.UtcNow.AddSeconds(5);
+            Until(() => DateTime.UtcNow > end);
+            Settle();
+            Assert.Equal(0, Storage.Instance.PlayerAccount.BonusXpTimeLeft);
+            Assert.Equal(videos, account.DailyRewards.RemainingDailyXpBonusVideos);
+        }
+
+        [Fact]
+        public void FirstArenaRunIsFreeAndItsWinsAreClaimed()
+        {
+            Account account = SignIn("Gladiator");
+            ArenaStateData arena = Storage.Instance.ArenaState;
+            int freeRuns = arena.RemainingFreeRunsThisCycle;
+            Screen<SlideshowArena>().StartArenaButton();
+            Assert.Equal(0, Reply<PayForArenaRunResponse>().ErrorCode);
+            Assert.NotNull(arena.ActiveArenaRun);
+            Assert.Equal(freeRuns, arena.RemainingFreeRunsThisCycle);
+            Assert.Equal(freeRuns, account.FreeArenaRuns);
+
+            SocialServer.Instance.SendRequest(new ClaimArenaRunRequest());
+            Assert.Equal(1005, Reply<ClaimArenaRunResponse>().ErrorCode);
+            lock (_store.Lock) { account.ArenaWins = 5; account.ArenaLosses = 3; }
+            SocialServer.Instance.SendRequest(new ClaimArenaRunRequest());
+            Assert.Equal(5, Reply<ClaimArenaRunResponse>().Rewards.HardCurrencyReward);
+            Assert.Null(arena.ActiveArenaRun);
+            Assert.Equal(5, account.Gems);
+        }
+
+        [Fact]
+        public void ArenaRunTopUpPaysTheMissingCoinsWithGems()
+        {
+            Account account = SignIn("Challenger");
+            Product run = Config.Instance.StoreConfig.ArenaRun;
+            PlayerAccount player = Storage.Instance.PlayerAccount;
+            lock (_store.Lock) { player.SoftCurrency = account.Coins = run.GetPrice() - 250; player.HardCurrency = account.Gems = 5; }
+
+            Assert.True(BuyArenaScene.OpenArenaGemTopOf(run));
+            Screen<ShopTopup>().ClickAgree();
+            Assert.Equal(3, Reply<PayForArenaRunResponse>().CurrencySpent[Currency.GEMS]);
+            Assert.Equal(0, player.SoftCurrency);
+            Assert.Equal(2, player.HardCurrency);
+            Assert.True(account.HasArenaRun);
+        }
+
+        [Theory]
+        [InlineData(true, 1, true, 1004)]   // the last run is not claimed yet
+        [InlineData(false, 0, true, 1003)]  // no free (video) run left this cycle
+        [InlineData(false, 0, false, 1001)] // too few coins
+        public void ArenaEntryIsRefused(bool hasRun, int freeRuns, bool video, int error)
+        {
+            Account account = SignIn("Turnedaway");
+            lock (_store.Lock) { account.HasArenaRun = hasRun; account.FreeArenaRuns = freeRuns; account.ArenaRunsStarted = 1; }
+            SocialServer.Instance.SendRequest(video ? new PayForArenaRunRequest(true) : new PayForArenaRunRequest());
+            Assert.Equal(error, Reply<PayForArenaRunResponse>().ErrorCode);
+            Assert.Equal(1, account.ArenaRunsStarted);
+            Assert.Equal(freeRuns, account.FreeArenaRuns);
+        }
+    }
+}
