@@ -9,7 +9,6 @@ using Logger = com.syvefen.core.log.Logger;
 
 namespace Tests
 {
-    [Collection("Console")]
     public class ClientRulesTests
     {
         [Theory]

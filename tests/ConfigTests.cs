@@ -6,7 +6,6 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Config")]
     public class ConfigTests
     {
         private static readonly string[] Files =

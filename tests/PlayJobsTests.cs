@@ -1,13 +1,10 @@
 using System;
-using System.Buffers.Binary;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
-using com.syvefen.core.network.json;
 using com.syvefen.fra.globals;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
@@ -18,11 +15,14 @@ using com.syvefen.fra.scenes.arena;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 using Newtonsoft.Json.Linq;
+using ProtoBuf;
+using ProtoBuf.Meta;
 using Servers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Normal = com.syvefen.fra.network.entrypoint.FraRequestTypes.Normal;
 using Object = UnityEngine.Object;
 using Party = com.syvefen.fra.network.partyserver;
 using RequestType = com.syvefen.fra.network.gameserver.ConnectionRequest.ConnectionRequestType;
@@ -34,7 +34,6 @@ namespace Tests
     /// of the menu, the finding scene (created when the program loads it, as its scene file would hold it) with the
     /// game-server prefab, the PartyModule on Globals. Second players speak over raw sockets.
     /// </summary>
-    [Collection("Client")]
     public class PlayJobsTests : SocialTestBase, IDisposable
     {
         readonly GameServer _game;
@@ -135,21 +134,47 @@ namespace Tests
 
             SignInAgain();
             PlayerAccount account = Storage.Instance.PlayerAccount;
-            Assert.Equal((120, result.totalExperience, result.totalLevel), (account.Rating, account.GetExperience(), account.GetLevel()));
+            // 120 reaches the next league's rating.
+            Assert.Equal((120, 1, 1), (account.Rating, account.League, account.QuickPlayGamesPlayed));
+            Assert.Equal((result.totalExperience, result.totalLevel), (account.GetExperience(), account.GetLevel()));
+        }
+
+        [Fact]
+        public void TwoPlayersVotesDecideTheMap()
+        {
+            SignIn("Voter");
+            Account rival = Player("rival");
+            (_game.LobbySize, _game.LobbyWaitMs, _game.VoteMs) = (2, 5000, 30000);
+            using (RawClient<GameServerMessage> rivalGame = RawGame())
+            {
+                rivalGame.Send(GameConnect(rival, RequestType.QUICK_PLAY));
+                PressPlay(GameMode.QuickPlay);
+                LobbyState lobby = Lobby();
+                Assert.Empty(lobby.bots);
+                int me = GameServerModule.Identity;
+
+                // As the pre-game scene sends a vote.
+                Module().SendWithTcp(new GameServerMessage { type = MessageType.MAP_VOTING, mapVoteMessage = new MapVoteMessage { senderIdentity = me, mapVote = 2 } });
+                Assert.Equal(me, rivalGame.Next(m => m.type == MessageType.MAP_VOTING).mapVoteMessage.senderIdentity);
+                rivalGame.Send(new GameServerMessage { type = MessageType.MAP_VOTING, mapVoteMessage = new MapVoteMessage { senderIdentity = 1 - me, mapVote = 2 } });
+
+                // Long before the 30 s vote ends: both votes are in.
+                Assert.Equal(lobby.mapB, Seen(MessageType.GAME_STATE_CHANGE).gameStateUpdate.mapId);
+            }
         }
 
         [Fact]
         public void SmackTalkReachesTheOtherRacer()
         {
             Account me = SignIn("Taunter");
-            using (var rival = new RawSocial(_settings.EntryPointPort, Player("rival")))
+            using (var rival = new RawSocial(_settings, Player("rival")))
             {
                 rival.Send(new SmackTalkRequest(new List<string> { me.PlayerId }, 3));
                 SmackTalkResponse heard = Reply<SmackTalkResponse>();
                 Assert.Equal(("rival", 3), (heard.SenderPlayerId, heard.SmackTalkId));
 
                 SocialServer.Instance.SendRequest(new SmackTalkRequest(new List<string> { "rival" }, 5));
-                JObject pushed = rival.Next(64);
+                JObject pushed = rival.Next(Normal.SmackTalk);
                 Assert.Equal((me.PlayerId, 5), ((string)pushed["a"], (int)pushed["b"]));
             }
         }
@@ -158,14 +183,14 @@ namespace Tests
         public void InviteCreatesThePartyThenReachesTheFriend()
         {
             Account me = SignIn("Host");
-            using (var pal = new RawSocial(_settings.EntryPointPort, Player("pal", me)))
+            using (var pal = new RawSocial(_settings, Player("pal", me)))
             {
                 // As the Friends screen invites while not in a party yet.
                 SocialServer.Instance.SendRequest(new GetPartyServerRequest());
                 Party.PartyModule.Instance.InviteFriendToParty("pal");
                 Until(() => Party.PartyModule.Instance.InParty());
 
-                JObject invite = pal.Next(140);
+                JObject invite = pal.Next(Normal.ReceivePartyInvite);
                 Assert.Equal(me.PlayerId, (string)invite["p"]);
                 Assert.Equal(_settings.Host, (string)invite["a"]);
                 Assert.Equal(Party.PartyModule.Instance.GetParty().partyId, (string)invite["i"]);
@@ -178,8 +203,8 @@ namespace Tests
         {
             Account me = SignIn("Guest");
             Account host = Player("host", me);
-            using (var hostParty = new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort))
-            using (var hostSocial = new RawSocial(_settings.EntryPointPort, host))
+            using (var hostParty = RawParty())
+            using (var hostSocial = new RawSocial(_settings, host))
             {
                 string partyId = CreateParty(hostParty, "host");
                 hostSocial.Send(new InviteFriendToPartyRequest(me.PlayerId, _settings.Host, partyId));
@@ -195,6 +220,29 @@ namespace Tests
                 Assert.Equal(new[] { "host", me.PlayerId }, Party.PartyModule.Instance.GetParty().Players().Select(p => p.playerId));
                 Assert.False(Party.PartyModule.Instance.IsPartyLeader());
                 Assert.Equal(me.PlayerId, hostParty.Next(m => m.playerJoinedMessage != null).playerJoinedMessage.state.playerId);
+            }
+        }
+
+        [Fact]
+        public void ChatReachesTheOtherMemberAndAWrongPartyIsNotFound()
+        {
+            SignIn("Chatter");
+            Party.PartyModule party = Party.PartyModule.Instance;
+            using (RawClient<Party.PartyServerMessage> stranger = RawParty())
+            {
+                stranger.Send(PartyConnect("stranger", Party.ConnectionRequest.PartyRequestType.JOIN, "no-such-party"));
+                Assert.Equal(Party.ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND, stranger.Next(m => m.connectionRequest != null).connectionRequest.errorCode);
+            }
+            using (RawClient<Party.PartyServerMessage> pal = PartyWith(Player("pal")))
+            {
+                party.SendChatMessage("hello");
+                Assert.Equal("hello", pal.Next(m => m.chatMessage != null).chatMessage.messageText);
+
+                // The pal's own line is not sent back: the answer to its keep-alive comes first.
+                pal.Send(new Party.PartyServerMessage { type = Party.MessageType.CHAT, chatMessage = new Party.ChatMessage { playerId = "pal", messageText = "hi" } });
+                pal.Send(new Party.PartyServerMessage { type = Party.MessageType.HEARTBEAT });
+                Assert.Null(pal.Next(m => m.chatMessage != null || m.type == Party.MessageType.HEARTBEAT).chatMessage);
+                Until(() => party.GetChatMessages().Any(c => c.Message.messageText == "hi"));
             }
         }
 
@@ -264,7 +312,7 @@ namespace Tests
                 Assert.Equal((_settings.Host, _settings.GamePort), (address.address, address.port));
 
                 var join = new ConnectionRequest.PartyRequest { partyId = address.partyId, partyRequestType = ConnectionRequest.PartyRequest.PartyRequestType.JOIN };
-                using (var palGame = new RawClient<GameServerMessage>(GameSerializer.Instance, address.port))
+                using (var palGame = RawGame())
                 {
                     palGame.Send(GameConnect(pal, RequestType.TWO_VERSUS_TWO, join));
                     Assert.Equal(new[] { me.PlayerId, "pal" }, Lobby().players.Select(p => p.playerId));
@@ -281,8 +329,8 @@ namespace Tests
             Account boss = Player("boss");
             // The main menu's party listener.
             new GameObject("mainMenu").AddComponent<MainMenuPartyNetworking>();
-            using (var bossParty = new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort))
-            using (var bossGame = new RawClient<GameServerMessage>(GameSerializer.Instance, _settings.GamePort))
+            using (var bossParty = RawParty())
+            using (var bossGame = RawGame())
             {
                 string partyId = CreateParty(bossParty, "boss");
                 Party.PartyModule.Instance.JoinParty(_settings.Host, partyId);
@@ -307,8 +355,8 @@ namespace Tests
             Account me = SignIn("Gladiator");
             Account rival = Player("rival");
             lock (_store.Lock) me.HasArenaRun = rival.HasArenaRun = true;
-            _game.LobbySize = 2;
-            using (var rivalGame = new RawClient<GameServerMessage>(GameSerializer.Instance, _settings.GamePort))
+            (_game.LobbySize, _game.LobbyWaitMs) = (2, 5000);
+            using (var rivalGame = RawGame())
             {
                 rivalGame.Send(GameConnect(rival, RequestType.ARENA));
                 Unawoken<ArenaButtonHandler>().OnArenaPlayButtonPressed();
@@ -337,7 +385,7 @@ namespace Tests
             SignIn("Stayer");
             Account other = Player("other");
             Party.PartyModule party = Party.PartyModule.Instance;
-            RawClient<Party.PartyServerMessage> raw = clientLeads ? PartyWith(other) : new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort);
+            RawClient<Party.PartyServerMessage> raw = clientLeads ? PartyWith(other) : RawParty();
             if (!clientLeads)
             {
                 party.JoinParty(_settings.Host, CreateParty(raw, "other"));
@@ -452,6 +500,16 @@ namespace Tests
             return new GameServerMessage { type = MessageType.CONNECT, connectionRequest = request };
         }
 
+        RawClient<Party.PartyServerMessage> RawParty()
+        {
+            return new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.Host, _settings.PartyPort);
+        }
+
+        RawClient<GameServerMessage> RawGame()
+        {
+            return new RawClient<GameServerMessage>(GameSerializer.Instance, _settings.Host, _settings.GamePort);
+        }
+
         /// <summary>Another player creates a party over a raw socket: its id.</summary>
         static string CreateParty(RawClient<Party.PartyServerMessage> host, string playerId)
         {
@@ -464,63 +522,50 @@ namespace Tests
         {
             Party.PartyModule.Instance.CreateParty(_settings.Host);
             Until(() => Party.PartyModule.Instance.InParty());
-            var raw = new RawClient<Party.PartyServerMessage>(Party.PartySerializer.Instance, _settings.PartyPort);
+            var raw = RawParty();
             raw.Send(PartyConnect(other.PlayerId, Party.ConnectionRequest.PartyRequestType.JOIN, Party.PartyModule.Instance.GetParty().partyId));
             Until(() => Party.PartyModule.Instance.GetParty().Count() == 2);
             return raw;
         }
     }
 
-    /// <summary>A second player on the entry point over a raw socket, framed as the client's EntryPointSocket frames.</summary>
-    sealed class RawSocial : IDisposable
+    /// <summary>A second player over a raw TCP socket, framed as the client's sockets frame.</summary>
+    sealed class RawClient<T> : IDisposable where T : class
     {
         readonly TcpClient _tcp;
-        readonly BlockingCollection<JObject> _received = new BlockingCollection<JObject>();
+        readonly TypeModel _model;
+        readonly BlockingCollection<T> _received = new BlockingCollection<T>();
 
-        public RawSocial(int port, Account account)
+        public RawClient(TypeModel model, string host, int port)
         {
-            _tcp = new TcpClient("127.0.0.1", port);
+            _model = model;
+            _tcp = new TcpClient(host, port);
             new Thread(Read) { IsBackground = true }.Start();
-            Send(new JObject { ["m"] = 1, ["p"] = account.PlayerId, ["a"] = account.AuthToken, ["b"] = 93 }.ToString(Newtonsoft.Json.Formatting.None));
-            Assert.Equal(0, (int)Next(1)["r"]);
         }
 
         void Read()
         {
-            var header = new byte[4];
             try
             {
-                Stream stream = _tcp.GetStream();
-                while (true)
-                {
-                    stream.ReadExactly(header);
-                    var body = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
-                    stream.ReadExactly(body);
-                    _received.Add(JObject.Parse(Encoding.UTF8.GetString(body)));
-                }
+                T message;
+                while ((message = (T)_model.DeserializeWithLengthPrefix(_tcp.GetStream(), null, typeof(T), PrefixStyle.Fixed32BigEndian, 0)) != null)
+                    _received.Add(message);
             }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is EndOfStreamException) { }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
         }
 
-        public void Send(string json)
+        public void Send(T message)
         {
-            byte[] body = Encoding.UTF8.GetBytes(json);
-            var frame = new byte[4 + body.Length];
-            BinaryPrimitives.WriteInt32BigEndian(frame, body.Length);
-            body.CopyTo(frame, 4);
-            _tcp.GetStream().Write(frame);
+            var stream = new MemoryStream();
+            _model.SerializeWithLengthPrefix(stream, message, typeof(T), PrefixStyle.Fixed32BigEndian, 0);
+            _tcp.GetStream().Write(stream.ToArray());
         }
 
-        public void Send(Request request)
+        /// <summary>The next message that matches, skipping others; the client's frames keep running meanwhile.</summary>
+        public T Next(Func<T, bool> match)
         {
-            Send(request.Serialize());
-        }
-
-        /// <summary>The next message with this code, skipping others; the client's frames keep running meanwhile.</summary>
-        public JObject Next(int code)
-        {
-            JObject found = null;
-            GameServerTests.Until(() => _received.TryTake(out JObject m) && (int)m["m"] == code && (found = m) != null);
+            T found = null;
+            SocialTestBase.Until(() => _received.TryTake(out T m) && match(found = m));
             return found;
         }
 

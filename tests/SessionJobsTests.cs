@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using com.syvefen.core.log;
@@ -27,7 +25,6 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>The session, settings, onboarding and tools jobs, through the client's own screens and messages.</summary>
-    [Collection("Client")]
     public class SessionJobsTests : SocialTestBase
     {
         public SessionJobsTests()
@@ -71,6 +68,39 @@ namespace Tests
             return settings;
         }
 
+        [Fact]
+        public void RegisterThenAuthenticateFillsThePlayerAccount()
+        {
+            _store.Accounts["other"] = new Account { PlayerId = "other", AuthToken = "t", Username = "Racer", UsernameCode = 1000 };
+
+            Account account = SignIn("Racer");
+
+            PlayerAccount player = Storage.Instance.PlayerAccount;
+            Assert.Equal("Racer", player.Username);
+            Assert.Equal(1001, player.UsernameCode);
+            Assert.Equal(account.AuthToken, player.AuthToken);
+            Assert.Equal(account.Coins, player.SoftCurrency);
+            // The pre-owned items of the bundled store config, and one outfit wearing its avatar.
+            Assert.Contains(1006, player.ItemsOwned);
+            Assert.Contains(10008, player.ItemsOwned);
+            Assert.Equal(1006, player.Outfits.Single().Avatar);
+        }
+
+        [Fact]
+        public void WrongTokenIsRefusedWith43()
+        {
+            Account account = SignIn("Racer");
+            SocialServer.Instance.Disconnect();
+            Storage.Instance.PlayerAccount.AuthToken = "stolen";
+            // As after the first "Logged Out" prompt, so the reply reaches the scenes without another dialog.
+            PlayerPrefs.SetInt("MarkPlayerPrefsForDeletion", 1);
+            SocialServer.Instance.Connect();
+
+            Assert.Equal(43, Reply<AuthenticationResponse>().ErrorCode);
+            PlayerPrefs.DeleteKey("MarkPlayerPrefsForDeletion");
+            Assert.NotEqual("stolen", account.AuthToken);
+        }
+
         [Theory]
         [InlineData("{\"m\":63,\"a\":\"Back soon\",\"b\":600}", "maintenance")]
         [InlineData("{\"m\":58,\"a\":3600}", "banned")]
@@ -83,37 +113,6 @@ namespace Tests
             Until(() => SceneManager.GetActiveScene().name == scene);
             // The update exit applies none of the reply's account.
             Assert.Equal("Player", Storage.Instance.PlayerAccount.Username);
-        }
-
-        [Fact]
-        public void BundledConfigVersionFromTheServerDropsADownloadedConfig()
-        {
-            string[] files = { StoreConfiguration.Path, PowerupConfiguration.Path, AwardConfiguration.Path, MapConfiguration.Path, PlayerIconConfiguration.Path };
-            string version = Config.GetPath(ConfigFileLocation.Downloaded, DownloadedVersion.Path);
-            Directory.CreateDirectory(Path.GetDirectoryName(version));
-            foreach (string name in files)
-                File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", Config.GetPath(ConfigFileLocation.Package, name) + ".json"), Config.GetPath(ConfigFileLocation.Downloaded, name), true);
-            File.WriteAllText(version, "{\"downloadedVersion\":\"1.6.9\"}");
-            PlayerPrefs.DeleteAll();
-            Object.DestroyImmediate(_globals);
-            // ChangeScene's record of loaded scenes outlives an earlier boot in this process; a restart clears it.
-            ChangeScene.LoadScene(ChangeScene.LoadableScene.loadingAssets);
-            try
-            {
-                Start.Program.Boot(_settings.Host);
-                SocialServer.Instance.TargetPort = _settings.EntryPointPort;
-                SocialServer.Instance.TargetPOSTAddress = "https://" + _settings.Host + ":" + _settings.HttpsPort;
-
-                Until(() => SceneManager.GetActiveScene().name == "mainmenu");
-                Assert.False(File.Exists(version));
-                Assert.Equal(ApplicationConfig.LocalConfigVersion, Config.Instance.CurrentVersion);
-            }
-            finally
-            {
-                Object.DestroyImmediate(GameObject.Find("Globals"));
-                ChangeScene.LoadScene(ChangeScene.LoadableScene.loadingAssets);
-                UnityHost.RunFrame();
-            }
         }
 
         [Fact]

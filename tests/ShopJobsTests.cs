@@ -1,11 +1,7 @@
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.ads;
 using com.syvefen.fra.config;
@@ -20,7 +16,6 @@ using com.syvefen.fra.scenes;
 using com.syvefen.fra.scenes.arena;
 using com.syvefen.fra.scenes.shop;
 using com.syvefen.fra.ui;
-using Newtonsoft.Json.Linq;
 using Servers;
 using UnityEngine;
 using Xunit;
@@ -34,7 +29,6 @@ namespace Tests
     /// The shop, economy and arena-entry jobs through the client's request and response classes and the methods
     /// its screens call, against the entry-point stand-in.
     /// </summary>
-    [Collection("Client")]
     public class ShopJobsTests : SocialTestBase
     {
         /// <summary>A screen's component on an inactive object, so none of its scene messages run.</summary>
@@ -113,20 +107,23 @@ namespace Tests
         }
 
         [Theory]
+        [InlineData(3001, 0, 0)]   // a hat, priced in coins
         [InlineData(2001, 0, 0)]   // a skin, priced in gems
+        [InlineData(3002, -1, 61)] // a coin short
         [InlineData(2001, -1, 24)] // a gem short
         [InlineData(2002, 0, 73)]  // a skin whose avatar is not owned
         [InlineData(1002, 0, 73)]  // an avatar above the player's level
         [InlineData(1006, 0, 25)]  // owned already
-        public void GemPurchaseTakesTheGemsOrIsRefused(int itemId, int gemsOverPrice, int error)
+        public void PurchaseTakesThePriceOrIsRefused(int itemId, int overPrice, int error)
         {
-            Account account = SignIn("Gemmer");
-            int gems = Config.Instance.StoreConfig.GetProduct(itemId).GetPrice() + gemsOverPrice;
-            lock (_store.Lock) account.Gems = gems;
+            Account account = SignIn("Shopper");
+            int money = Config.Instance.StoreConfig.GetProduct(itemId).GetPrice() + overPrice;
+            lock (_store.Lock) account.Coins = account.Gems = money;
 
             SocialServer.Instance.SendRequest(new PurchaseItemRequest(itemId));
             Assert.Equal(error, Reply<PurchaseItemResponse>().ErrorCode);
-            Assert.Equal(error == 0 ? 0 : gems, account.Gems);
+            // The price is taken once, in the item's own currency.
+            Assert.Equal(error == 0 ? money : 2 * money, account.Coins + account.Gems);
             Assert.Equal(error == 0 || error == 25, Storage.Instance.PlayerAccount.ItemsOwned.Contains(itemId));
         }
 
@@ -186,15 +183,6 @@ namespace Tests
             Assert.Empty(Storage.Instance.PlayerAccount.CratesReceived.GiftsReceived);
         }
 
-        static void Frame(Stream stream, string json)
-        {
-            byte[] body = Encoding.UTF8.GetBytes(json);
-            var head = new byte[4];
-            BinaryPrimitives.WriteInt32BigEndian(head, body.Length);
-            stream.Write(head);
-            stream.Write(body);
-        }
-
         [Fact]
         public void GiftBoughtAndSentByAFriendArrivesAndIsClaimed()
         {
@@ -204,11 +192,10 @@ namespace Tests
             lock (_store.Lock) { _store.Accounts[friend.PlayerId] = friend; friend.Friends.Add(me.PlayerId); me.Friends.Add(friend.PlayerId); }
 
             // The friend's client logs in, buys the gift and sends it.
-            using (var peer = new TcpClient(_settings.Host, _settings.EntryPointPort))
+            using (var peer = new RawSocial(_settings, friend))
             {
-                Frame(peer.GetStream(), new JObject { ["m"] = 1, ["p"] = friend.PlayerId, ["a"] = friend.AuthToken }.ToString());
-                Frame(peer.GetStream(), new PurchaseGiftRequest(giftId).Serialize());
-                Frame(peer.GetStream(), new SendGiftRequest(me.PlayerId, giftId).Serialize());
+                peer.Send(new PurchaseGiftRequest(giftId));
+                peer.Send(new SendGiftRequest(me.PlayerId, giftId));
                 Assert.Equal("Giver", Reply<YouGotGiftResponse>().Username);
             }
             Assert.Equal(100 - Config.Instance.StoreConfig.GetProduct(giftId).GetPrice(), friend.Gems);

@@ -1,9 +1,6 @@
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.config;
 using com.syvefen.fra.model;
@@ -28,9 +25,8 @@ namespace Tests
 {
     /// <summary>
     /// The social and progress jobs: the client's own requests and replies against the entry-point stand-in. The client
-    /// holds one signed-in player, so a second player is a raw socket (see RawClient).
+    /// holds one signed-in player, so a second player is a raw socket (see RawSocial).
     /// </summary>
-    [Collection("Client")]
     public class SocialJobsTests : SocialTestBase, IDisposable
     {
         public SocialJobsTests()
@@ -60,7 +56,7 @@ namespace Tests
                 foreach (Account f in new[] { pal, old }) { me.Friends.Add(f.PlayerId); f.Friends.Add(me.PlayerId); }
             }
             FriendsState friends;
-            using (RawClient palClient = Online(pal))
+            using (RawSocial palClient = Online(pal))
             {
                 Reauthenticate();
                 friends = Storage.Instance.FriendsState;
@@ -80,7 +76,7 @@ namespace Tests
             Account me = SignIn("Me");
             Other("Rival");
             Account rival = Other("Rival", 1001);
-            using (RawClient rivalClient = Online(rival))
+            using (RawSocial rivalClient = Online(rival))
             {
                 // As the friends page splits what was typed.
                 string typed = Friends.SanitizeInput(" Rival#1001 ");
@@ -115,7 +111,7 @@ namespace Tests
         {
             Account me = SignIn("Me");
             Account pal = Other("Pal");
-            using (RawClient palClient = Online(pal))
+            using (RawSocial palClient = Online(pal))
             {
                 SocialServer.Instance.SendRequest(new FriendRequest(pal.PlayerId));
                 palClient.Next(Normal.ReceiveFriendRequest);
@@ -136,7 +132,7 @@ namespace Tests
         {
             Account me = SignIn("Me");
             Account pal = Other("Pal"), bob = Other("Bob");
-            using (RawClient palClient = Online(pal), bobClient = Online(bob))
+            using (RawSocial palClient = Online(pal), bobClient = Online(bob))
             {
                 palClient.Send(new FriendRequest(me.PlayerId));
                 bobClient.Send(new FriendRequest(me.PlayerId));
@@ -200,7 +196,7 @@ namespace Tests
             Servers.Clan clan = ClanOf(me, "Racers");
             Reauthenticate();
             Account pal = Other("Pal");
-            using (RawClient palClient = Online(pal))
+            using (RawSocial palClient = Online(pal))
             {
                 SocialServer.Instance.SendRequest(new InviteToClanRequest(pal.PlayerId));
                 Reply<InviteToClanResponse>();
@@ -231,7 +227,7 @@ namespace Tests
             }
             if (code == 94) ClanOf(me, "Others");
             // The inviter is the raw player: the client answers code 2 with a dialog, whose prefab is not here.
-            using (RawClient bossClient = Online(boss))
+            using (RawSocial bossClient = Online(boss))
             {
                 bossClient.Send(new InviteToClanRequest(me.PlayerId));
                 Assert.Equal(code, (int)bossClient.Next(Normal.InviteToClan)["r"]);
@@ -246,7 +242,7 @@ namespace Tests
             Account boss = Other("Boss");
             Servers.Clan clan = ClanOf(boss, "Racers");
             PlayerAccount player = Storage.Instance.PlayerAccount;
-            using (RawClient bossClient = Online(boss))
+            using (RawSocial bossClient = Online(boss))
             {
                 SocialServer.Instance.SendRequest(new JoinOpenClanRequest(clan.Id));
                 Reply<JoinOpenClanResponse>();
@@ -324,7 +320,7 @@ namespace Tests
             Servers.Clan clan = ClanOf(me, "Racers");
             lock (_store.Lock) { clan.Members[pal.PlayerId] = ClanRank.Member; pal.ClanId = clan.Id; }
             Reauthenticate();
-            using (RawClient palClient = Online(pal))
+            using (RawSocial palClient = Online(pal))
             {
                 SocialServer.Instance.SendRequest(new SendClanChatRequest("gg"));
                 Assert.Equal(new[] { me.PlayerId, "Me", "gg" }, palClient.Next(Normal.GotClanMessage)["a"]["a"].ToObject<string[]>());
@@ -474,16 +470,6 @@ namespace Tests
         }
 
         [Fact]
-        public void GameResultsInTheStoreShowInTheNextAuthReply()
-        {
-            Account me = SignIn("Me");
-            lock (_store.Lock) (me.Level, me.Xp, me.Rating, me.League, me.GamesPlayed) = (4, 30, 120, 2, 5);
-            Reauthenticate();
-            PlayerAccount p = Storage.Instance.PlayerAccount;
-            Assert.Equal((4, 30, 120, 2, 5), (p.GetLevel(), p.GetExperience(), p.Rating, p.League, p.QuickPlayGamesPlayed));
-        }
-
-        [Fact]
         public void PrestigeNeedsTheTopLevelAndStartsItOver()
         {
             Account me = SignIn("Me");
@@ -502,9 +488,9 @@ namespace Tests
         // ---- helpers ----
 
         /// <summary>Another player in the store, with one outfit.</summary>
-        Account Other(string name, int code = 1000, int level = 6)
+        Account Other(string name, int code = 1000)
         {
-            var a = new Account { PlayerId = name + code, AuthToken = "token-" + name + code, Username = name, UsernameCode = code, Level = level };
+            var a = new Account { PlayerId = name + code, AuthToken = "token-" + name + code, Username = name, UsernameCode = code, Level = 6 };
             a.OutfitParts.Add(new List<int>());
             a.OutfitPowerups.Add(new List<int>());
             lock (_store.Lock) _store.Accounts[a.PlayerId] = a;
@@ -523,9 +509,9 @@ namespace Tests
             return clan;
         }
 
-        RawClient Online(Account account)
+        RawSocial Online(Account account)
         {
-            return new RawClient(_settings.Host, _settings.EntryPointPort, account);
+            return new RawSocial(_settings, account);
         }
 
         void Reauthenticate()
@@ -560,50 +546,6 @@ namespace Tests
             info.PlayerIcon = info.Prestige = info.RatingBar = info.XpBar = info.LeagueIcon = info.LeagueNumeralIcon = bar.AddComponent<Image>();
             info.MaxLevelFlashPrestige = bar;
             PlayerInfoHandler.Instance = info;
-        }
-
-        /// <summary>
-        /// A second player. The client's singletons hold one signed-in player, so this one is a raw socket with the wire
-        /// framing (4-byte big-endian length, then UTF-8 JSON) that authenticates with the client's own request.
-        /// </summary>
-        sealed class RawClient : IDisposable
-        {
-            readonly TcpClient _tcp;
-
-            public RawClient(string host, int port, Account account)
-            {
-                _tcp = new TcpClient(host, port) { ReceiveTimeout = 10000 };
-                Send(new AuthenticationRequest { PlayerId = account.PlayerId, AuthToken = account.AuthToken });
-                Assert.Equal(0, (int)Next(Normal.Autentication)["r"]);
-            }
-
-            public void Send(Request request)
-            {
-                byte[] body = Encoding.UTF8.GetBytes(request.Serialize());
-                var frame = new byte[4 + body.Length];
-                BinaryPrimitives.WriteInt32BigEndian(frame, body.Length);
-                body.CopyTo(frame, 4);
-                _tcp.GetStream().Write(frame);
-            }
-
-            /// <summary>The next message with this code; others on the way are passed over.</summary>
-            public JObject Next(Normal code)
-            {
-                var header = new byte[4];
-                while (true)
-                {
-                    _tcp.GetStream().ReadExactly(header);
-                    var body = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
-                    _tcp.GetStream().ReadExactly(body);
-                    JObject message = JObject.Parse(Encoding.UTF8.GetString(body));
-                    if ((int)message["m"] == (int)code) return message;
-                }
-            }
-
-            public void Dispose()
-            {
-                _tcp.Close();
-            }
         }
     }
 }

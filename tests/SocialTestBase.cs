@@ -1,19 +1,25 @@
 using System;
+using System.Buffers.Binary;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using com.syvefen.core.network.json;
 using com.syvefen.core.network.socket;
 using com.syvefen.fra.ads;
-using com.syvefen.fra.config;
 using com.syvefen.fra.globals;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.scenes;
+using Newtonsoft.Json.Linq;
 using Servers;
 using UnityEngine;
 using Xunit;
+using Normal = com.syvefen.fra.network.entrypoint.FraRequestTypes.Normal;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -69,7 +75,7 @@ namespace Tests
             _server.Stop();
         }
 
-        protected static void Until(Func<bool> done)
+        internal static void Until(Func<bool> done)
         {
             DateTime end = DateTime.UtcNow.AddSeconds(10);
             while (!done())
@@ -100,6 +106,62 @@ namespace Tests
             Assert.True(SocialServer.Instance.Authenticated);
             return _store.Find(registered.playerId);
         }
+    }
 
+    /// <summary>
+    /// A second player on the entry point. The client's singletons hold one signed-in player, so this one is a raw socket
+    /// with the wire framing (4-byte big-endian length, then UTF-8 JSON) that authenticates with the client's own request.
+    /// </summary>
+    sealed class RawSocial : IDisposable
+    {
+        readonly TcpClient _tcp;
+        readonly BlockingCollection<JObject> _received = new BlockingCollection<JObject>();
+
+        public RawSocial(ServerSettings settings, Account account)
+        {
+            _tcp = new TcpClient(settings.Host, settings.EntryPointPort);
+            new Thread(Read) { IsBackground = true }.Start();
+            Send(new AuthenticationRequest { PlayerId = account.PlayerId, AuthToken = account.AuthToken });
+            Assert.Equal(0, (int)Next(Normal.Autentication)["r"]);
+        }
+
+        void Read()
+        {
+            var header = new byte[4];
+            try
+            {
+                Stream stream = _tcp.GetStream();
+                while (true)
+                {
+                    stream.ReadExactly(header);
+                    var body = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
+                    stream.ReadExactly(body);
+                    _received.Add(JObject.Parse(Encoding.UTF8.GetString(body)));
+                }
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is EndOfStreamException) { }
+        }
+
+        public void Send(Request request)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(request.Serialize());
+            var frame = new byte[4 + body.Length];
+            BinaryPrimitives.WriteInt32BigEndian(frame, body.Length);
+            body.CopyTo(frame, 4);
+            _tcp.GetStream().Write(frame);
+        }
+
+        /// <summary>The next message with this code, skipping others; the client's frames keep running meanwhile.</summary>
+        public JObject Next(Normal code)
+        {
+            JObject found = null;
+            SocialTestBase.Until(() => _received.TryTake(out JObject m) && (int)m["m"] == (int)code && (found = m) != null);
+            return found;
+        }
+
+        public void Dispose()
+        {
+            _tcp.Close();
+        }
     }
 }

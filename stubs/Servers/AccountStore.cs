@@ -38,7 +38,7 @@ namespace Servers
         public int GamesPlayed;
         public int Wins;
         public Dictionary<int, long> BestTimes = new Dictionary<int, long>();
-        /// <summary>Daily challenges by slot (1..3, the pool of the slot); the game stand-in adds progress.</summary>
+        /// <summary>Daily challenges by slot (1..3, the pool of the slot).</summary>
         public SortedDictionary<int, DailyChallenge> Challenges = new SortedDictionary<int, DailyChallenge>();
 
         // Entry-point state: presence, links, counters and timers.

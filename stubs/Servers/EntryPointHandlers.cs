@@ -111,7 +111,7 @@ namespace Servers
                 { Normal.SendClanChat, ClanChat },
                 { Normal.GetClanDetails, (a, j) => InClan(a, 101, c => new GetClanDetailsResponse { Details = ClanDetailsOf(c) }) },
                 { Normal.GetClanMessageBacklog, (a, j) => InClan(a, 102, c => new GetChatBacklogResponse { Backlog = new List<ClanMessage>(c.Messages) }) },
-                { Normal.GetClanMembers, (a, j) => InClan(a, 101, c => new GetClanMembersResponse { ClanMembers = c.Members.Select(m => MemberOf(m.Key, m.Value)).ToList() }) },
+                { Normal.GetClanMembers, (a, j) => InClan(a, 116, c => new GetClanMembersResponse { ClanMembers = c.Members.Select(m => MemberOf(m.Key, m.Value)).ToList() }) },
                 { Normal.GetOpenClans, (a, j) => new GetOpenClansResponse
                     { OpenClans = _store.Clans.Values.Where(c => c.Open && c.Members.Count < ClanMaxMembers).Select(OpenClanOf).ToList() } },
                 { Normal.ChangeClanRank, ChangeClanRank },
@@ -214,26 +214,26 @@ namespace Servers
         // ---- rewards and experience ----
 
         /// <summary>Adds the reward to the account, levelling up through the award table, and describes it.</summary>
-        RewardContainer Give(Account a, int coins, int gems, int spins, int xp, List<int> items = null)
+        RewardContainer Give(Account a, int coins, int gems, int spins, int xp)
         {
             a.Coins += coins;
             a.Gems += gems;
             a.Spins += spins;
-            if (items != null) a.Items.UnionWith(items);
-            int levels = AddXp(a, xp);
+            int levels = AddXp(_awards, a, xp);
             return new RewardContainer
             {
-                SoftCurrencyReward = coins, HardCurrencyReward = gems, SpinReward = spins, Items = items ?? new List<int>(),
+                SoftCurrencyReward = coins, HardCurrencyReward = gems, SpinReward = spins, Items = new List<int>(),
                 ExperienceReward = xp, TotalExperience = a.Xp, LevelReward = levels, TotalLevel = a.Level
             };
         }
 
-        int AddXp(Account a, int xp)
+        /// <summary>Adds the experience, levelling up through the award table: the levels gained.</summary>
+        internal static int AddXp(AwardConfiguration awards, Account a, int xp)
         {
             int levels = 0;
             a.Xp += xp;
             a.TotalXp += xp;
-            for (int need; _awards.CanLevelUp(a.Level) && a.Xp >= (need = _awards.GetXpNeededToLevelUp(a.Level, a.Prestige)); levels++)
+            for (int need; awards.CanLevelUp(a.Level) && a.Xp >= (need = awards.GetXpNeededToLevelUp(a.Level, a.Prestige)); levels++)
             {
                 a.Xp -= need;
                 a.Level++;
@@ -312,7 +312,7 @@ namespace Servers
         {
             int id = (int)j["a"];
             FreeGemsConfig config;
-            if (_awards.FreeGems == null || !_awards.FreeGems.TryGetValue(id, out config)) return Error(1);
+            if (!_awards.FreeGems.TryGetValue(id, out config)) return Error(1);
             if (a.EarnClaimed.Contains(id)) return Error(75);
             a.EarnClaimed.Add(id);
             return new ClaimEarnCurrencyResponse { EarnCurrencyId = id, RewardContainer = GiveAmount(a, config.Currency, config.Reward) };
@@ -320,13 +320,12 @@ namespace Servers
 
         AchievementMap AchievementsOf(Account a)
         {
-            if (_awards.Achievements != null)
-                foreach (int id in _awards.Achievements.Keys)
-                    if (!a.Achievements.ContainsKey(id)) a.Achievements[id] = new AchievementData();
+            foreach (int id in _awards.Achievements.Keys)
+                if (!a.Achievements.ContainsKey(id)) a.Achievements[id] = new AchievementData();
             return a.Achievements;
         }
 
-        /// <summary>A reached tier (set by the game results) can be claimed once; its step may award an icon.</summary>
+        /// <summary>A reached tier can be claimed once; its step may award an icon.</summary>
         object ClaimAchievement(Account a, JObject j)
         {
             int id = (int)j["a"];
@@ -353,7 +352,7 @@ namespace Servers
         {
             int id = (int)j["a"];
             DailyChallengeData data;
-            if (_awards.OnboardingChallenges == null || !_awards.OnboardingChallenges.TryGetValue(id, out data) || a.OnboardingClaimed.Contains(id)) return Error(45);
+            if (!_awards.OnboardingChallenges.TryGetValue(id, out data) || a.OnboardingClaimed.Contains(id)) return Error(45);
             a.OnboardingClaimed.Add(id);
             return new ClaimOnboardingChallengeResponse { ChallengeId = id, Rewards = GiveAmount(a, data.rewardType, data.rewardAmount) };
         }
@@ -371,14 +370,12 @@ namespace Servers
             a.ChallengeUnlockAt = DateTime.UtcNow.Date.AddDays(1);
         }
 
-        bool NewChallenge(Account a, int slot)
+        void NewChallenge(Account a, int slot)
         {
             // Only the other slots' challenges are kept out: a pool of one gives its challenge again.
             var used = new HashSet<int>(a.Challenges.Where(c => c.Key != slot).Select(c => c.Value.Id));
             var pool = _awards.dailyChallenges.challenges.Values.Where(d => d.pool == slot && !d.hidden && !used.Contains(d.id)).ToList();
-            if (pool.Count == 0) return false;
-            a.Challenges[slot] = new DailyChallenge { Id = pool[_random.Next(pool.Count)].id };
-            return true;
+            if (pool.Count > 0) a.Challenges[slot] = new DailyChallenge { Id = pool[_random.Next(pool.Count)].id };
         }
 
         static DailyChallenges ChallengesOf(Account a)

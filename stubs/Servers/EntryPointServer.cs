@@ -14,14 +14,11 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Threading;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.config;
 using com.syvefen.fra.map;
 using com.syvefen.fra.model;
-using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
-using com.syvefen.fra.network.message.iap;
 using com.syvefen.fra.network.message.secure;
 using com.syvefen.fra.utils;
 using Newtonsoft.Json;
@@ -37,7 +34,6 @@ namespace Servers
         /// <summary>One client socket; Account is set once it has authenticated.</summary>
         sealed class Connection
         {
-            public TcpClient Client;
             public Stream Stream;
             public Account Account;
             public readonly object WriteLock = new object();
@@ -72,7 +68,6 @@ namespace Servers
         readonly List<Theme> _themes;
         TcpListener _tcp, _https;
         X509Certificate2 _certificate;
-        volatile bool _running;
 
         public EntryPointServer(ServerSettings settings, AccountStore store)
         {
@@ -107,7 +102,7 @@ namespace Servers
             };
         }
 
-        static T ReadConfig<T>(string name)
+        internal static T ReadConfig<T>(string name)
         {
             return JsonConvert.DeserializeObject<T>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "config", name + ".json")));
         }
@@ -123,14 +118,12 @@ namespace Servers
             _https.Start();
             _settings.EntryPointPort = ((IPEndPoint)_tcp.LocalEndpoint).Port;
             _settings.HttpsPort = ((IPEndPoint)_https.LocalEndpoint).Port;
-            _running = true;
             Accept(_tcp, ServeTcp);
             Accept(_https, ServeHttps);
         }
 
         public void Stop()
         {
-            _running = false;
             _tcp?.Stop();
             _https?.Stop();
             lock (_clients)
@@ -162,32 +155,21 @@ namespace Servers
 
         void Accept(TcpListener listener, Action<TcpClient> serve)
         {
-            new Thread(() =>
+            GameServer.Accept(listener, client =>
             {
-                while (_running)
-                {
-                    TcpClient client;
-                    try { client = listener.AcceptTcpClient(); }
-                    catch (SocketException) { return; }
-                    catch (ObjectDisposedException) { return; }
-                    lock (_clients) _clients.Add(client);
-                    new Thread(() =>
-                    {
-                        try { serve(client); }
-                        finally { lock (_clients) _clients.Remove(client); }
-                    }) { IsBackground = true }.Start();
-                }
-            }) { IsBackground = true, Name = "EntryPoint accept" }.Start();
+                lock (_clients) _clients.Add(client);
+                try { serve(client); }
+                finally { lock (_clients) _clients.Remove(client); }
+            });
         }
 
         void ServeTcp(TcpClient client)
         {
-            var c = new Connection { Client = client, Stream = client.GetStream() };
-            client.NoDelay = true;
+            var c = new Connection { Stream = client.GetStream() };
             var header = new byte[4];
             try
             {
-                while (_running && ReadFully(c.Stream, header))
+                while (ReadFully(c.Stream, header))
                 {
                     int length = BinaryPrimitives.ReadInt32BigEndian(header);
                     if (length < 0) break;

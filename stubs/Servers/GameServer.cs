@@ -11,8 +11,8 @@ using System.Net.Sockets;
 using System.Threading;
 using com.syvefen.fra.config;
 using com.syvefen.fra.network.gameserver;
-using Newtonsoft.Json;
 using ProtoBuf;
+using ProtoBuf.Meta;
 using RequestType = com.syvefen.fra.network.gameserver.ConnectionRequest.ConnectionRequestType;
 
 namespace Servers
@@ -84,9 +84,8 @@ namespace Servers
         {
             _settings = settings;
             _store = store;
-            string config = Path.Combine(AppContext.BaseDirectory, "Resources", "config");
-            _maps = JsonConvert.DeserializeObject<MapConfiguration>(File.ReadAllText(Path.Combine(config, MapConfiguration.Path + ".json")));
-            _awards = JsonConvert.DeserializeObject<AwardConfiguration>(File.ReadAllText(Path.Combine(config, AwardConfiguration.Path + ".json")));
+            _maps = EntryPointServer.ReadConfig<MapConfiguration>(MapConfiguration.Path);
+            _awards = EntryPointServer.ReadConfig<AwardConfiguration>(AwardConfiguration.Path);
             _awards.Init();
         }
 
@@ -99,7 +98,7 @@ namespace Servers
             _settings.GamePort = ((IPEndPoint)_listener.LocalEndpoint).Port;
             _udp = new UdpClient(new IPEndPoint(host, _settings.GameUdpPort));
             _settings.GameUdpPort = ((IPEndPoint)_udp.Client.LocalEndPoint).Port;
-            new Thread(Accept) { IsBackground = true, Name = "game tcp" }.Start();
+            Accept(_listener, Serve);
             new Thread(ReceiveUdp) { IsBackground = true, Name = "game udp" }.Start();
             new Thread(Run) { IsBackground = true, Name = "game timers" }.Start();
         }
@@ -117,41 +116,57 @@ namespace Servers
             }
         }
 
-        void Accept()
+        /// <summary>Takes connections until the listener stops, and serves each on a thread of its own.</summary>
+        internal static void Accept(TcpListener listener, Action<TcpClient> serve)
         {
-            while (!_stopped)
+            new Thread(() =>
             {
-                TcpClient client;
-                try { client = _listener.AcceptTcpClient(); }
-                catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { return; }
-                client.NoDelay = true;
-                new Thread(() => Serve(client)) { IsBackground = true, Name = "game client" }.Start();
+                while (true)
+                {
+                    TcpClient client;
+                    try { client = listener.AcceptTcpClient(); }
+                    catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { return; }
+                    client.NoDelay = true;
+                    new Thread(() => serve(client)) { IsBackground = true }.Start();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>Hands each length-prefixed message to handle under the lock, until the client goes.</summary>
+        internal static void ReadFrames<T>(TypeModel model, Stream stream, object gate, Action<T> handle) where T : class
+        {
+            try
+            {
+                T msg;
+                while ((msg = (T)model.DeserializeWithLengthPrefix(stream, null, typeof(T), PrefixStyle.Fixed32BigEndian, 0)) != null)
+                    lock (gate) handle(msg);
             }
+            catch (Exception e)
+            {
+                if (!(e is IOException || e is ObjectDisposedException)) Console.Error.WriteLine(typeof(T).Name + ": " + e);
+            }
+        }
+
+        internal static void WriteFrame(TypeModel model, Stream stream, object msg)
+        {
+            var bytes = new MemoryStream();
+            model.SerializeWithLengthPrefix(bytes, msg, msg.GetType(), PrefixStyle.Fixed32BigEndian, 0);
+            try { stream.Write(bytes.ToArray()); }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
         }
 
         void Serve(TcpClient client)
         {
             var h = new Human { Tcp = client, Stream = client.GetStream() };
-            try
+            ReadFrames<GameServerMessage>(GameSerializer.Instance, h.Stream, _lock, msg =>
             {
-                GameServerMessage msg;
-                while ((msg = (GameServerMessage)GameSerializer.Instance.DeserializeWithLengthPrefix(h.Stream, null, typeof(GameServerMessage), PrefixStyle.Fixed32BigEndian, 0)) != null)
-                {
-                    lock (_lock)
-                    {
-                        if (msg.type == MessageType.HEARTBEAT)
-                            SendTcp(h, new GameServerMessage { type = MessageType.HEARTBEAT });
-                        else if (msg.type == MessageType.CONNECT && h.Account == null && msg.connectionRequest != null)
-                            OnConnect(h, msg.connectionRequest);
-                        else
-                            Handle(h, msg);
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                if (!(e is IOException || e is ObjectDisposedException)) Console.Error.WriteLine("game server: " + e);
-            }
+                if (msg.type == MessageType.HEARTBEAT)
+                    SendTcp(h, new GameServerMessage { type = MessageType.HEARTBEAT });
+                else if (msg.type == MessageType.CONNECT && h.Account == null && msg.connectionRequest != null)
+                    OnConnect(h, msg.connectionRequest);
+                else
+                    Handle(h, msg);
+            });
             lock (_lock) Leave(h);
             client.Close();
         }
@@ -502,15 +517,12 @@ namespace Servers
                 lock (_store.Lock)
                 {
                     Account a = h.Account;
-                    int rating = a.Rating, level = a.Level;
+                    int rating = a.Rating;
                     float factor = _awards.GetXpBonusFactor(a.League);
                     int delta = l.Mode == RequestType.CUSTOM || count < 2 ? 0 : (int)Math.Round(RatingStep * (count - 1 - 2.0 * place) / (count - 1));
                     a.Rating = Math.Max(0, rating + delta);
                     result.deltaExperience = (int)Math.Round(XpPerPlace * (count - place) * factor);
-                    a.Xp += result.deltaExperience;
-                    a.TotalXp += result.deltaExperience;
-                    while (_awards.CanLevelUp(a.Level) && a.Xp >= _awards.GetXpNeededToLevelUp(a.Level, a.Prestige))
-                        a.Xp -= _awards.GetXpNeededToLevelUp(a.Level++, a.Prestige);
+                    result.deltaLevel = EntryPointServer.AddXp(_awards, a, result.deltaExperience);
                     int league = _awards.LeagueConfigs.Where(x => x.RatingNeeded <= a.Rating).Select(x => x.Id).DefaultIfEmpty(0).Max();
                     // A league is kept while the rating stays at or above its demotion threshold.
                     if (league >= a.League || a.Rating < _awards.GetLeagueForId(a.League).DemotionThreshold) a.League = league;
@@ -524,7 +536,6 @@ namespace Servers
                     result.totalRating = a.Rating;
                     result.league = a.League;
                     result.totalExperience = a.Xp;
-                    result.deltaLevel = a.Level - level;
                     result.totalLevel = a.Level;
                     result.xpModifierLeague = factor;
                     result.arenaWins = a.ArenaWins;
@@ -569,10 +580,7 @@ namespace Servers
         static void SendTcp(Human h, GameServerMessage msg)
         {
             msg.sequenceNumber = 0;
-            var stream = new MemoryStream();
-            GameSerializer.Instance.SerializeWithLengthPrefix(stream, msg, typeof(GameServerMessage), PrefixStyle.Fixed32BigEndian, 0);
-            try { h.Stream.Write(stream.ToArray()); }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
+            WriteFrame(GameSerializer.Instance, h.Stream, msg);
         }
 
         static byte[] Bytes(GameServerMessage msg)

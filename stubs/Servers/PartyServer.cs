@@ -7,9 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using com.syvefen.fra.network.partyserver;
-using ProtoBuf;
 
 namespace Servers
 {
@@ -32,7 +30,6 @@ namespace Servers
         readonly Dictionary<string, List<Member>> _parties = new Dictionary<string, List<Member>>();
         readonly List<Member> _connected = new List<Member>();
         TcpListener _listener;
-        volatile bool _stopped;
 
         public PartyServer(ServerSettings settings, AccountStore store)
         {
@@ -46,12 +43,11 @@ namespace Servers
             _listener = new TcpListener(IPAddress.Parse(_settings.Host), _settings.PartyPort);
             _listener.Start();
             _settings.PartyPort = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            new Thread(Accept) { IsBackground = true, Name = "party tcp" }.Start();
+            GameServer.Accept(_listener, Serve);
         }
 
         public void Stop()
         {
-            _stopped = true;
             _listener?.Stop();
             lock (_lock)
             {
@@ -60,32 +56,11 @@ namespace Servers
             }
         }
 
-        void Accept()
-        {
-            while (!_stopped)
-            {
-                TcpClient client;
-                try { client = _listener.AcceptTcpClient(); }
-                catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { return; }
-                client.NoDelay = true;
-                new Thread(() => Serve(client)) { IsBackground = true, Name = "party client" }.Start();
-            }
-        }
-
         void Serve(TcpClient client)
         {
             var m = new Member { Tcp = client, Stream = client.GetStream() };
             lock (_lock) _connected.Add(m);
-            try
-            {
-                PartyServerMessage msg;
-                while ((msg = (PartyServerMessage)PartySerializer.Instance.DeserializeWithLengthPrefix(m.Stream, null, typeof(PartyServerMessage), PrefixStyle.Fixed32BigEndian, 0)) != null)
-                    lock (_lock) Handle(m, msg);
-            }
-            catch (Exception e)
-            {
-                if (!(e is IOException || e is ObjectDisposedException)) Console.Error.WriteLine("party server: " + e);
-            }
+            GameServer.ReadFrames<PartyServerMessage>(PartySerializer.Instance, m.Stream, _lock, msg => Handle(m, msg));
             lock (_lock)
             {
                 _connected.Remove(m);
@@ -206,10 +181,7 @@ namespace Servers
 
         static void Send(Member m, PartyServerMessage msg)
         {
-            var stream = new MemoryStream();
-            PartySerializer.Instance.SerializeWithLengthPrefix(stream, msg, typeof(PartyServerMessage), PrefixStyle.Fixed32BigEndian, 0);
-            try { m.Stream.Write(stream.ToArray()); }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
+            GameServer.WriteFrame(PartySerializer.Instance, m.Stream, msg);
         }
     }
 }
