@@ -465,7 +465,7 @@ namespace Servers
             lock (_online) _online[a.PlayerId] = c;
             a.State = PlayerState.Online;
             RollDay(a);
-            Send(c, AuthenticationReply(a, q.BuildNumber), (int)Normal.Autentication);
+            Send(c, AuthenticationReply(a), (int)Normal.Autentication);
             var states = new JArray(a.Friends.Select(_store.Find).Where(f => f != null && IsConnected(f.PlayerId))
                 .Select(f => new JObject { ["p"] = f.PlayerId, ["s"] = (int)f.State }));
             Send(c, new JObject { ["m"] = (int)Normal.GetOnlineFriends, ["f"] = states });
@@ -496,7 +496,7 @@ namespace Servers
                 Push(id, new JObject { ["m"] = (int)Normal.SetPlayerState, ["f"] = new JObject { ["p"] = a.PlayerId, ["s"] = (int)a.State } });
         }
 
-        AuthenticationResponse AuthenticationReply(Account a, int clientBuild)
+        AuthenticationResponse AuthenticationReply(Account a)
         {
             Clan clan = _store.FindClan(a.ClanId);
             DateTime now = DateTime.UtcNow;
@@ -510,7 +510,7 @@ namespace Servers
                 DailyChallenges = ChallengesOf(a), SecondsToNextDailyChallengeUnlock = SecondsUntil(a.ChallengeUnlockAt),
                 ActiveArenaRun = RunOf(a), TimeToArenaCloses = SecondsUntil(NextWeek()), NumberOfArenaRuns = a.ArenaRunsStarted,
                 NumberOfRemainingFreeArenaRunsThisCycle = a.FreeArenaRuns,
-                ServerVersion = clientBuild, ServerMinVersion = clientBuild,
+                ServerVersion = _settings.MinBuild, ServerMinVersion = _settings.MinBuild,
                 CurrentLeague = a.League, Level = a.Level, Experience = a.Xp, gamesPlayed = a.GamesPlayed, Rating = a.Rating, Prestige = a.Prestige,
                 ClanState = clan == null ? null : ClanStateOf(clan),
                 ClanMembers = clan?.Members.Keys.Select(FriendOf).Where(f => f != null).ToList(),

@@ -13,6 +13,8 @@ namespace Servers
         public int GamePort = 7790;
         public int GameUdpPort = 9991;
         public int PartyPort = 6788;
+        // The oldest client build the servers accept; an older client is sent to update.
+        public int MinBuild = 93;
 
         public static ServerSettings Parse(string[] args)
         {
@@ -28,6 +30,7 @@ namespace Servers
                     case "--game-port": s.GamePort = int.Parse(v); break;
                     case "--game-udp-port": s.GameUdpPort = int.Parse(v); break;
                     case "--party-port": s.PartyPort = int.Parse(v); break;
+                    case "--min-build": s.MinBuild = int.Parse(v); break;
                     default: throw new ArgumentException("unknown setting " + args[i]);
                 }
             }
