@@ -1,7 +1,8 @@
 // Stand-in for the game's social server (the "entry point"): the client's JSON protocol over TCP (each
 // message a 4-byte big-endian length, then UTF-8 JSON) and its secure requests over HTTPS POST (always
 // HTTP 200, the error code in "r"), answered from the shared in-memory account store and the bundled config
-// files. Receipts are never taken as paid, and a game-service log-in finds only accounts linked here.
+// files. Receipts are never taken as paid, and a game-service log-in finds only accounts linked here. Over HTTPS
+// GET it serves the bundled config files as the config version it names, for the client's config download.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -286,22 +287,35 @@ namespace Servers
                     ssl.AuthenticateAsServer(_certificate);
                     var head = new List<byte>();
                     for (int b; !EndsWithBlankLine(head) && (b = ssl.ReadByte()) >= 0;) head.Add((byte)b);
-                    string contentLength = Encoding.ASCII.GetString(head.ToArray()).Split("\r\n")
+                    string[] lines = Encoding.ASCII.GetString(head.ToArray()).Split("\r\n");
+                    string contentLength = lines
                         .Where(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                         .Select(l => l.Substring(15).Trim()).FirstOrDefault();
                     var body = new byte[contentLength == null ? 0 : int.Parse(contentLength)];
                     if (!ReadFully(ssl, body)) return;
-                    byte[] reply = Encoding.UTF8.GetBytes(HandleSecure(Encoding.UTF8.GetString(body)));
-                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " +
-                        reply.Length + "\r\nConnection: close\r\n\r\n");
+                    // A GET is ConfigUpdate fetching a config file; a POST is a secure request.
+                    string[] requestLine = lines[0].Split(' ');
+                    byte[] reply = requestLine[0] == "GET" ? ConfigFile(requestLine[1]) : Encoding.UTF8.GetBytes(HandleSecure(Encoding.UTF8.GetString(body)));
+                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + (reply == null ? "404 Not Found" : "200 OK") +
+                        "\r\nContent-Type: application/json\r\nContent-Length: " + (reply?.Length ?? 0) + "\r\nConnection: close\r\n\r\n");
                     ssl.Write(header);
-                    ssl.Write(reply);
+                    if (reply != null) ssl.Write(reply);
                 }
             }
             catch (Exception e) when (e is IOException || e is System.Security.Authentication.AuthenticationException || e is FormatException || e is ObjectDisposedException)
             {
                 Console.Error.WriteLine("EntryPoint: https request dropped: " + e.Message);
             }
+        }
+
+        /// <summary>The bundled config file at /&lt;version&gt;/&lt;file&gt;.json, only under the served version; null (a 404) for any other path.</summary>
+        byte[] ConfigFile(string path)
+        {
+            string prefix = "/" + (_settings.ConfigFilesVersion ?? _settings.ConfigVersion) + "/";
+            string name = path.StartsWith(prefix, StringComparison.Ordinal) ? path.Substring(prefix.Length) : null;
+            string file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "config"), "*.json")
+                .FirstOrDefault(f => Path.GetFileName(f) == name);
+            return file == null ? null : File.ReadAllBytes(file);
         }
 
         static bool EndsWithBlankLine(List<byte> head)
@@ -536,7 +550,7 @@ namespace Servers
                 AvatarGiftsReceived = a.Gifts.Where(g => _shop.IsAvatarGift(g.GiftId)).ToList(),
                 cratesReceived = a.Gifts.Where(g => !_shop.IsGift(g.GiftId)).ToList(),
                 IconsManuallyUnlocked = new List<int>(a.IconsUnlocked), ActiveIcon = a.Icon, FreeNameChange = a.FreeNameChange,
-                configVersion = ApplicationConfig.LocalConfigVersion,
+                configVersion = _settings.ConfigVersion,
                 // No news feed is served here.
                 HideNewsFeed = true,
             };

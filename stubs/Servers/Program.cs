@@ -2,6 +2,7 @@
 // machine, so the client can run without the game's real servers. Addresses and ports are settings.
 using System;
 using System.Threading;
+using com.syvefen.fra.utils;
 
 namespace Servers
 {
@@ -15,6 +16,12 @@ namespace Servers
         public int PartyPort = 6788;
         // The oldest client build the servers accept; an older client is sent to update.
         public int MinBuild = 93;
+        // The config version the authentication reply names (the bundled one unless set); a newer one sends the client
+        // to download it.
+        public string ConfigVersion = ApplicationConfig.LocalConfigVersion;
+        // The version under which the HTTPS port serves the bundled config files (unless set, the one named above); under
+        // any other every file the client asks for is a 404.
+        public string ConfigFilesVersion;
 
         public static ServerSettings Parse(string[] args)
         {
@@ -31,6 +38,8 @@ namespace Servers
                     case "--game-udp-port": s.GameUdpPort = int.Parse(v); break;
                     case "--party-port": s.PartyPort = int.Parse(v); break;
                     case "--min-build": s.MinBuild = int.Parse(v); break;
+                    case "--config-version": s.ConfigVersion = v; break;
+                    case "--config-files-version": s.ConfigFilesVersion = v; break;
                     default: throw new ArgumentException("unknown setting " + args[i]);
                 }
             }
