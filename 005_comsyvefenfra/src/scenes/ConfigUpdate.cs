@@ -29,6 +29,7 @@ namespace com.syvefen.fra.scenes
             StatusError,
         }
 
+        [SerializeField]
         private string _configUrl = "https://config-prod.example";
         public Image ProgressBarImage;
         public Text ProgressText;
