@@ -10,9 +10,11 @@ using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.gameserver;
 using com.syvefen.fra.network.message;
+using com.syvefen.fra.network.message.clan;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.scenes.arena;
 using com.syvefen.fra.ui;
+using com.syvefen.fra.ui.container;
 using com.syvefen.fra.utils;
 using Newtonsoft.Json.Linq;
 using ProtoBuf;
@@ -224,25 +226,50 @@ namespace Tests
         }
 
         [Fact]
-        public void ChatReachesTheOtherMemberAndAWrongPartyIsNotFound()
+        public void ChatScreenCarriesPartyAndClanLinesAndAWrongPartyIsNotFound()
         {
-            SignIn("Chatter");
-            Party.PartyModule party = Party.PartyModule.Instance;
+            Account me = SignIn("Chatter");
+            Account palAccount = Player("pal");
+            var clan = new Servers.Clan { Id = "owls", Name = "Owls" };
+            lock (_store.Lock)
+            {
+                clan.Members[me.PlayerId] = ClanRank.Leader;
+                clan.Members["pal"] = ClanRank.Member;
+                clan.Messages.Add(new ClanMessage { Type = ClanMessageType.Chat, Timestamp = 1, Arguments = new List<string> { "pal", "name-pal", "before" } });
+                _store.Clans[clan.Id] = clan;
+                me.ClanId = palAccount.ClanId = clan.Id;
+            }
+            SignInAgain();
             using (RawClient<Party.PartyServerMessage> stranger = RawParty())
             {
                 stranger.Send(PartyConnect("stranger", Party.ConnectionRequest.PartyRequestType.JOIN, "no-such-party"));
                 Assert.Equal(Party.ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND, stranger.Next(m => m.connectionRequest != null).connectionRequest.errorCode);
             }
-            using (RawClient<Party.PartyServerMessage> pal = PartyWith(Player("pal")))
+            using (RawClient<Party.PartyServerMessage> pal = PartyWith(palAccount))
+            using (var palSocial = new RawSocial(_settings, palAccount))
             {
-                party.SendChatMessage("hello");
+                Unawoken<MainMenu>().ShowChatOverlay();
+                Chat chat = null;
+                Until(() => (chat = Object.FindObjectOfType<Chat>()) != null);
+                Say(chat, "hello");
                 Assert.Equal("hello", pal.Next(m => m.chatMessage != null).chatMessage.messageText);
 
                 // The pal's own line is not sent back: the answer to its keep-alive comes first.
                 pal.Send(new Party.PartyServerMessage { type = Party.MessageType.CHAT, chatMessage = new Party.ChatMessage { playerId = "pal", messageText = "hi" } });
                 pal.Send(new Party.PartyServerMessage { type = Party.MessageType.HEARTBEAT });
                 Assert.Null(pal.Next(m => m.chatMessage != null || m.type == Party.MessageType.HEARTBEAT).chatMessage);
-                Until(() => party.GetChatMessages().Any(c => c.Message.messageText == "hi"));
+                Until(() => Lines(chat.PartyChatContent).EndsWith("hello hi"));
+
+                chat.ShowClanTab();
+                Until(() => Lines(chat.ClanChatContent) == "before");
+                Say(chat, "to the clan");
+                Assert.Equal("to the clan", (string)palSocial.Next(Normal.GotClanMessage)["a"]["a"][2]);
+                palSocial.Send(new SendClanChatRequest("welcome"));
+                Until(() => Lines(chat.ClanChatContent) == "before to the clan welcome");
+                Assert.Equal(3, Storage.Instance.PlayerAccount.ClanMessageBacklog.Count);
+                Assert.Equal(3, clan.Messages.Count);
+                Assert.False(Chat.UnreadMessages);
+                Object.DestroyImmediate(chat.gameObject);
             }
         }
 
@@ -407,9 +434,10 @@ namespace Tests
             Assert.Null(Storage.Instance.ArenaState.ActiveArenaRun);
         }
 
-        /// <summary>What the finding scenes' files hold: the scene object with its listeners and the game-server prefab.</summary>
+        /// <summary>What the finding scenes' files hold: the scene object with its listeners and the game-server prefab; the chat scene's below.</summary>
         static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
+            if (scene.name == "chat") ChatScene();
             Type type = scene.name == "findinggame" ? typeof(FindingGame) : scene.name == "findingarena" ? typeof(FindingArena) : null;
             if (type == null) return;
             var go = new GameObject(scene.name);
@@ -425,6 +453,45 @@ namespace Tests
             go.AddComponent<FindingGameNetworkListener>();
             go.AddComponent<FindingGamePartyNetworkListener>();
             go.SetActive(true);
+        }
+
+        /// <summary>What the chat scene's file holds: the screen with its input field, its two contents and cell prefabs.</summary>
+        static void ChatScene()
+        {
+            var go = new GameObject("chat");
+            go.SetActive(false);
+            var chat = go.AddComponent<Chat>();
+            chat.Canvas = go.AddComponent<Canvas>();
+            chat.MessageInput = go.AddComponent<InputField>();
+            chat.PartyChatContent = Child<Transform>(go, "PartyChatContent");
+            chat.ClanChatContent = Child<Transform>(go, "ClanChatContent");
+            foreach (string name in new[] { "ChatCell", "PartySystemCell" })
+            {
+                var cell = Child<ChatCellContainer>(go, name);
+                (cell.HeaderText, cell.PrimaryText, cell.TimestampText) = (Child<Text>(cell.gameObject, "Header"), Child<Text>(cell.gameObject, "MessageText"), Child<Text>(cell.gameObject, "Time"));
+                if (name == "ChatCell") chat.ChatCellPrefab = cell.gameObject; else chat.PartySystemCellPrefab = cell.gameObject;
+            }
+            go.SetActive(true);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        /// <summary>Types a line into the chat screen's field and presses its send button.</summary>
+        static void Say(Chat chat, string text)
+        {
+            chat.MessageInput.text = text;
+            chat.SendChat();
+        }
+
+        /// <summary>The texts of the cells drawn in a chat content, in order.</summary>
+        static string Lines(Transform content)
+        {
+            return string.Join(" ", Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).GetComponent<ChatCellContainer>().PrimaryText.text));
         }
 
         static T Unawoken<T>() where T : Component

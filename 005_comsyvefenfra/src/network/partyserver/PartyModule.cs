@@ -1062,7 +1062,7 @@ namespace com.syvefen.fra.network.partyserver
 		private void OnReceiveChatMessage(ChatMessage message)
 		{
 			// System notices use the "SYSTEM" player id. They are never counted as unread and are
-			// drawn as system cells when chat is open on the party tab.
+			// drawn as system cells, members' lines as chat cells, when chat is open on the party tab.
 			bool isSystem = message.playerId != null && message.playerId.Equals("SYSTEM");
 
 			_chatBacklog.Add(new ChatMessageBacklog
@@ -1090,6 +1090,10 @@ namespace com.syvefen.fra.network.partyserver
 			else if (isSystem)
 			{
 				chat.CreatePartySystemCell(message.messageText);
+			}
+			else
+			{
+				chat.CreatePartyChatCell(message, DateTime.UtcNow);
 			}
 		}
 
