@@ -12,6 +12,7 @@ using com.syvefen.fra.network.gameserver;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.scenes.arena;
+using com.syvefen.fra.scenes.preGame;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 using Newtonsoft.Json.Linq;
@@ -57,6 +58,7 @@ namespace Tests
             _globals.AddComponent<Party.PartyModule>();
             _globals.AddComponent<MobileKeyboardController>();
             _globals.AddComponent<Recorder>().Seen = _seen;
+            _globals.AddComponent<CoolMoments>();
             _settings.GamePort = 0;
             _settings.GameUdpPort = 9991;
             _game = new GameServer(_settings, _store) { LobbyWaitMs = 100, VoteMs = 100, CountdownMs = 100 };
@@ -153,13 +155,20 @@ namespace Tests
                 Assert.Empty(lobby.bots);
                 int me = GameServerModule.Identity;
 
-                // As the pre-game scene sends a vote.
-                Module().SendWithTcp(new GameServerMessage { type = MessageType.MAP_VOTING, mapVoteMessage = new MapVoteMessage { senderIdentity = me, mapVote = 2 } });
-                Assert.Equal(me, rivalGame.Next(m => m.type == MessageType.MAP_VOTING).mapVoteMessage.senderIdentity);
-                rivalGame.Send(new GameServerMessage { type = MessageType.MAP_VOTING, mapVoteMessage = new MapVoteMessage { senderIdentity = 1 - me, mapVote = 2 } });
+                // The pre-game screen's vote buttons; both ask for other maps, and the screen keeps the new lobby.
+                var screen = Object.FindObjectOfType<PreGameNetworkListener>();
+                foreach (int vote in new[] { 3, 2 })
+                {
+                    (vote == 3 ? (Action)screen.VoteRevote : screen.VoteOption2)();
+                    Assert.Equal(me, rivalGame.Next(m => m.type == MessageType.MAP_VOTING).mapVoteMessage.senderIdentity);
+                    rivalGame.Send(new GameServerMessage { type = MessageType.MAP_VOTING, mapVoteMessage = new MapVoteMessage { senderIdentity = 1 - me, mapVote = vote } });
+                    if (vote == 3) Until(() => Storage.Instance.GameStateData.LobbyState.hasRerolled);
+                }
+                LobbyState rerolled = Storage.Instance.GameStateData.LobbyState;
+                Assert.NotEqual((lobby.mapA, lobby.mapB), (rerolled.mapA, rerolled.mapB));
 
                 // Long before the 30 s vote ends: both votes are in.
-                Assert.Equal(lobby.mapB, Seen(MessageType.GAME_STATE_CHANGE).gameStateUpdate.mapId);
+                Assert.Equal(rerolled.mapB, Seen(MessageType.GAME_STATE_CHANGE).gameStateUpdate.mapId);
             }
         }
 
@@ -355,7 +364,7 @@ namespace Tests
             Account me = SignIn("Gladiator");
             Account rival = Player("rival");
             lock (_store.Lock) me.HasArenaRun = rival.HasArenaRun = true;
-            (_game.LobbySize, _game.LobbyWaitMs) = (2, 5000);
+            (_game.LobbySize, _game.LobbyWaitMs, _game.VoteMs) = (2, 5000, 1000);
             using (var rivalGame = RawGame())
             {
                 rivalGame.Send(GameConnect(rival, RequestType.ARENA));
@@ -364,6 +373,10 @@ namespace Tests
                 Assert.Equal("pregamearena", SceneManager.GetActiveScene().name);
                 Assert.Equal(2, lobby.arenaMap.moduleIds.Count);
                 Assert.NotNull(Storage.Instance.ArenaState.ActiveArenaRun);
+                // The arena map and its modules are in the build; on the countdown the race scene joins the arena map.
+                foreach (int map in lobby.arenaMap.moduleIds.Append(lobby.arenaMap.arenaMapId)) SceneManager.BuildIndexes[map.ToString()] = 100 + map;
+                Until(() => SceneManager.GetSceneByName("ingame").isLoaded);
+                Assert.True(SceneManager.GetSceneByName(lobby.arenaMap.arenaMapId.ToString()).isLoaded);
 
                 Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
                 int identity = GameServerModule.Identity;
@@ -398,18 +411,21 @@ namespace Tests
         }
 
         [Fact]
-        public void ArenaWithoutARunGetsNoGameServer()
+        public void ArenaWithAStaleRunIsRefusedAndTheRunCleared()
         {
-            SignIn("Runless");
-            SocialServer.Instance.SendRequest(GetGameServerRequest.RequestArenaGame());
-            GetGameServerResponse refused = Reply<GetGameServerResponse>();
-            Assert.Equal((1002, 0), (refused.ErrorCode, refused.Port));
+            Account me = SignIn("Runless");
+            Storage.Instance.ArenaState.ActiveArenaRun = new ArenaRunModel();
+            Unawoken<ArenaButtonHandler>().OnArenaPlayButtonPressed();
+            Assert.Equal(1002, Reply<GetGameServerResponse>().ErrorCode);
             Assert.Null(Storage.Instance.ArenaState.ActiveArenaRun);
+            Assert.False(me.HasArenaRun);
+            Assert.Contains(Object.FindObjectsOfType<ModalDialogue>(), d => d.bodyText.text == "Arena NoActiveRun");
         }
 
-        /// <summary>What the finding scenes' files hold: the scene object with its listeners and the game-server prefab.</summary>
+        /// <summary>What the finding and pre-game scenes' files hold: the scene object with its listeners, the game-server prefab, the lobby's parts.</summary>
         static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
+            if (scene.name.StartsWith("pregame")) PreGameScreen(scene.name);
             Type type = scene.name == "findinggame" ? typeof(FindingGame) : scene.name == "findingarena" ? typeof(FindingArena) : null;
             if (type == null) return;
             var go = new GameObject(scene.name);
@@ -424,6 +440,28 @@ namespace Tests
             finding.Canvas = go.AddComponent<Canvas>();
             go.AddComponent<FindingGameNetworkListener>();
             go.AddComponent<FindingGamePartyNetworkListener>();
+            go.SetActive(true);
+        }
+
+        static void PreGameScreen(string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var countdown = new GameObject("CountdownBackground");
+            countdown.SetActive(false);
+            countdown.transform.SetParent(go.transform);
+            Fill(countdown.AddComponent<PreGameCountdown>());
+            countdown.SetActive(true);
+            PreGameBase screen = name == "pregamearena" ? go.AddComponent<PreGameArena>() : name == "pregame2v2" ? go.AddComponent<PreGame2v2>() : go.AddComponent<PreGame>();
+            screen.PlayerAreas = new List<GameObject>();
+            if (screen is PreGame quick) quick.ClanBanners = new ClanEmblem[0];
+            if (name == "pregamearena") go.AddComponent<PreGameArenaNetworkListener>();
+            else
+            {
+                PreGameNetworkListener listener = Fill(name == "pregame" ? go.AddComponent<PreGameNetworkListener>() : go.AddComponent<PreGame2v2NetworkListener>());
+                foreach (Component part in new Component[] { listener.Map1VoteBackground, listener.Map2VoteBackground, listener.Map1Button, listener.VotingContainer.transform })
+                    new GameObject(part is Button ? "VoteNumberBackground" : "Text", typeof(Text)).transform.SetParent(part.transform);
+            }
             go.SetActive(true);
         }
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using com.syvefen.core.network.json;
@@ -15,9 +16,11 @@ using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.scenes;
+using com.syvefen.fra.ui;
 using Newtonsoft.Json.Linq;
 using Servers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Normal = com.syvefen.fra.network.entrypoint.FraRequestTypes.Normal;
 using Object = UnityEngine.Object;
@@ -65,6 +68,26 @@ namespace Tests
             social.TargetPort = _settings.EntryPointPort;
             social.TargetPOSTAddress = "https://" + _settings.Host + ":" + _settings.HttpsPort;
             _globals.AddComponent<Recorder>().Replies = _replies;
+            // The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.
+            var prefab = (GameObject)Resources.Load("Prefab/UI/ModalDialogue");
+            if (prefab.GetComponent<ModalDialogue>() == null)
+            {
+                Fill(prefab.AddComponent<ModalDialogue>()).yesButton.gameObject.AddComponent<Text>();
+            }
+        }
+
+        /// <summary>Gives every unset UI part of a serialized component an object of its own, under the component.</summary>
+        internal static T Fill<T>(T component) where T : Component
+        {
+            foreach (FieldInfo f in component.GetType().GetFields())
+            {
+                bool isObject = f.FieldType == typeof(GameObject);
+                if (f.GetValue(component) != null || !(isObject || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
+                var part = new GameObject(f.Name, isObject ? new[] { typeof(RectTransform) } : new[] { typeof(RectTransform), f.FieldType });
+                part.transform.SetParent(component.transform, false);
+                f.SetValue(component, isObject ? (object)part : part.GetComponent(f.FieldType));
+            }
+            return component;
         }
 
         public void Dispose()

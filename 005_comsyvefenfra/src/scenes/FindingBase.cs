@@ -219,7 +219,7 @@ namespace com.syvefen.fra.scenes
 			// Request type 2 is the game server lookup; other failed requests are ignored here.
 			if (response.RequestType == 2)
 			{
-				ModalDialogue.CreateForceYes("No Game server", "Try again later!");
+				DisplayErrorMessage(response.ErrorCode);
 				// MaxValue keeps the timeout branch in Update from opening a second dialog while
 				// the menu transition runs.
 				_lastStateUpdate = DateTime.MaxValue; // to not wait.

@@ -97,7 +97,7 @@ namespace com.syvefen.fra.scenes.preGame
                         
                         // The arena is loaded before the game scene.
                         ChangeScene.LoadArena(arenaMapId);
-                        ChangeScene.LoadScene(ChangeScene.LoadableScene.inGame);
+                        ChangeScene.LoadScene(ChangeScene.LoadableScene.inGame, true);
                         
                         if (Storage.Instance.OnboardingState != null)
                         {

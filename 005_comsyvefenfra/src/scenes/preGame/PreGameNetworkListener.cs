@@ -272,12 +272,8 @@ namespace com.syvefen.fra.scenes.preGame
                     Loggers.NetworkGame.Debug("Map stats " + _mapToLoad + " " + GameController.RandomSeed);
                 }
             }
-            else if (message.type == MessageType.DISCONNECTED)
-            {
-                Storage.Instance.GameStateData.AccumulatedDisconnectionMessages.Add(message.disconnectedMessage);
-            }
 
-            base.GameServerCallback(message);
+            _preGame.HandleGameServerMessage(message);
         }
 
         // Required for loading of level since its a unity requirement to load level from main thread. Callback performs in network thread.
