@@ -1,11 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using com.syvefen.core.log;
+using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.model;
 using com.syvefen.fra.utils;
+using UnityEngine;
 using Xunit;
 using Logger = com.syvefen.core.log.Logger;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -54,6 +58,23 @@ namespace Tests
             Assert.DoesNotContain("rules-info", written);
             Assert.Contains("Sound:rules-warn 2", written);
             Assert.Contains("Sound:rules-error 3", written);
+        }
+
+        [Fact]
+        public void TheSessionsDeathAnimationControllerStartsASecondRace()
+        {
+            // The one controller LoadingAssets instantiates for the session, with its prefab's pool objects.
+            var controller = SocialTestBase.Fill(new GameObject("DeathAnimationController").AddComponent<DeathAnimationController>());
+            try
+            {
+                // What GameController.InitGame calls at the start of each race.
+                controller.Init(new List<Player>());
+                controller.Init(new List<Player>());
+            }
+            finally
+            {
+                Object.DestroyImmediate(controller.gameObject);
+            }
         }
 
         [Fact]

@@ -250,7 +250,7 @@ namespace com.syvefen.fra.gamePlay
         /// <param name="players">Players currently participating in the match</param>
         void CacheResources(List<Player> players)
         {
-            _skullTexture.Add("skull", Resources.Load<Sprite>("Images/death/death_skull_single"));
+            _skullTexture["skull"] = Resources.Load<Sprite>("Images/death/death_skull_single");
         }
 
         #endregion
