@@ -2,7 +2,7 @@ namespace com.syvefen.fra.model
 {
     /// <summary>
     /// A daily reward, a chest or a rewarded video. Sent as an integer (ClaimDailyReward "a" and "b");
-    /// 0 is Invalid, so a missing value never reads as a reward.
+    /// 0 is Invalid, so a missing value never reads as a reward; NoReward is the same value.
     /// </summary>
     public enum RewardType
     {
@@ -14,6 +14,6 @@ namespace com.syvefen.fra.model
         GemVideo = 5,
         ConsecutiveLoginVideo = 6,
         StarterPack = 7,
-        NoReward = 8
+        NoReward = Invalid
     }
 }

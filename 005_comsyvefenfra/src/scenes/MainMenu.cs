@@ -110,7 +110,7 @@ namespace com.syvefen.fra.scenes {
 			// shows once.
 			if (Storage.Instance.PlayerAccount.ShowPrestigeOffer)
 			{
-				ChangeScene.LoadScene(ChangeScene.LoadableScene.prestige);
+				ChangeScene.LoadScene(ChangeScene.LoadableScene.prestige, true);
 				Storage.Instance.PlayerAccount.ShowPrestigeOffer = false;
 			}
 
