@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using com.syvefen.fra.config;
+using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.scenes;
@@ -79,6 +80,7 @@ namespace Tests
                     SocialServer.Instance.SetShouldReconnect(false);
                     SocialServer.Instance.Disconnect();
                     UnityEngine.Object.DestroyImmediate(GameObject.Find("Globals"));
+                    UnityEngine.Object.DestroyImmediate(DeathAnimationController.Instance.gameObject);
                 }
             }
         }
