@@ -71,6 +71,8 @@ namespace Servers
         public int ReportsLeft;
         public DateTime ReportsRefillAt;
         public int ClanSpins;
+        /// <summary>The clan challenge tier the clan spins were last given for.</summary>
+        public int ClanTier;
         public HashSet<string> ClanInvites = new HashSet<string>();
         public ClanInviteDetails KickedMessage;
         public JObject PushSettings;
@@ -101,6 +103,8 @@ namespace Servers
         /// <summary>Member ids in joining order, with their rank.</summary>
         public Dictionary<string, ClanRank> Members = new Dictionary<string, ClanRank>();
         public List<ClanMessage> Messages = new List<ClanMessage>();
+        /// <summary>Races won by members: the progress of the clan challenge.</summary>
+        public int ChallengeProgress;
     }
 
     /// <summary>Accounts by player id and clans by id; every access goes through Lock.</summary>

@@ -109,7 +109,7 @@ namespace Servers
                 { Normal.RemoveClanInvite, (a, j) => { a.ClanInvites.Remove((string)j["a"]?["c"]); return new RemoveClanInviteResponse(); } },
                 { Normal.RemoveAllClanInvites, (a, j) => { a.ClanInvites.Clear(); return new JObject(); } },
                 { Normal.SendClanChat, ClanChat },
-                { Normal.GetClanDetails, (a, j) => InClan(a, 101, c => new GetClanDetailsResponse { Details = ClanDetailsOf(c) }) },
+                { Normal.GetClanDetails, (a, j) => InClan(a, 101, c => new GetClanDetailsResponse { Details = ClanDetailsOf(c, a) }) },
                 { Normal.GetClanMessageBacklog, (a, j) => InClan(a, 102, c => new GetChatBacklogResponse { Backlog = new List<ClanMessage>(c.Messages) }) },
                 { Normal.GetClanMembers, (a, j) => InClan(a, 116, c => new GetClanMembersResponse { ClanMembers = c.Members.Select(m => MemberOf(m.Key, m.Value)).ToList() }) },
                 { Normal.GetOpenClans, (a, j) => new GetOpenClansResponse
@@ -303,6 +303,8 @@ namespace Servers
             result.Multiplier = WheelMultipliers[result.MultiplierIndex];
             result.CoinReward = WheelCoins[result.CoinIndex] * result.Multiplier;
             result.XpReward = WheelXp[result.XpIndex];
+            // The clan wheel shows its xp prizes times 1.25 for each tier above the first, floored to tens.
+            if (clan) result.XpReward = (int)(result.XpReward * (float)Math.Pow(1.25f, Math.Max(1, a.ClanTier) - 1) / 10) * 10;
             RewardContainer reward = Give(a, result.CoinReward, 0, 0, result.XpReward);
             if (clan) return new UseClanSpinResponse { SpinResult = result, Reward = reward };
             return new UseSpinResponse { SpinResult = result, Reward = reward, RemainingSpins = a.Spins };
@@ -777,7 +779,8 @@ namespace Servers
             return _store.Find(c.Members.First(m => m.Value == ClanRank.Leader).Key);
         }
 
-        ClanDetails ClanDetailsOf(Clan c)
+        /// <summary>The clan's details as this member sees them: a tier to claim while he has clan spins of it.</summary>
+        ClanDetails ClanDetailsOf(Clan c, Account a)
         {
             Account leader = Leader(c);
             return new ClanDetails
@@ -785,7 +788,8 @@ namespace Servers
                 Rating = ClanRating(c), Open = c.Open, Motd = new ClanMotd { Text = c.Motd }, LeagueRequired = c.LeagueRequired, Level = 1,
                 LeagueDistribution = LeaguesOf(c), GlobalRanking = ClanPlace(c), LocalRanking = ClanPlace(c), CreatorName = c.CreatorName,
                 CreationTime = Unix(c.Created), LeaderPlayerId = leader.PlayerId, LeaderOutfit = OutfitOf(leader, leader.SelectedOutfit),
-                TopPlayers = Ranked(MembersOf(c))
+                TopPlayers = Ranked(MembersOf(c)), ClanChallengeId = GameServer.ClanChallengeId, ClanChallengeProgress = c.ChallengeProgress,
+                ClanChallengeTierToClaim = a.ClanSpins > 0 ? a.ClanTier : 0
             };
         }
 

@@ -31,6 +31,13 @@ namespace Servers
         public int XpPerPlace = 20;      // xp for each place from the back, times the league's xp factor
 
         const int UdpLimit = 1024;       // the client's UDP receive buffer
+        internal const int ClanChallengeId = 0;  // the awards config's clan challenge that members' won races advance ("races won")
+
+        /// <summary>
+        /// The worst place (0 = first) that advances each daily challenge of the bundled awards config, as its text says:
+        /// 1 "Play 3 races" any place, 2 "Win a race" and 4 "Win 5 races" first, 3 "Finish in the top two" first or second.
+        /// </summary>
+        static readonly Dictionary<int, int> ChallengePlaces = new Dictionary<int, int> { { 1, int.MaxValue }, { 2, 0 }, { 3, 1 }, { 4, 0 } };
 
         enum Phase { Waiting, Voting, Countdown, Racing, Over }
 
@@ -57,7 +64,7 @@ namespace Servers
             public string PartyId;
             public bool Bots;
             public Phase Phase;
-            public DateTime Deadline;
+            public DateTime Deadline, Started;
             public LobbyState State;
             public int[] Placement;
             public int Front, Back;
@@ -362,14 +369,15 @@ namespace Servers
                 {
                     MapConfiguration.MapData map = _maps.maps[l.MapId];
                     l.Phase = Phase.Racing;
+                    l.Started = now;
                     l.Deadline = now.AddSeconds(Math.Abs(map.goal - map.start) / BotSpeed);
                     Broadcast(l, new GameServerMessage { type = MessageType.GAME_STATE_CHANGE, gameStateUpdate = new GameStateUpdate { state = GameStateUpdate.GameState.START } });
                 }
                 else if (l.Phase == Phase.Racing && now >= l.Deadline)
                 {
-                    // Bots nobody has reported finish when the map's time is up.
+                    // Bots nobody has reported finish when the map's time is up, with the time the race has run.
                     for (int i = l.Humans.Count; i < l.Placement.Length; i++)
-                        Finish(l, i, null);
+                        Finish(l, i, new FinishMessage { senderIdentity = i, timestamp = (long)(now - l.Started).TotalMilliseconds });
                 }
                 foreach (Human h in l.Humans.Where(x => !x.Gone && x.Udp != null))
                     foreach (Pending p in h.Pending.Where(p => (now - p.Sent).TotalMilliseconds >= ResendMs))
@@ -406,7 +414,6 @@ namespace Servers
                         entry.clanName = clan?.Name;
                         if (clan?.Emblem != null) entry.clanBadge.AddRange(Badge(clan.Emblem));
                         if (a.SelectedOutfit < a.OutfitParts.Count) entry.outfit.AddRange(a.OutfitParts[a.SelectedOutfit]);
-                        if (a.SelectedOutfit < a.OutfitPowerups.Count) entry.powerups.AddRange(a.OutfitPowerups[a.SelectedOutfit]);
                     }
                     else
                     {
@@ -414,6 +421,8 @@ namespace Servers
                         entry.username = "Bot" + _random.Next(100, 1000);
                         entry.managingPlayerIdentity = i % humans;
                     }
+                    // A bot races with the powerups of the player who manages it.
+                    if (a.SelectedOutfit < a.OutfitPowerups.Count) entry.powerups.AddRange(a.OutfitPowerups[a.SelectedOutfit]);
                 }
                 (i < humans ? state.players : state.bots).Add(entry);
             }
@@ -528,6 +537,14 @@ namespace Servers
                     if (league >= a.League || a.Rating < _awards.GetLeagueForId(a.League).DemotionThreshold) a.League = league;
                     a.GamesPlayed++;
                     if (place == 0) a.Wins++;
+                    foreach (DailyChallenge c in a.Challenges.Values.Where(c => !c.Achieved && !c.Claimed && place <= ChallengePlaces.GetValueOrDefault(c.Id, -1)))
+                    {
+                        c.Achieved = ++c.Progress >= _awards.GetDailyChallengeData(c.Id).goal;
+                        if (c.Achieved) c.CompletedAt = DateTime.UtcNow;
+                        result.dailyChallengeIds.Add(c.Id);
+                        result.dailyChallengeProgressions.Add(c.Progress);
+                    }
+                    if (place == 0 && _store.FindClan(a.ClanId) is Clan clan) ClanWon(clan);
                     if (l.Times.TryGetValue(h.Identity, out long time) && time > 0 && (!a.BestTimes.TryGetValue(l.MapId, out long best) || time < best))
                         a.BestTimes[l.MapId] = time;
                     if (l.Mode == RequestType.ARENA && place == 0) a.ArenaWins++;
@@ -542,6 +559,18 @@ namespace Servers
                     result.arenaLosses = a.ArenaLosses;
                 }
                 Send(h, new GameServerMessage { type = MessageType.GAME_RESULT, gameResultMessage = result });
+            }
+        }
+
+        /// <summary>A member's won race moves the clan challenge on; each tier it reaches gives every member a clan spin of that tier.</summary>
+        void ClanWon(Clan clan)
+        {
+            int tier = _awards.ClanChallenges[ClanChallengeId].tiers.IndexOf(++clan.ChallengeProgress) + 1;
+            if (tier == 0) return;
+            foreach (Account member in clan.Members.Keys.Select(_store.Find))
+            {
+                member.ClanSpins++;
+                member.ClanTier = tier;
             }
         }
 
