@@ -286,13 +286,16 @@ namespace Servers
                     ssl.AuthenticateAsServer(_certificate);
                     var head = new List<byte>();
                     for (int b; !EndsWithBlankLine(head) && (b = ssl.ReadByte()) >= 0;) head.Add((byte)b);
-                    string contentLength = Encoding.ASCII.GetString(head.ToArray()).Split("\r\n")
+                    string request = Encoding.ASCII.GetString(head.ToArray());
+                    string contentLength = request.Split("\r\n")
                         .Where(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                         .Select(l => l.Substring(15).Trim()).FirstOrDefault();
                     var body = new byte[contentLength == null ? 0 : int.Parse(contentLength)];
                     if (!ReadFully(ssl, body)) return;
-                    byte[] reply = Encoding.UTF8.GetBytes(HandleSecure(Encoding.UTF8.GetString(body)));
-                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " +
+                    // A GET of the news path is the news feed page; anything else is a secure request.
+                    bool news = request.StartsWith("GET " + NewsPath + " ");
+                    byte[] reply = Encoding.UTF8.GetBytes(news ? NewsPage() : HandleSecure(Encoding.UTF8.GetString(body)));
+                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: " + (news ? "text/html" : "application/json") + "\r\nContent-Length: " +
                         reply.Length + "\r\nConnection: close\r\n\r\n");
                     ssl.Write(header);
                     ssl.Write(reply);
@@ -302,6 +305,16 @@ namespace Servers
             {
                 Console.Error.WriteLine("EntryPoint: https request dropped: " + e.Message);
             }
+        }
+
+        const string NewsPath = "/news";
+
+        /// <summary>The news feed: a plain page of today's and the coming map themes and the time left to the league reset.</summary>
+        string NewsPage()
+        {
+            int day = (int)(DateTime.UtcNow - DateTime.UnixEpoch).TotalDays;
+            return "<html><body><h1>News</h1><p>Today's themes: " + _themes[day % _themes.Count] + " and " + _themes[(day + 1) % _themes.Count] +
+                ". Next: " + _themes[(day + 2) % _themes.Count] + ".</p><p>The leagues reset in " + TimeSpan.FromSeconds(SecondsUntil(NextWeek())) + ".</p></body></html>";
         }
 
         static bool EndsWithBlankLine(List<byte> head)
@@ -537,8 +550,8 @@ namespace Servers
                 cratesReceived = a.Gifts.Where(g => !_shop.IsGift(g.GiftId)).ToList(),
                 IconsManuallyUnlocked = new List<int>(a.IconsUnlocked), ActiveIcon = a.Icon, FreeNameChange = a.FreeNameChange,
                 configVersion = ApplicationConfig.LocalConfigVersion,
-                // No news feed is served here.
-                HideNewsFeed = true,
+                // The news feed page this server serves on its HTTPS port.
+                HideNewsFeed = false, NewsFeedUrl = "https://" + _settings.Host + ":" + _settings.HttpsPort + NewsPath,
             };
         }
 
