@@ -5,11 +5,14 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
+using com.syvefen.fra.config;
+using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.globals;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.gameserver;
 using com.syvefen.fra.network.message;
+using com.syvefen.fra.network.message.challenge;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.scenes.arena;
 using com.syvefen.fra.ui;
@@ -23,6 +26,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Normal = com.syvefen.fra.network.entrypoint.FraRequestTypes.Normal;
+using DailyChallenge = com.syvefen.fra.ui.DailyChallenge;
 using Object = UnityEngine.Object;
 using Party = com.syvefen.fra.network.partyserver;
 using RequestType = com.syvefen.fra.network.gameserver.ConnectionRequest.ConnectionRequestType;
@@ -98,6 +102,8 @@ namespace Tests
             Assert.Equal((_settings.Host, _settings.GamePort), (target.address, target.port));
             Assert.Equal(me.PlayerId, lobby.players.Single().playerId);
             Assert.Equal(3, lobby.bots.Count);
+            // Bots race with the powerups of the player who manages them.
+            Assert.All(lobby.bots, bot => Assert.Equal(me.OutfitPowerups[0], bot.powerups));
             Assert.Equal("pregame", SceneManager.GetActiveScene().name);
         }
 
@@ -137,6 +143,66 @@ namespace Tests
             // 120 reaches the next league's rating.
             Assert.Equal((120, 1, 1), (account.Rating, account.League, account.QuickPlayGamesPlayed));
             Assert.Equal((result.totalExperience, result.totalLevel), (account.GetExperience(), account.GetLevel()));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void WonRaceMovesTheWinChallengeOnWhichTheQuestPanelClaimsOnce(bool win)
+        {
+            Account me = SignIn("Quester");
+            // "Win a race" in slot 1, "Win 5 races" in slot 3 and no other: a lost race meets none.
+            lock (_store.Lock) { (me.Challenges[1].Id, me.Challenges[3].Id) = (2, 4); me.Challenges.Remove(2); }
+            SignInAgain();
+            (_game.LobbySize, _game.BotSpeed) = (2, 50f);
+            PressPlay(GameMode.QuickPlay);
+            Lobby();
+            Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
+            // The bot finishes by the server's timer, with the race time then.
+            if (!win) Assert.InRange(Seen(MessageType.PLAYER_FINISH).finishMessage.timestamp, 1, 10000);
+            Finish(GameServerModule.Identity);
+            GameServerMessage result = Seen(MessageType.GAME_RESULT);
+            // The race scene's controller takes the result.
+            Unawoken<GameController>().GameServerCallback(result);
+
+            DailyChallengeInfo won = Storage.Instance.DailyChallengeState.DailyChallenges[1];
+            Assert.Equal((win ? 1 : 0, win, win ? 1 : 0), (won.GetProgression(), won.IsCompleted(), me.Challenges[3].Progress));
+            Assert.Equal(win ? new[] { 2, 4 } : new int[0], result.gameResultMessage.dailyChallengeIds);
+            if (!win) return;
+            // The quest panel's cell for the slot, wired as the panel wires the cells it makes.
+            DailyChallengeCell cell = Fill(Unawoken<DailyChallengeCell>());
+            (cell.Slot, cell.OnClick, cell.GetValueToSend) = (1, Unawoken<DailyChallenge>().RequestClaimDailyChallenge, cell.GetSlot);
+            cell.SetChallenge(won);
+            cell.Button_Claim();
+            cell.Button_Claim();
+            Reply<ClaimDailyChallengeResponse>();
+            int reward = Config.Instance.AwardConfig.GetDailyChallengeData(2).rewardAmount;
+            Assert.Equal((reward, reward, true), (Storage.Instance.PlayerAccount.SoftCurrency, me.Coins, me.Challenges[1].Claimed));
+        }
+
+        [Fact]
+        public void MembersWonRaceReachesTheClanTierWhoseSpinTheClanWheelPays()
+        {
+            Account me = SignIn("Clansman");
+            int tier = Config.Instance.AwardConfig.ClanChallenges[0].tiers[0];
+            var clan = new Servers.Clan { Id = "owls", Name = "Owls", ChallengeProgress = tier - 1 };
+            lock (_store.Lock) { clan.Members[me.PlayerId] = ClanRank.Leader; _store.Clans[clan.Id] = clan; me.ClanId = clan.Id; }
+            SignInAgain();
+            _game.LobbySize = 2;
+            PressPlay(GameMode.QuickPlay);
+            LobbyState lobby = Lobby();
+            Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
+            foreach (int identity in new[] { GameServerModule.Identity, lobby.bots.Single().identity })
+                Finish(identity);
+            Seen(MessageType.GAME_RESULT);
+
+            // What the clan home shows: the tier reached, with its claim view.
+            com.syvefen.fra.scenes.Clan.RequestClanDetails();
+            Until(() => Storage.Instance.PlayerAccount.ClanDetails?.ClanChallengeProgress == tier);
+            Assert.Equal((0, 1), (Storage.Instance.PlayerAccount.ClanDetails.ClanChallengeId, Storage.Instance.PlayerAccount.ClanDetails.ClanChallengeTierToClaim));
+            Unawoken<SpinningWheelClan>().SendUseSpinRequest();
+            UseClanSpinResponse spin = Reply<UseClanSpinResponse>();
+            Assert.Equal((spin.SpinResult.CoinReward, 0), (me.Coins, me.ClanSpins));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using com.syvefen.core.log;
@@ -8,6 +9,7 @@ using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.message.challenge;
 using com.syvefen.fra.network.message.secure;
+using com.syvefen.fra.scenes;
 using com.syvefen.fra.scenes.settings;
 using com.syvefen.fra.touchconsole;
 using com.syvefen.fra.ui;
@@ -36,20 +38,6 @@ namespace Tests
                 Fill(prefab.AddComponent<ModalDialogue>()).yesButton.gameObject.AddComponent<Text>();
             }
             _globals.AddComponent<MobileKeyboardController>();
-        }
-
-        /// <summary>Gives every unset UI part of a serialized component an object of its own, under the component.</summary>
-        static T Fill<T>(T component) where T : Component
-        {
-            foreach (FieldInfo f in typeof(T).GetFields())
-            {
-                bool isObject = f.FieldType == typeof(GameObject);
-                if (f.GetValue(component) != null || !(isObject || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
-                var part = new GameObject(f.Name, isObject ? new[] { typeof(RectTransform) } : new[] { typeof(RectTransform), f.FieldType });
-                part.transform.SetParent(component.transform, false);
-                f.SetValue(component, isObject ? (object)part : part.GetComponent(f.FieldType));
-            }
-            return component;
         }
 
         /// <summary>The settings screen as its scene holds it, with the change-name popup, started.</summary>
@@ -256,6 +244,41 @@ namespace Tests
             SocialServer.Instance.QueueRequest(new ClaimOnboardingChallengeRequest(1001));
             Assert.Equal(45, Reply<ClaimOnboardingChallengeResponse>().ErrorCode);
             PlayerPrefs.DeleteKey("OnboardingChallenges");
+        }
+
+        [Fact]
+        public void NewsButtonOpensTheNewsScreenWithTheServersPage()
+        {
+            Account me = SignIn("Reader");
+            var menuObject = new GameObject("mainMenu");
+            menuObject.SetActive(false);
+            MainMenu menu = menuObject.AddComponent<MainMenu>();
+            menu.NewsButton = new GameObject("NewsButton");
+            menu.CreateNewsNotification();
+            Assert.True(menu.NewsButton.activeSelf);
+            // The button's ChangeScene opens the news scene, whose file holds the web view.
+            ChangeScene button = menu.NewsButton.AddComponent<ChangeScene>();
+            (button.sceneToEnter, button.mode) = (ChangeScene.LoadableScene.WebView, LoadSceneMode.Additive);
+            WebView news = null;
+            Action<Scene, LoadSceneMode> loaded = (scene, mode) =>
+            {
+                if (scene.name != "webview") return;
+                var view = new GameObject("WebView");
+                view.SetActive(false);
+                news = view.AddComponent<WebView>();
+                (news.WebViewObject, news.BackButton) = (view.AddComponent<WebViewObject>(), new GameObject("BackButton"));
+                view.SetActive(true);
+            };
+            SceneManager.sceneLoaded += loaded;
+            menu.OnPressNewsButton();
+            button.OpenScenes();
+            // Shown once the page has loaded.
+            Until(() => news != null && news.WebViewObject.Visible);
+            SceneManager.sceneLoaded -= loaded;
+            ChangeScene.UnloadScene(ChangeScene.LoadableScene.WebView);
+            Assert.StartsWith("https://" + _settings.Host + ":" + _settings.HttpsPort + "/", news.WebViewObject.Url);
+            Assert.Contains("Today's themes", news.WebViewObject.Page);
+            Until(() => me.NewsSeen > DateTime.MinValue);
         }
 
         [Fact]

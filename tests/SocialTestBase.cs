@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using com.syvefen.core.network.json;
@@ -73,6 +74,20 @@ namespace Tests
             SocialServer.Instance.Disconnect();
             Object.DestroyImmediate(_globals);
             _server.Stop();
+        }
+
+        /// <summary>Gives every unset UI part of a serialized component an object of its own, under the component.</summary>
+        protected static T Fill<T>(T component) where T : Component
+        {
+            foreach (FieldInfo f in typeof(T).GetFields())
+            {
+                bool isObject = f.FieldType == typeof(GameObject);
+                if (f.GetValue(component) != null || !(isObject || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
+                var part = new GameObject(f.Name, isObject ? new[] { typeof(RectTransform) } : new[] { typeof(RectTransform), f.FieldType });
+                part.transform.SetParent(component.transform, false);
+                f.SetValue(component, isObject ? (object)part : part.GetComponent(f.FieldType));
+            }
+            return component;
         }
 
         internal static void Until(Func<bool> done)
