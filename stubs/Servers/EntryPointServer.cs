@@ -293,11 +293,12 @@ namespace Servers
                         .Select(l => l.Substring(15).Trim()).FirstOrDefault();
                     var body = new byte[contentLength == null ? 0 : int.Parse(contentLength)];
                     if (!ReadFully(ssl, body)) return;
-                    // A GET is ConfigUpdate fetching a config file; a POST is a secure request.
+                    // A GET is the news feed page or ConfigUpdate fetching a config file; a POST is a secure request.
                     string[] requestLine = lines[0].Split(' ');
-                    byte[] reply = requestLine[0] == "GET" ? ConfigFile(requestLine[1]) : Encoding.UTF8.GetBytes(HandleSecure(Encoding.UTF8.GetString(body)));
-                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + (reply == null ? "404 Not Found" : "200 OK") +
-                        "\r\nContent-Type: application/json\r\nContent-Length: " + (reply?.Length ?? 0) + "\r\nConnection: close\r\n\r\n");
+                    bool news = requestLine[0] == "GET" && requestLine[1] == NewsPath;
+                    byte[] reply = news ? Encoding.UTF8.GetBytes(NewsPage()) : requestLine[0] == "GET" ? ConfigFile(requestLine[1]) : Encoding.UTF8.GetBytes(HandleSecure(Encoding.UTF8.GetString(body)));
+                    byte[] header = Encoding.ASCII.GetBytes("HTTP/1.1 " + (reply == null ? "404 Not Found" : "200 OK") + "\r\nContent-Type: " + (news ? "text/html" : "application/json") +
+                        "\r\nContent-Length: " + (reply?.Length ?? 0) + "\r\nConnection: close\r\n\r\n");
                     ssl.Write(header);
                     if (reply != null) ssl.Write(reply);
                 }
@@ -316,6 +317,16 @@ namespace Servers
             string file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "config"), "*.json")
                 .FirstOrDefault(f => Path.GetFileName(f) == name);
             return file == null ? null : File.ReadAllBytes(file);
+        }
+
+        const string NewsPath = "/news";
+
+        /// <summary>The news feed: a plain page of today's and the coming map themes and the time left to the league reset.</summary>
+        string NewsPage()
+        {
+            int day = (int)(DateTime.UtcNow - DateTime.UnixEpoch).TotalDays;
+            return "<html><body><h1>News</h1><p>Today's themes: " + _themes[day % _themes.Count] + " and " + _themes[(day + 1) % _themes.Count] +
+                ". Next: " + _themes[(day + 2) % _themes.Count] + ".</p><p>The leagues reset in " + TimeSpan.FromSeconds(SecondsUntil(NextWeek())) + ".</p></body></html>";
         }
 
         static bool EndsWithBlankLine(List<byte> head)
@@ -551,8 +562,8 @@ namespace Servers
                 cratesReceived = a.Gifts.Where(g => !_shop.IsGift(g.GiftId)).ToList(),
                 IconsManuallyUnlocked = new List<int>(a.IconsUnlocked), ActiveIcon = a.Icon, FreeNameChange = a.FreeNameChange,
                 configVersion = _settings.ConfigVersion,
-                // No news feed is served here.
-                HideNewsFeed = true,
+                // The news feed page this server serves on its HTTPS port.
+                HideNewsFeed = false, NewsFeedUrl = "https://" + _settings.Host + ":" + _settings.HttpsPort + NewsPath,
             };
         }
 
