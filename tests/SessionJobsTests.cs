@@ -29,27 +29,7 @@ namespace Tests
     {
         public SessionJobsTests()
         {
-            // The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.
-            var prefab = (GameObject)Resources.Load("Prefab/UI/ModalDialogue");
-            if (prefab.GetComponent<ModalDialogue>() == null)
-            {
-                Fill(prefab.AddComponent<ModalDialogue>()).yesButton.gameObject.AddComponent<Text>();
-            }
             _globals.AddComponent<MobileKeyboardController>();
-        }
-
-        /// <summary>Gives every unset UI part of a serialized component an object of its own, under the component.</summary>
-        static T Fill<T>(T component) where T : Component
-        {
-            foreach (FieldInfo f in typeof(T).GetFields())
-            {
-                bool isObject = f.FieldType == typeof(GameObject);
-                if (f.GetValue(component) != null || !(isObject || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
-                var part = new GameObject(f.Name, isObject ? new[] { typeof(RectTransform) } : new[] { typeof(RectTransform), f.FieldType });
-                part.transform.SetParent(component.transform, false);
-                f.SetValue(component, isObject ? (object)part : part.GetComponent(f.FieldType));
-            }
-            return component;
         }
 
         /// <summary>The settings screen as its scene holds it, with the change-name popup, started.</summary>

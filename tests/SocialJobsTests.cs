@@ -12,13 +12,19 @@ using com.syvefen.fra.network.message.friends;
 using com.syvefen.fra.network.message.ranking;
 using PartyModule = com.syvefen.fra.network.partyserver.PartyModule;
 using com.syvefen.fra.scenes;
+using com.syvefen.fra.scenes.clan;
+using com.syvefen.fra.spine;
+using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 using Newtonsoft.Json.Linq;
 using Servers;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using ClanPage = com.syvefen.fra.scenes.Clan;
+using DailyChallenge = Servers.DailyChallenge;
+using Object = UnityEngine.Object;
 using Normal = com.syvefen.fra.network.entrypoint.FraRequestTypes.Normal;
 
 namespace Tests
@@ -153,20 +159,60 @@ namespace Tests
         // ---- clans ----
 
         [Fact]
-        public void CreatingAClanTakesItsPriceAndMakesTheCreatorLeader()
+        public void ClanScreenCreatesAClanOnlyWithANameAndItsPrice()
         {
             Account me = SignIn("Me");
+            lock (_store.Lock) me.Level = ClanPage.MinInviteClanLevel;
+            Reauthenticate();
+            ClanPage screen = ClanScreen();
+            Assert.True(screen.JoinClanGameObject.activeSelf);
+            screen.ShowCreateClan();
+            // Without the price it says so and sends nothing.
+            screen.SendCreateClanMessage();
+            Assert.Contains(Object.FindObjectsOfType<ModalDialogue>(), d => d.headerText.text == "CANNOT AFFORD");
             int price = Config.Instance.StoreConfig.CreateClan.GetPrice();
-            lock (_store.Lock) me.Coins = me.Gems = price;
+            lock (_store.Lock) me.Gems = price;
+            Reauthenticate();
+            // An empty name keeps the button off, and the server refuses it.
+            Assert.False(screen.CreateClanButton.interactable);
+            screen.SendCreateClanMessage();
+            Assert.Equal(86, Reply<CreateClanResponse>().ErrorCode);
 
-            SocialServer.Instance.SendRequest(new CreateClanRequest("Racers", new Emblem(), true, null));
+            screen.Name.text = "Racers";
+            screen.RefreshClanInputText();
+            Assert.True(screen.CreateClanButton.interactable);
+            screen.SendCreateClanMessage();
             Reply<CreateClanResponse>();
-            PlayerAccount player = Storage.Instance.PlayerAccount;
-            Assert.Equal("Racers", player.ClanState.Name);
-            Assert.Equal(ClanRank.Leader, player.ClanRank);
+            Reply<GetClanDetailsResponse>();
+            Assert.True(screen.NormalClanGameObject.activeSelf);
+            Assert.Equal("Racers", screen.HeaderLabel.text);
             Assert.Equal("Racers", PlayerInfoHandler.Instance.ClanNameText.text);
-            // The price, once, in the configured currency.
-            Assert.Equal(price, me.Coins + me.Gems);
+            Assert.Equal(ClanRank.Leader, Storage.Instance.PlayerAccount.ClanRank);
+            Assert.Equal(ClanRank.Leader, _store.Clans.Values.Single().Members[me.PlayerId]);
+            Assert.Equal((0, 0), (me.Gems, Storage.Instance.PlayerAccount.HardCurrency));
+        }
+
+        [Fact]
+        public void OpenClanOnTheClanScreenIsInspectedAndJoined()
+        {
+            Account me = SignIn("Me");
+            lock (_store.Lock) me.Level = ClanPage.MinInviteClanLevel;
+            Reauthenticate();
+            Servers.Clan clan = ClanOf(Other("Boss"), "Racers");
+            ClanPage screen = ClanScreen();
+            Reply<GetOpenClansResponse>();
+            Transform row = screen.OpenClansList.GetChild(0);
+            Assert.Equal("Racers", row.Find("CellClanNameText").GetComponent<Text>().text);
+
+            row.GetComponent<Button>().onClick.Invoke();
+            var inspect = Screen<InspectClan>(s => s.JoinOpenClan.gameObject.AddComponent<Text>());
+            Reply<GetClanInfoResponse>();
+            Assert.True(inspect.HiddenGroup.activeSelf);
+            Assert.Equal("us", inspect.LocalIcon.sprite.name);
+            inspect.JoinClan();
+            Reply<JoinOpenClanResponse>();
+            Assert.True(screen.NormalClanGameObject.activeSelf);
+            Assert.Equal(ClanRank.Member, clan.Members[me.PlayerId]);
         }
 
         [Theory]
@@ -198,11 +244,20 @@ namespace Tests
             Account pal = Other("Pal");
             using (RawSocial palClient = Online(pal))
             {
-                SocialServer.Instance.SendRequest(new InviteToClanRequest(pal.PlayerId));
+                ClanScreen().InviteToClan();
+                Until(() => SceneManager.GetSceneByName("claninvite").isLoaded);
+                _globals.AddComponent<MobileKeyboardController>();
+                var invite = Screen<InviteToClan>(s => s.ListElementPrefab = Prefab(new[] { typeof(FriendEntry) },
+                    ("Name", typeof(Text)), ("Invite", typeof(Image)), ("Invite/PlusIcon", typeof(Image)), ("Portrait", typeof(Image))));
+                invite.ListElementPrefab.transform.Find("Invite").gameObject.AddComponent<Button>();
+                invite.TextField.text = "Pal#1000";
+                invite.SearchForPlayer();
+                Reply<PlayerSearchResponse>();
+                invite.ListToAddTo.GetChild(0).GetComponentInChildren<Button>().onClick.Invoke();
                 Reply<InviteToClanResponse>();
-                var invite = palClient.Next(Normal.GotInviteToClan)["a"].ToObject<ClanInviteDetails>();
-                Assert.Equal(me.PlayerId, invite.Player.PlayerId);
-                palClient.Send(new AcceptClanRequest(invite));
+                var details = palClient.Next(Normal.GotInviteToClan)["a"].ToObject<ClanInviteDetails>();
+                Assert.Equal(me.PlayerId, details.Player.PlayerId);
+                palClient.Send(new AcceptClanRequest(details));
                 Assert.Equal(0, (int)palClient.Next(Normal.AcceptClan)["r"]);
             }
             // The join event (105) adds him to my clan.
@@ -276,23 +331,57 @@ namespace Tests
         }
 
         [Fact]
-        public void LeaderSetsMotdAndSettingsAndTheClanHomeShowsThem()
+        public void ClanHomeShowsTheClanAndItsMembersAndTheLeaderSetsMotdAndSettings()
         {
             Account me = SignIn("Me");
-            ClanOf(me, "Racers");
+            Account pal = Other("Pal");
+            Servers.Clan clan = ClanOf(me, "Racers");
+            lock (_store.Lock) { clan.Members[pal.PlayerId] = ClanRank.Member; pal.ClanId = clan.Id; }
             Reauthenticate();
             // The auth reply asks for the details of the player's clan.
             Reply<GetClanDetailsResponse>();
-            PlayerAccount player = Storage.Instance.PlayerAccount;
-            Assert.True(player.ClanDetails.Open);
+            ClanPage screen = ClanScreen();
+            Assert.Equal(("Racers", "OPEN CLAN"), (screen.HeaderLabel.text, screen.ClanOpenLabel.text));
+            Assert.Equal("us", screen.LocalImage.sprite.name);
+            Storage.Instance.PlayerAccount.ClanNextMembersLoad = DateTime.MinValue;
+            screen.ShowClanMembersPage();
+            Reply<GetClanMembersResponse>();
+            Assert.Equal(new[] { "Me", "Pal" }, screen.ClanMemberList.GetComponentsInChildren<ClanMemberElement>().Select(r => r.transform.Find("Text").GetComponent<Text>().text).OrderBy(n => n));
 
-            SocialServer.Instance.SendRequest(new SetClanMotdRequest("Race on"));
-            Until(() => player.ClanDetails.Motd.Text == "Race on");
+            screen.Motd.text = "Race on";
+            screen.OnChangedMotd();
+            Until(() => Storage.Instance.PlayerAccount.ClanDetails.Motd.Text == "Race on");
+            Assert.Equal("Race on", clan.Motd);
             SocialServer.Instance.SendRequest(new SetClanSettingsRequest(false, null));
-            Plain(Normal.SetClanSettings);
-            ClanPage.RequestClanDetails();
-            Reply<GetClanDetailsResponse>();
-            Assert.False(player.ClanDetails.Open);
+            Until(() => screen.ClanOpenLabel.text == "INVITE ONLY");
+            Assert.False(clan.Open);
+        }
+
+        [Fact]
+        public void LeaderPromotesDemotesAndKicksFromTheMemberList()
+        {
+            Account me = SignIn("Me");
+            Account pal = Other("Pal");
+            Servers.Clan clan = ClanOf(me, "Racers");
+            lock (_store.Lock) { clan.Members[pal.PlayerId] = ClanRank.Member; pal.ClanId = clan.Id; }
+            Reauthenticate();
+            ClanPage screen = ClanScreen();
+            ClanMember Row() => screen.ClanMemberList.GetComponentsInChildren<ClanMemberElement>().Select(r => r.ClanMemberData).Single(m => m.PlayerId == pal.PlayerId);
+            Storage.Instance.PlayerAccount.ClanNextMembersLoad = DateTime.MinValue;
+            screen.ShowClanMembersPage();
+            Reply<GetClanMembersResponse>();
+
+            screen.Promote(Row());
+            Until(() => Row().Rank == ClanRank.Lieutenant);
+            Assert.Equal(ClanRank.Lieutenant, clan.Members[pal.PlayerId]);
+            screen.Demote(Row());
+            Until(() => Row().Rank == ClanRank.Member);
+            Assert.Equal(ClanRank.Member, clan.Members[pal.PlayerId]);
+            screen.Kick(Row());
+            Object.FindObjectsOfType<ModalDialogue>().Single(d => d.headerText.text == "Kick Pal").yesButton.onClick.Invoke();
+            Until(() => Storage.Instance.PlayerAccount.GetClanFriend(pal.PlayerId) == null);
+            Assert.Null(pal.ClanId);
+            Assert.Single(clan.Members);
         }
 
         [Fact]
@@ -366,7 +455,7 @@ namespace Tests
             lock (_store.Lock)
             {
                 (top.Rating, me.Rating, pal.Rating) = (900, 500, 300);
-                (top.Country, me.Country, pal.Country) = ("NO", "SE", "SE");
+                (top.Country, me.Country, pal.Country) = (578, 752, 752);
                 me.Friends.Add(pal.PlayerId);
                 pal.Friends.Add(me.PlayerId);
             }
@@ -380,6 +469,12 @@ namespace Tests
 
             SocialServer.Instance.SendRequest(new GetLeaderboardDetailsRequest(top.PlayerId));
             Assert.Equal(900, Reply<GetLeaderboardDetailsResponse>().Player.Rating);
+
+            // The screen flags the player's country.
+            Reauthenticate();
+            var board = Screen<Leaderboard>(l => (l.PlayersRadioButtonImages, l.ClansRadioButtonImages) = (l.gameObject.GetComponentsInChildren<Image>(true)[..3], l.gameObject.GetComponentsInChildren<Image>(true)[..2]));
+            board.OnEnterScene();
+            Assert.Equal("se", board.LocalLeaderboardsFlag.sprite.name);
         }
 
         // ---- progress ----
@@ -503,10 +598,68 @@ namespace Tests
             lock (_store.Lock)
             {
                 clan.Members[leader.PlayerId] = ClanRank.Leader;
-                leader.ClanId = clan.Id;
+                (leader.ClanId, leader.Level) = (clan.Id, ClanPage.MinInviteClanLevel);
                 _store.Clans[clan.Id] = clan;
             }
             return clan;
+        }
+
+        /// <summary>A screen as its scene holds it (its parts filled, an avatar under Avatar), set up further as given, then started.</summary>
+        T Screen<T>(Action<T> setUp = null) where T : BaseScene
+        {
+            var root = new GameObject(typeof(T).Name);
+            root.SetActive(false);
+            root.transform.SetParent(_globals.transform);
+            T screen = Fill(root.AddComponent<T>());
+            if (typeof(T).GetField("Avatar")?.GetValue(screen) is GameObject avatar)
+                new GameObject("Spine", typeof(SpineSetupController)).transform.SetParent(avatar.transform, false);
+            setUp?.Invoke(screen);
+            root.SetActive(true);
+            UnityHost.RunFrame();
+            return screen;
+        }
+
+        /// <summary>The clan screen with its row prefabs and top-members panel, started and entered.</summary>
+        ClanPage ClanScreen()
+        {
+            ClanPage screen = Screen<ClanPage>(s =>
+            {
+                s.ClanMemberPrefab = Prefab(new[] { typeof(Button), typeof(ClanMemberElement) }, ("PositionText", typeof(Text)), ("Text", typeof(Text)));
+                s.OpenClanPrefab = Prefab(new[] { typeof(Button) }, ("CellClanNameText", typeof(Text)), ("CellClanMemberText", typeof(Text)),
+                    ("CellClanEmblem/LeagueBadge", typeof(ClanEmblem)), ("CellClanMemberIcon/Text", typeof(Text)), ("CellRatingText", typeof(Text)));
+                new GameObject("Content", typeof(RectTransform)).transform.SetParent(s.TopMembersFrontPage, false);
+                s.ChallengeTimeLeftLabel.gameObject.AddComponent<Text>();
+            });
+            screen.OnEnterScene();
+            return screen;
+        }
+
+        /// <summary>A prefab: its root's components, and at each path a child with its component, all filled.</summary>
+        static GameObject Prefab(Type[] root, params (string Path, Type Part)[] children)
+        {
+            // Kept out of the scene, as an asset is, under an inactive holder.
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var prefab = new GameObject("Prefab", root.Prepend(typeof(RectTransform)).ToArray());
+            prefab.transform.SetParent(holder.transform, false);
+            foreach ((string path, Type part) in children)
+            {
+                Transform parent = prefab.transform;
+                foreach (string name in path.Split('/').SkipLast(1))
+                    parent = parent.Find(name) ?? Child(parent, name, typeof(RectTransform));
+                Child(parent, path.Split('/').Last(), part);
+            }
+            foreach (MonoBehaviour c in prefab.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Namespace.StartsWith("com.syvefen")))
+                Fill(c);
+            return prefab;
+        }
+
+        static Transform Child(Transform parent, string name, Type part)
+        {
+            var child = new GameObject(name, typeof(RectTransform)).transform;
+            child.SetParent(parent, false);
+            child.gameObject.AddComponent(part);
+            return child;
         }
 
         RawSocial Online(Account account)

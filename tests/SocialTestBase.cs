@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using com.syvefen.core.network.json;
@@ -15,9 +16,12 @@ using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.scenes;
+using com.syvefen.fra.ui;
+using com.syvefen.fra.utils;
 using Newtonsoft.Json.Linq;
 using Servers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Normal = com.syvefen.fra.network.entrypoint.FraRequestTypes.Normal;
 using Object = UnityEngine.Object;
@@ -65,6 +69,49 @@ namespace Tests
             social.TargetPort = _settings.EntryPointPort;
             social.TargetPOSTAddress = "https://" + _settings.Host + ":" + _settings.HttpsPort;
             _globals.AddComponent<Recorder>().Replies = _replies;
+            // The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.
+            var prefab = (GameObject)Resources.Load("Prefab/UI/ModalDialogue");
+            if (prefab.GetComponent<ModalDialogue>() == null)
+            {
+                Fill(prefab.AddComponent<ModalDialogue>()).yesButton.gameObject.AddComponent<Text>();
+            }
+        }
+
+        /// <summary>
+        /// Gives every unset UI part of a serialized component an object of its own, under the component (the game's
+        /// own parts filled the same way, scenes left out), its sprite mapper one blank entry per list, and its arrays
+        /// (palettes) 16 blank entries (of UI parts: none).
+        /// </summary>
+        protected static T Fill<T>(T component) where T : Component
+        {
+            foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type type = f.FieldType;
+                bool isObject = type == typeof(GameObject), isPart = typeof(Component).IsAssignableFrom(type);
+                if (f.GetValue(component) != null || typeof(BaseScene).IsAssignableFrom(type)) continue;
+                if (type.IsArray) f.SetValue(component, Array.CreateInstance(type.GetElementType(), typeof(Component).IsAssignableFrom(type.GetElementType()) ? 0 : 16));
+                if (type == typeof(SpriteMapper)) f.SetValue(component, Mapper());
+                if (!isObject && !isPart) continue;
+                var part = new GameObject(f.Name, typeof(RectTransform));
+                part.transform.SetParent(component.transform, false);
+                Component added = isPart && !typeof(Transform).IsAssignableFrom(type) ? part.AddComponent(type) : part.transform;
+                f.SetValue(component, isObject ? (object)part : added);
+                if (type.Namespace.StartsWith("com.syvefen")) Fill(added);
+            }
+            return component;
+        }
+
+        /// <summary>A sprite mapper with one blank entry in each of its lists.</summary>
+        protected static SpriteMapper Mapper()
+        {
+            var mapper = ScriptableObject.CreateInstance<SpriteMapper>();
+            foreach (FieldInfo f in typeof(SpriteMapper).GetFields().Where(f => f.FieldType.IsGenericType))
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                list.Add(f.FieldType == typeof(List<Color>) ? Color.white : null);
+                f.SetValue(mapper, list);
+            }
+            return mapper;
         }
 
         public void Dispose()

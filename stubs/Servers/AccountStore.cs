@@ -46,7 +46,8 @@ namespace Servers
         public DateTime LastOnline = DateTime.UtcNow;
         public string GoogleId;
         public string AppleId;
-        public string Country;
+        /// <summary>ISO 3166-1 numeric code; 0 when unknown.</summary>
+        public int Country;
         public int ArenaRunsStarted;
         public int FreeArenaRuns = 1;
         public DateTime ChallengeUnlockAt;

@@ -93,7 +93,7 @@ namespace Servers
                 { Normal.GetGlobalLeaderboard, (a, j) => new GetGlobalLeaderboardResponse
                     { List = Ranked(_store.Accounts.Values), DefaultSelection = DetailsOf(a), SecondsUntilLeagueReset = SecondsUntil(NextWeek()) } },
                 { Normal.GetLocalLeaderboard, (a, j) => new GetLocalLeaderboardResponse
-                    { List = Ranked(_store.Accounts.Values.Where(o => o.Country == a.Country)), DefaultSelection = DetailsOf(a), Country = a.Country } },
+                    { List = Ranked(_store.Accounts.Values.Where(o => o.Country == a.Country)), DefaultSelection = DetailsOf(a), Country = a.Country.ToString() } },
                 { Normal.GetFriendLeaderboard, (a, j) => new GetFriendLeaderboardResponse
                     {
                         List = Ranked(a.Friends.Select(_store.Find).Where(o => o != null).Append(a)), DefaultSelection = DetailsOf(a),

@@ -531,7 +531,7 @@ namespace Servers
                 XpClanOtherBonusTimeRemaining = clan == null ? 0 : (int)clan.Members.Keys.Where(id => id != a.PlayerId)
                     .Select(id => SecondsUntil(_store.Find(id).ClanBoostEnd)).DefaultIfEmpty().Max(),
                 XpPotionBonusTimeRemaining = a.PotionEnd > now ? SecondsUntil(a.PotionEnd) : (long?)null,
-                RemainingAccessoryGiftsToSend = a.AccessoryGiftsToSend, RemainingAvatarGiftsToSend = a.AvatarGiftsToSend,
+                Country = a.Country, RemainingAccessoryGiftsToSend = a.AccessoryGiftsToSend, RemainingAvatarGiftsToSend = a.AvatarGiftsToSend,
                 AccessoryGiftsReceived = a.Gifts.Where(g => _shop.IsAccessoryGift(g.GiftId)).ToList(),
                 AvatarGiftsReceived = a.Gifts.Where(g => _shop.IsAvatarGift(g.GiftId)).ToList(),
                 cratesReceived = a.Gifts.Where(g => !_shop.IsGift(g.GiftId)).ToList(),
