@@ -18,10 +18,12 @@ using com.syvefen.fra.scenes.shop;
 using com.syvefen.fra.ui;
 using Servers;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Clan = Servers.Clan;
 using Currency = com.syvefen.fra.config.Product.ECurrency;
 using StandInStore = UnityEngine.Purchasing.StandInStore;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -163,8 +165,22 @@ namespace Tests
             Assert.Empty(crates.GiftsReceived);
             Assert.Empty(account.Gifts);
 
-            SocialServer.Instance.SendRequest(new GetCrateStatusRequest(crate.ItemId));
-            Assert.Equal(1, Reply<GetCrateStatusResponse>().CrateItemsOwned[account.PlayerId]);
+            // The crate's info button opens the crate screen, which asks how much of it each player owns.
+            Shop.Products = Config.Instance.StoreConfig.All;
+            Shop.Instance = Screen<Shop>();
+            Shop.Instance.GiftOverlay = Shop.Instance.gameObject.AddComponent<GiftFriendOverlay>();
+            InfoButton button = Fill(Screen<InfoButton>());
+            button.ApplyName(crate.ItemId);
+            button.ButtonOnClick();
+            var screen = new GameObject("CrateInfo");
+            screen.SetActive(false);
+            ShopCrateInfo info = Fill(screen.AddComponent<ShopCrateInfo>());
+            screen.SetActive(true);
+            Until(() => info.CrateItemsOwned != null);
+            Assert.Equal(crate.GetText().ToUpper(), info.Info.text);
+            Assert.Equal(1, info.CrateItemsOwned[account.PlayerId]);
+            Object.Destroy(screen);
+            Shop.Instance = null;
         }
 
         [Fact]
@@ -211,6 +227,36 @@ namespace Tests
         }
 
         [Fact]
+        public void BoughtGiftsAreCountedDownAsTheyAreSent()
+        {
+            Account me = SignIn("Giver");
+            var friend = new Account { PlayerId = "taker", AuthToken = "token", Username = "Taker", UsernameCode = 1000 };
+            int giftId = Config.Instance.StoreConfig.boosts.Keys.First(Config.Instance.StoreConfig.IsAccessoryGift);
+            ShopProduct gift = Config.Instance.StoreConfig.GetProduct(giftId);
+            lock (_store.Lock) { _store.Accounts[friend.PlayerId] = friend; friend.Friends.Add(me.PlayerId); me.Friends.Add(friend.PlayerId); me.Gems = 2 * gift.GetPrice(); }
+            Shop.Products = Config.Instance.StoreConfig.All;
+            Shop shop = Screen<Shop>();
+            GiftContainer gifts = Storage.Instance.PlayerAccount.AccessoryGifts;
+            for (int bought = 1; bought <= 2; bought++)
+            {
+                // As Shop.PurchaseRequest queues it; its reply marks the product bought.
+                SocialServer.Instance.QueueRequest(new PurchaseGiftRequest(giftId));
+                Reply<PurchaseGiftResponse>();
+                gift.Purchase();
+                Assert.Equal(bought, gifts.GiftsToGive);
+            }
+            // What a gift cell sends; the shop counts each reply down and frees the product with the last.
+            for (int left = 1; left >= 0; left--)
+            {
+                SocialServer.Instance.SendRequest(new SendGiftRequest(friend.PlayerId, giftId));
+                shop.SuccessCallback(Reply<SendGiftResponse>());
+                Assert.Equal(left, gifts.GiftsToGive);
+                Assert.Equal(left > 0 ? ShopProduct.EProductState.OWNED : ShopProduct.EProductState.AVAILABLE, gift.GetProductState());
+            }
+            Assert.Equal((0, 2), (me.AccessoryGiftsToSend, friend.Gifts.Count));
+        }
+
+        [Fact]
         public void UnpaidPurchaseFailsAndCreditsNothing()
         {
             Account account = SignIn("Payer");
@@ -250,6 +296,8 @@ namespace Tests
         {
             Account account = SignIn("Follower");
             FreeGemsConfig offer = Config.Instance.AwardConfig.FreeGems.Values.First();
+            Screen<Vault>().OnClickFreeGems();
+            Until(() => SceneManager.GetSceneByName("freegems").isLoaded);
             // What the free-gems popup asks when it opens.
             SocialServer.Instance.SendRequest(new GetEarnCurrencyStatusRequest());
             Assert.Empty(Reply<GetEarnCurrencyStatusResponse>().CurrentlyClaimedIds);

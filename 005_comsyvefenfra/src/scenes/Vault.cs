@@ -142,7 +142,7 @@ namespace com.syvefen.fra.scenes
 
         public void OnClickFreeGems()
         {
-
+            ChangeScene.LoadScene(ChangeScene.LoadableScene.freegems, true, true);
         }
     }
 }

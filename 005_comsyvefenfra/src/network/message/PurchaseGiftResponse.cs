@@ -25,6 +25,10 @@ namespace com.syvefen.fra.network.message
 		public override void Execute ()
 		{
 			Storage.Instance.PlayerAccount.SetCurrency(CurrencyUsed, CurrencyLeft);
+			if (Config.Instance.StoreConfig.IsAvatarGift(GiftId))
+				Storage.Instance.PlayerAccount.AvatarGifts.GiftsToGive = GiftsToGive;
+			else if (Config.Instance.StoreConfig.IsAccessoryGift(GiftId))
+				Storage.Instance.PlayerAccount.AccessoryGifts.GiftsToGive = GiftsToGive;
 
 			BuyButton.WaitForServerResponse(false);
 		}
