@@ -17,6 +17,7 @@ using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.ui;
+using com.syvefen.fra.utils;
 using Newtonsoft.Json.Linq;
 using Servers;
 using UnityEngine;
@@ -76,18 +77,41 @@ namespace Tests
             }
         }
 
-        /// <summary>Gives every unset UI part of a serialized component an object of its own, under the component.</summary>
+        /// <summary>
+        /// Gives every unset UI part of a serialized component an object of its own, under the component (the game's
+        /// own parts filled the same way, scenes left out), its sprite mapper one blank entry per list, and its arrays
+        /// (palettes) 16 blank entries (of UI parts: none).
+        /// </summary>
         internal static T Fill<T>(T component) where T : Component
         {
-            foreach (FieldInfo f in component.GetType().GetFields())
+            foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
-                bool isObject = f.FieldType == typeof(GameObject);
-                if (f.GetValue(component) != null || !(isObject || typeof(Component).IsAssignableFrom(f.FieldType))) continue;
-                var part = new GameObject(f.Name, isObject ? new[] { typeof(RectTransform) } : new[] { typeof(RectTransform), f.FieldType });
+                Type type = f.FieldType;
+                bool isObject = type == typeof(GameObject), isPart = typeof(Component).IsAssignableFrom(type);
+                if (f.GetValue(component) != null || typeof(BaseScene).IsAssignableFrom(type)) continue;
+                if (type.IsArray) f.SetValue(component, Array.CreateInstance(type.GetElementType(), typeof(Component).IsAssignableFrom(type.GetElementType()) ? 0 : 16));
+                if (type == typeof(SpriteMapper)) f.SetValue(component, Mapper());
+                if (!isObject && !isPart) continue;
+                var part = new GameObject(f.Name, typeof(RectTransform));
                 part.transform.SetParent(component.transform, false);
-                f.SetValue(component, isObject ? (object)part : part.GetComponent(f.FieldType));
+                Component added = isPart && !typeof(Transform).IsAssignableFrom(type) ? part.AddComponent(type) : part.transform;
+                f.SetValue(component, isObject ? (object)part : added);
+                if (type.Namespace.StartsWith("com.syvefen")) Fill(added);
             }
             return component;
+        }
+
+        /// <summary>A sprite mapper with one blank entry in each of its lists.</summary>
+        internal static SpriteMapper Mapper()
+        {
+            var mapper = ScriptableObject.CreateInstance<SpriteMapper>();
+            foreach (FieldInfo f in typeof(SpriteMapper).GetFields().Where(f => f.FieldType.IsGenericType))
+            {
+                var list = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                list.Add(f.FieldType == typeof(List<Color>) ? Color.white : null);
+                f.SetValue(mapper, list);
+            }
+            return mapper;
         }
 
         public void Dispose()
