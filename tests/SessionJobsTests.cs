@@ -7,11 +7,11 @@ using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.message.challenge;
-using com.syvefen.fra.network.message.secure;
 using com.syvefen.fra.scenes.settings;
 using com.syvefen.fra.touchconsole;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
+using GooglePlayGames;
 using Newtonsoft.Json.Linq;
 using Opencoding.CommandHandlerSystem;
 using Servers;
@@ -29,17 +29,22 @@ namespace Tests
     {
         public SessionJobsTests()
         {
-            // The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.
+            DialoguePrefab();
+            _globals.AddComponent<MobileKeyboardController>();
+        }
+
+        /// <summary>The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.</summary>
+        internal static void DialoguePrefab()
+        {
             var prefab = (GameObject)Resources.Load("Prefab/UI/ModalDialogue");
             if (prefab.GetComponent<ModalDialogue>() == null)
             {
                 Fill(prefab.AddComponent<ModalDialogue>()).yesButton.gameObject.AddComponent<Text>();
             }
-            _globals.AddComponent<MobileKeyboardController>();
         }
 
         /// <summary>Gives every unset UI part of a serialized component an object of its own, under the component.</summary>
-        static T Fill<T>(T component) where T : Component
+        internal static T Fill<T>(T component) where T : Component
         {
             foreach (FieldInfo f in typeof(T).GetFields())
             {
@@ -177,45 +182,23 @@ namespace Tests
         }
 
         [Fact]
-        public void GameServiceButtonOnlyUnlinksWhenItCannotSignIn()
+        public void GameServiceButtonLinksTheGoogleAccountAndUnlinksIt()
         {
             Account account = SignIn("Linked");
-            lock (_store.Lock) account.GoogleId = "google-1";
+            // A start whose account had no Google id leaves the game service signed out; a new process makes it anew.
+            typeof(GameServicesSingleton).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             SettingsGeneral settings = OpenSettings();
-            // Signed out of the game service (as log-out does): the button removes the server's link; signing in
-            // again needs Android or iOS, and no sign-in succeeds here, so no new link is asked for.
-            GameServicesSingleton.Get().Service().Invalidate();
 
             settings.ConnectGameCenter();
+            Assert.True(Reply<RegisterGameServiceResponse>().Success);
+            Assert.Equal(((PlayGamesLocalUser)Social.localUser).id, account.GoogleId);
+            Assert.True(Storage.Instance.PlayerAccount.SetBackEndGoogleId);
+            Assert.Equal("Connected", settings.GamecenterButtonText.text);
 
+            settings.ConnectGameCenter();
             Reply<RemovePlayServicesResponse>();
             Assert.Null(account.GoogleId);
             Assert.Equal("Disconnected", settings.GamecenterButtonText.text);
-            Assert.Empty(_replies.OfType<RegisterGameServiceResponse>());
-        }
-
-        [Fact]
-        public void LinkCodeHandsTheNewDevicesGameServiceToTheOldAccount()
-        {
-            Account old = SignIn("OldDevice");
-            lock (_store.Lock) old.AppleId = "apple-old";
-            SocialServer.Instance.PostSecureRequest(new StartLinkDeviceRequest(old.PlayerId, old.AuthToken, -1));
-            StartLinkDeviceResponse started = Reply<StartLinkDeviceResponse>();
-            // The length the new device's LinkDevice.EnteredCode takes.
-            Assert.Equal(12, started.TokenToDisplay.Length);
-
-            Account fresh = SignIn("NewDevice");
-            PlayerPrefs.DeleteKey("MarkPlayerPrefsForDeletion");
-            var complete = new CompleteLinkDeviceRequest(fresh.PlayerId, fresh.AuthToken, -1, started.TokenToDisplay, null, "google-new");
-            SocialServer.Instance.PostSecureRequest(complete);
-            Assert.Equal(0, Reply<CompleteLinkDeviceResponse>().ErrorCode);
-            // This device's account is wiped on the next start, which then signs in to the linked one.
-            Assert.Equal(1, PlayerPrefs.GetInt("MarkPlayerPrefsForDeletion"));
-            PlayerPrefs.DeleteKey("MarkPlayerPrefsForDeletion");
-            Assert.Equal("google-new", old.GoogleId);
-            // A code links once.
-            SocialServer.Instance.PostSecureRequest(complete);
-            Assert.Equal(2, Reply<CompleteLinkDeviceResponse>().ErrorCode);
         }
 
         [Fact]

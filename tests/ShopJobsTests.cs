@@ -10,6 +10,7 @@ using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.message.arena;
+using com.syvefen.fra.network.message.challenge;
 using com.syvefen.fra.network.message.iap;
 using com.syvefen.fra.network.partyserver;
 using com.syvefen.fra.scenes;
@@ -18,6 +19,7 @@ using com.syvefen.fra.scenes.shop;
 using com.syvefen.fra.ui;
 using Servers;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Clan = Servers.Clan;
 using Currency = com.syvefen.fra.config.Product.ECurrency;
@@ -225,24 +227,50 @@ namespace Tests
             Assert.Equal(0, account.Gems);
         }
 
-        [Theory]
-        [InlineData(true, 4, false)]  // a receipt no store vouches for: refused for good, dropped
-        [InlineData(false, 3, true)]  // an old log-in: kept to send again
-        public void RecoveredReceiptIsDroppedOrKeptAsTheServerAnswers(bool currentToken, int error, bool kept)
+        /// <summary>The recovery screen, started: it sends the stored receipts one by one.</summary>
+        void RecoverPurchases()
+        {
+            RecoverIap screen = SessionJobsTests.Fill(Screen<RecoverIap>());
+            screen.gameObject.SetActive(true);
+        }
+
+        [Fact]
+        public void PaidAndroidPurchaseIsCreditedAndAStoredReceiptIsRecovered()
+        {
+            Account account = SignIn("Buyer");
+            InAppPurchase.GetInstance().InitializePurchasing();
+            int gems = Config.Instance.StoreConfig.gems[2].GetGems();
+
+            StandInStore.Current.CompletePurchase(InAppPurchase.BaseProductPath + "2");
+            Assert.Equal(gems, Reply<BuyGemsAndroidResponse>().CurrentHardCurrency);
+            Assert.Equal(gems, Storage.Instance.PlayerAccount.HardCurrency);
+
+            // Bought while an old log-in was stored: the server asks for a retry, so the receipt stays stored.
+            Storage.Instance.PlayerAccount.AuthToken = "old-token";
+            StandInStore.Current.CompletePurchase(InAppPurchase.BaseProductPath + "2");
+            Assert.Equal(3, Reply<BuyGemsAndroidResponse>().ErrorCode);
+            Assert.True(Storage.Instance.InAppPurchaseRecovery.HasPendingReceipts());
+            Storage.Instance.PlayerAccount.AuthToken = account.AuthToken;
+            RecoverPurchases();
+            Assert.Equal(0, Reply<BuyGemsAndroidResponse>().ErrorCode);
+            Assert.Equal(2 * gems, Storage.Instance.PlayerAccount.HardCurrency);
+            Assert.Equal(2 * gems, account.Gems);
+            Assert.False(Storage.Instance.InAppPurchaseRecovery.HasPendingReceipts());
+            Assert.Empty(StandInStore.Current.PendingPurchases);
+        }
+
+        [Fact]
+        public void RecoveredReceiptTheStoreDidNotSignIsRefusedForGoodAndDropped()
         {
             Account account = SignIn("Restorer");
             InAppPurchaseRecovery recovery = Storage.Instance.InAppPurchaseRecovery;
-            ReceiptToRecover receipt = ReceiptToRecover.CreateGemReceipt("{\"orderId\":\"" + account.PlayerId + "\"}", "c2lnbmVk");
-            recovery.AddReceipt(receipt);
+            recovery.AddReceipt(ReceiptToRecover.CreateGemReceipt("{\"orderId\":\"" + account.PlayerId + "\",\"productId\":\"com.syvefen.fra.t6\"}", "c2lnbmVk"));
 
-            // What RecoverIap sends for a gem receipt on Android.
-            string token = currentToken ? account.AuthToken : "old-token";
-            SocialServer.Instance.PostSecureRequest(new BuyGemsAndroidRequest(account.PlayerId, token, receipt.Receipt, receipt.EncodedSignature));
-            Assert.Equal(error, Reply<BuyGemsAndroidResponse>().ErrorCode);
-            Assert.Equal(kept, recovery.HasPendingReceipts());
+            RecoverPurchases();
+            Assert.Equal(4, Reply<BuyGemsAndroidResponse>().ErrorCode);
+            Assert.False(recovery.HasPendingReceipts());
             Assert.Equal(0, Storage.Instance.PlayerAccount.HardCurrency);
             Assert.Equal(0, account.Gems);
-            recovery.RemoveReceipt(receipt.Receipt);
         }
 
         [Fact]
@@ -317,38 +345,76 @@ namespace Tests
             Assert.Equal(price, account.Gems);
         }
 
-        [Fact]
-        public void BonusXpVideoIsClaimedOnlyWhileVideosAreLeft()
+        /// <summary>The ads handler of this Globals, with the party module it tells of the video.</summary>
+        void AdsHere()
         {
-            Account account = SignIn("Watcher");
-            lock (_store.Lock) account.DailyRewards.RemainingDailyXpBonusVideos = 1;
-            // What the ads handler sends once a video has been watched.
-            SocialServer.Instance.SendRequest(new ClaimXpBonusVideoRequest());
-            Assert.Equal(0, Reply<ClaimXpBonusVideoResponse>().ErrorCode);
-            Assert.True(Storage.Instance.PlayerAccount.BonusXpTimeLeft > 0);
-
-            SocialServer.Instance.SendRequest(new ClaimXpBonusVideoRequest());
-            Assert.Equal(66, Reply<ClaimXpBonusVideoResponse>().ErrorCode);
-        }
-
-        [Fact]
-        public void BonusXpVideoWithNoAdGrantsNothing()
-        {
-            Account account = SignIn("Viewer");
             _globals.AddComponent<PartyModule>();
             // AdInterface keeps the FyberHandler of the first Globals it finds; the program has only one Globals.
             typeof(AdInterface).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             // The wait screen's prefab, a blank placeholder here, with the one component the handler sets up.
-            Resources.Load<GameObject>("Prefab/UI/AdOverlay").AddComponent<Canvas>();
-            int videos = account.DailyRewards.RemainingDailyXpBonusVideos;
+            GameObject overlay = Resources.Load<GameObject>("Prefab/UI/AdOverlay");
+            if (overlay.GetComponent<Canvas>() == null) overlay.AddComponent<Canvas>();
+        }
+
+        [Fact]
+        public void BonusXpVideoIsGrantedOnlyWhileVideosAreLeft()
+        {
+            Account account = SignIn("Viewer");
+            AdsHere();
+            lock (_store.Lock) account.DailyRewards.RemainingDailyXpBonusVideos = 1;
+
+            // The video is watched to its end, so the held claim goes out.
+            Screen<MainMenu>().OnBonusExpButtonPressed();
+            Assert.Equal(0, Reply<ClaimXpBonusVideoResponse>().ErrorCode);
+            Assert.True(Storage.Instance.PlayerAccount.BonusXpTimeLeft > 0);
+            Assert.True(account.XpBonusEnd > DateTime.UtcNow);
 
             Screen<MainMenu>().OnBonusExpButtonPressed();
-            // The claim would go out when the 4-second wait for an ad ran out; "no ad" ends the wait at once.
-            DateTime end = DateTime.UtcNow.AddSeconds(5);
-            Until(() => DateTime.UtcNow > end);
-            Settle();
-            Assert.Equal(0, Storage.Instance.PlayerAccount.BonusXpTimeLeft);
-            Assert.Equal(videos, account.DailyRewards.RemainingDailyXpBonusVideos);
+            Assert.Equal(66, Reply<ClaimXpBonusVideoResponse>().ErrorCode);
+        }
+
+        [Fact]
+        public void LoginStreakVideoPaysTheDoubledReward()
+        {
+            Account account = SignIn("Streaker");
+            AdsHere();
+            lock (_store.Lock) (account.LoginDay, account.LoginClaimedDay) = (2, DateTime.UtcNow.Date.AddDays(-1));
+            SocialServer.Instance.Disconnect();
+            SocialServer.Instance.Connect();
+            Reply<AuthenticationResponse>();
+            Assert.Equal(3, Storage.Instance.PlayerAccount.ConsecutiveLoginCount);
+            DailyLogin screen = OpenDailyLogin();
+
+            screen.WatchAdAndClaimDailyChallenge();
+            Assert.Equal(0, Reply<ClaimConsecutiveLoginResponse>().ErrorCode);
+            int spins = 2 * Config.Instance.AwardConfig.ConsecutiveLoginConfigs[3].SpinReward;
+            Assert.Equal(spins, Storage.Instance.PlayerAccount.Spins);
+            Assert.Equal(spins, account.Spins);
+        }
+
+        /// <summary>The daily-login overlay as its scene holds it (five day slots and today's marker, the offers), started.</summary>
+        DailyLogin OpenDailyLogin()
+        {
+            DailyLogin screen = SessionJobsTests.Fill(Screen<DailyLogin>());
+            var parts = new List<string> { "ComeBack", "OfferBackground/Text", "BasicOfferBackground/RewardImage/RewardText" };
+            for (int day = 1; day <= DailyLogin.NumberOfDays; day++)
+                parts.AddRange(new[] { "InProgress", "CheckImage", "RewardText", "CurrencyImage" }.Select(p => "DaysBackground/Day" + day + "/" + p));
+            parts.AddRange(new[] { "DaysBackground/Today/DayText", "DaysBackground/Today/CheckImage" });
+            foreach (string offer in new[] { "RewardImage", "RewardDoubleImage" })
+                parts.AddRange(new[] { "RewardText", "Icon", "SpinImage" }.Select(p => "OfferBackground/" + offer + "/" + p));
+            foreach (string path in parts)
+            {
+                Transform at = screen.Canvas.transform;
+                foreach (string name in ("Anchor/Background/" + path).Split('/'))
+                {
+                    Transform next = at.Find(name) ?? new GameObject(name, typeof(RectTransform), typeof(Image), typeof(Text)).transform;
+                    next.SetParent(at, false);
+                    at = next;
+                }
+            }
+            screen.gameObject.SetActive(true);
+            UnityHost.RunFrame();
+            return screen;
         }
 
         [Fact]

@@ -97,7 +97,7 @@ namespace Tests
         /// <summary>Registers a new player over HTTPS, then connects and authenticates over TCP.</summary>
         protected Account SignIn(string name)
         {
-            SocialServer.Instance.PostSecureRequest(new RegisterRequest(name, "device-" + name, "English", "cpu", "model", "LinuxPlayer", "1.0", null, null));
+            SocialServer.Instance.PostSecureRequest(new RegisterRequest(name, "device-" + name, "English", "cpu", "model", "Android", "1.0", null, null));
             RegisterResponse registered = Reply<RegisterResponse>();
             Assert.Equal(registered.playerId, Storage.Instance.PlayerAccount.PlayerId);
             SocialServer.Instance.SetShouldReconnect(true);

@@ -1,5 +1,6 @@
-// Stand-in for the Fyber ads SDK (namespace FyberPlugin): no ad is ever available. Every ad request is answered
-// through FyberCallback.AdNotAvailable (or RequestFail before the SDK is started); no Ad is ever made.
+// Stand-in for the Fyber ads SDK (namespace FyberPlugin): a rewarded video and an interstitial are always ready. Every
+// ad request is answered with FyberCallback.AdAvailable (or RequestFail before the SDK is started); starting the Ad
+// "shows" it at once (nothing is drawn) and reports AdStarted, then AdFinished as watched to the end.
 using System;
 using System.Collections.Generic;
 
@@ -11,10 +12,28 @@ namespace FyberPlugin {
 		public abstract void Start();
 	}
 
+	/// <summary>An ad that plays to its end the moment it is started.</summary>
+	internal class ReadyAd : Ad {
+		internal ReadyAd(AdFormat format) {
+			AdFormat = format;
+		}
+
+		public override void Start() {
+			UnityEngine.Debug.Log("Fyber stand-in: " + AdFormat + " shown");
+			FyberCallback.Played(this);
+		}
+	}
+
 	public class AdResult {
 		public AdFormat AdFormat { get; private set; }
 		public string Status { get; private set; }
 		public string Message { get; private set; }
+
+		internal AdResult(AdFormat format, string status, string message) {
+			AdFormat = format;
+			Status = status;
+			Message = message;
+		}
 	}
 
 	public class RequestError {
@@ -26,21 +45,26 @@ namespace FyberPlugin {
 	}
 
 	public static class FyberCallback {
-#pragma warning disable CS0067 // never raised: no ad is ever available here
+#pragma warning disable CS0067 // never raised: the SDK never fails and always has an ad here
 		public static event Action<string> NativeError;
-		public static event Action<Ad> AdAvailable;
 		public static event Action<AdFormat> AdNotAvailable;
+#pragma warning restore CS0067
+		public static event Action<Ad> AdAvailable;
 		public static event Action<RequestError> RequestFail;
 		public static event Action<Ad> AdStarted;
 		public static event Action<AdResult> AdFinished;
-#pragma warning restore CS0067
 
 		internal static void Answer(AdFormat format) {
 			if (!Fyber.Started) {
 				if (RequestFail != null) RequestFail(new RequestError("Fyber SDK not started"));
-			} else if (AdNotAvailable != null) {
-				AdNotAvailable(format);
+			} else if (AdAvailable != null) {
+				AdAvailable(new ReadyAd(format));
 			}
+		}
+
+		internal static void Played(Ad ad) {
+			if (AdStarted != null) AdStarted(ad);
+			if (AdFinished != null) AdFinished(new AdResult(ad.AdFormat, "OK", "CLOSE_FINISHED"));
 		}
 	}
 

@@ -1,7 +1,14 @@
-// Stand-in for Google Play Games (namespaces GooglePlayGames, GooglePlayGames.BasicApi): sign-in never signs in.
-// Activate makes it Unity's active social platform; its local user's Authenticate reports failure, the platform
-// reports no authenticated user, every call that needs one reports failure, and no server auth code is handed out.
+// Stand-in for Google Play Games (namespaces GooglePlayGames, GooglePlayGames.BasicApi): signs in one local player.
+// The player is a key pair kept per install under Application.persistentDataPath (made on the first sign-in); its id is
+// "g" and the first 8 bytes of the public key's SHA-256 in hex. A server auth code is "publicKey.issuedAt.signature"
+// (base64 key, Unix seconds, base64 ECDSA P-256/SHA-256 signature of the issued-at digits), so a server derives and
+// checks the id from the code alone. Achievement progress is kept in memory; the achievements window is a log line.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -13,24 +20,31 @@ namespace GooglePlayGames {
 	using GooglePlayGames.BasicApi;
 
 	public class PlayGamesLocalUser : ILocalUser {
-		public string id { get { return string.Empty; } }
-		public string userName { get { return string.Empty; } }
-		public bool authenticated { get { return false; } }
+		internal ECDsa Key;
+		public string id { get; private set; } = string.Empty;
+		public string userName { get; private set; } = string.Empty;
+		public bool authenticated { get { return Key != null; } }
 
+		/// <summary>Signs in the install's player, making its key on the first sign-in.</summary>
 		public void Authenticate(Action<bool> callback) {
-			PlayGamesPlatform.Log("Authenticate: no Google Play Games here, not signed in");
-			if (callback != null) callback(false);
+			string file = Path.Combine(Application.persistentDataPath, "play-games-key");
+			ECDsa key = ECDsa.Create(ECCurve.NamedCurves.nistP256);
+			if (File.Exists(file)) key.ImportPkcs8PrivateKey(Convert.FromBase64String(File.ReadAllText(file)), out _);
+			else File.WriteAllText(file, Convert.ToBase64String(key.ExportPkcs8PrivateKey()));
+			Key = key;
+			id = "g" + Convert.ToHexString(SHA256.HashData(key.ExportSubjectPublicKeyInfo()), 0, 8).ToLowerInvariant();
+			userName = "Player " + id.Substring(1, 4);
+			PlayGamesPlatform.Log("Authenticate: signed in as " + id);
+			if (callback != null) callback(true);
 		}
 	}
 
 	public class PlayGamesPlatform : ISocialPlatform {
 		private static PlayGamesPlatform _instance;
+		private readonly PlayGamesLocalUser _user = new PlayGamesLocalUser();
+		private readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
 		public static bool DebugLogEnabled { get; set; }
-		public ILocalUser localUser { get; private set; }
-
-		private PlayGamesPlatform() {
-			localUser = new PlayGamesLocalUser();
-		}
+		public ILocalUser localUser { get { return _user; } }
 
 		public static PlayGamesPlatform Instance {
 			get {
@@ -46,25 +60,37 @@ namespace GooglePlayGames {
 		}
 
 		public bool IsAuthenticated() {
-			return localUser.authenticated;
+			return _user.authenticated;
 		}
 
+		/// <summary>Keeps the highest progress reported per achievement.</summary>
 		public void ReportProgress(string achievementId, double progress, Action<bool> callback) {
-			Log("ReportProgress(" + achievementId + ", " + progress + "): not signed in");
-			if (callback != null) callback(false);
+			bool ok = IsAuthenticated() && achievementId != null;
+			if (ok) _progress[achievementId] = Math.Max(progress, _progress.TryGetValue(achievementId, out double old) ? old : 0);
+			Log("ReportProgress(" + achievementId + ", " + progress + "): " + ok);
+			if (callback != null) callback(ok);
 		}
 
 		public void ShowAchievementsUI() {
-			Log("ShowAchievementsUI: not signed in");
+			Debug.Log("Google Play Games achievements of " + _user.id + ": " +
+				(_progress.Count == 0 ? "none" : string.Join(", ", _progress.Select(p => p.Key + " " + p.Value + "%"))));
 		}
 
 		public void SignOut() {
-			Log("SignOut: not signed in");
+			_user.Key = null;
+			Log("SignOut");
 		}
 
 		public void GetServerAuthCode(Action<CommonStatusCodes, string> callback) {
-			Log("GetServerAuthCode: not signed in");
-			callback(CommonStatusCodes.SignInRequired, string.Empty);
+			ECDsa key = _user.Key;
+			if (key == null) {
+				Log("GetServerAuthCode: not signed in");
+				callback(CommonStatusCodes.SignInRequired, string.Empty);
+				return;
+			}
+			string issued = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+			callback(CommonStatusCodes.Success, Convert.ToBase64String(key.ExportSubjectPublicKeyInfo()) + "." + issued + "." +
+				Convert.ToBase64String(key.SignData(Encoding.ASCII.GetBytes(issued), HashAlgorithmName.SHA256)));
 		}
 
 		internal static void Log(string message) {

@@ -1,7 +1,8 @@
 // Stand-in for the game's social server (the "entry point"): the client's JSON protocol over TCP (each
 // message a 4-byte big-endian length, then UTF-8 JSON) and its secure requests over HTTPS POST (always
 // HTTP 200, the error code in "r"), answered from the shared in-memory account store and the bundled config
-// files. Receipts are never taken as paid, and a game-service log-in finds only accounts linked here.
+// files. Only an Android gem receipt signed by the billing stand-in's store key is taken as paid, and a game-service
+// log-in finds only accounts linked here; a Google id counts only as proved by a server auth code (GoogleIdOf).
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -19,6 +20,7 @@ using com.syvefen.fra.config;
 using com.syvefen.fra.map;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.message;
+using com.syvefen.fra.network.message.iap;
 using com.syvefen.fra.network.message.secure;
 using com.syvefen.fra.utils;
 using Newtonsoft.Json;
@@ -63,6 +65,7 @@ namespace Servers
         readonly Dictionary<int, Func<JObject, object>> _secure;
         readonly Random _random = new Random();
         readonly Dictionary<string, KeyValuePair<string, DateTime>> _linkCodes = new Dictionary<string, KeyValuePair<string, DateTime>>();
+        readonly HashSet<string> _paidOrders = new HashSet<string>();
         readonly StoreConfiguration _shop;
         readonly AwardConfiguration _awards;
         readonly List<Theme> _themes;
@@ -88,12 +91,12 @@ namespace Servers
             {
                 { (int)Secure.Register, Register },
                 { (int)Secure.LoginGameCenter, j => LoginLinked(a => a.AppleId, (string)j["p"]) },
-                { (int)Secure.LoginGooglePlayGames, j => LoginLinked(a => a.GoogleId, (string)j["t"]) },
+                { (int)Secure.LoginGooglePlayGames, j => LoginLinked(a => a.GoogleId, GoogleIdOf((string)j["t"])) },
                 { (int)Secure.RegisterGameServices, LinkGameService },
                 { (int)Secure.RegisterGameServicesResponse, LinkGameService },
                 { (int)Secure.RemoveGameCenter, j => Unlink(j, a => a.AppleId = null) },
                 { (int)Secure.RemovePlayServices, j => Unlink(j, a => a.GoogleId = null) },
-                { (int)Secure.BuyGemsAndroid, j => RefuseReceipt(j, 3, 4) },
+                { (int)Secure.BuyGemsAndroid, BuyGemsAndroid },
                 { (int)Secure.IapItemAndroid, j => RefuseReceipt(j, 3, 4) },
                 { (int)Secure.BuyGemsIos, j => RefuseReceipt(j, 7, 8) },
                 { (int)Secure.IapItemIos, j => RefuseReceipt(j, 7, 8) },
@@ -344,7 +347,7 @@ namespace Servers
             var a = new Account
             {
                 PlayerId = NewId(), AuthToken = NewId() + NewId(), DeviceId = q.DeviceId, Username = name,
-                UsernameCode = NextFreeCode(name, null), AppleId = q.ApplePlayerId,
+                UsernameCode = NextFreeCode(name, null), AppleId = q.ApplePlayerId, GoogleId = GoogleIdOf(q.GooglePlayServerAuthToken),
                 ReportsLeft = ReportsPerDay
             };
             foreach (ShopProduct p in _shop.All.Values.Concat(_shop.outfitSlots.Values))
@@ -389,8 +392,11 @@ namespace Servers
             var q = Read<RegisterGameServiceRequest>(j);
             Account a = _store.Authenticate(q.PlayerId, q.AuthToken);
             if (a == null) return Error(43);
+            // The client sends Google's server auth code; the link is the id it proves.
+            string google = GoogleIdOf(q.GooglePlayServicesId);
+            if (q.GooglePlayServicesId != null && google == null) return Error(1);
             Account other = _store.Accounts.Values.FirstOrDefault(o => o != a &&
-                ((q.AppleGameCenterId != null && o.AppleId == q.AppleGameCenterId) || (q.GooglePlayServicesId != null && o.GoogleId == q.GooglePlayServicesId)));
+                ((q.AppleGameCenterId != null && o.AppleId == q.AppleGameCenterId) || (google != null && o.GoogleId == google)));
             if (other != null)
                 return new RegisterGameServiceResponse
                 {
@@ -398,7 +404,7 @@ namespace Servers
                     ExistingAccountId = other.PlayerId, ExistingAccountToken = other.AuthToken
                 };
             a.AppleId = q.AppleGameCenterId ?? a.AppleId;
-            a.GoogleId = q.GooglePlayServicesId ?? a.GoogleId;
+            a.GoogleId = google ?? a.GoogleId;
             return new RegisterGameServiceResponse { Success = true };
         }
 
@@ -411,7 +417,71 @@ namespace Servers
         }
 
         /// <summary>
-        /// No store can vouch for a receipt here, so none is taken as paid: a wrong player answers the
+        /// The id a Google Play Games server auth code proves, or null: the code is "publicKey.issuedAt.signature"
+        /// (base64 key, Unix seconds, base64 ECDSA/SHA-256 signature of the issued-at digits), made within the last
+        /// AuthCodeSeconds by the key's holder; the id is "g" and the first 8 bytes of the key's SHA-256 in hex.
+        /// </summary>
+        static string GoogleIdOf(string code)
+        {
+            string[] parts = code?.Split('.');
+            if (parts == null || parts.Length != 3 || !long.TryParse(parts[1], out long issued)
+                || Math.Abs(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - issued) > AuthCodeSeconds) return null;
+            try
+            {
+                byte[] key = Convert.FromBase64String(parts[0]);
+                using (ECDsa player = ECDsa.Create())
+                {
+                    player.ImportSubjectPublicKeyInfo(key, out _);
+                    if (!player.VerifyData(Encoding.ASCII.GetBytes(parts[1]), Convert.FromBase64String(parts[2]), HashAlgorithmName.SHA256)) return null;
+                }
+                return "g" + Convert.ToHexString(SHA256.HashData(key), 0, 8).ToLowerInvariant();
+            }
+            catch (Exception e) when (e is FormatException || e is CryptographicException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>The public half of the billing stand-in's store key, as a game server holds its store's licence key.</summary>
+        const string StoreKey = "MFkwEwYHKoZIzj0CAQYIKoZIzj0DAQcDQgAEpEgmC+5Js9t/u/fEeYMNQgueqafVjWbtd0kQAieZhFdcLweql9bOOF0EiwefM0XQL1bU7/T3lAVLeFjI0Xm33g==";
+
+        /// <summary>
+        /// A gem pack bought on Google Play: the purchase data must carry the store's signature (sent base64-encoded
+        /// once more), name a gem pack ("...t" and its number) and an order not paid before; the pack's gems are credited.
+        /// </summary>
+        object BuyGemsAndroid(JObject j)
+        {
+            var q = Read<BuyGemsAndroidRequest>(j);
+            Account a = _store.Authenticate(q.PlayerId, q.AuthToken);
+            JObject purchase = null;
+            ShopProduct pack = null;
+            int error = a == null ? 3 : 0;
+            try
+            {
+                using (ECDsa store = ECDsa.Create())
+                {
+                    store.ImportSubjectPublicKeyInfo(Convert.FromBase64String(StoreKey), out _);
+                    byte[] signature = Convert.FromBase64String(Encoding.UTF8.GetString(Convert.FromBase64String(q.EncodedSignature)));
+                    if (error == 0 && store.VerifyData(Encoding.UTF8.GetBytes(q.Receipt), signature, HashAlgorithmName.SHA256)) purchase = JObject.Parse(q.Receipt);
+                }
+            }
+            catch (FormatException) { }
+            string product = (string)purchase?["productId"] ?? "";
+            if (error == 0 && purchase == null) error = 4;
+            else if (error == 0 && !(int.TryParse(product.Substring(product.LastIndexOf('.') + 1).TrimStart('t'), out int number) && _shop.gems.TryGetValue(number, out pack))) error = 5;
+            else if (error == 0 && !_paidOrders.Add((string)purchase["orderId"])) error = 6;
+            if (error != 0)
+            {
+                JObject refused = Error(error);
+                refused["e"] = q.Receipt;
+                return refused;
+            }
+            a.Gems += pack.GetGems();
+            return new BuyGemsAndroidResponse { CurrentHardCurrency = a.Gems, Receipt = q.Receipt };
+        }
+
+        /// <summary>
+        /// No store vouches for these receipts here, so none is taken as paid: a wrong player answers the
         /// retry code, any receipt the final refusal, and nothing is credited.
         /// </summary>
         object RefuseReceipt(JObject j, int authCode, int invalidCode)
@@ -433,24 +503,32 @@ namespace Servers
             return new StartLinkDeviceResponse { TokenToDisplay = code, SecondsRemaining = LinkCodeSeconds };
         }
 
-        /// <summary>The new device hands its game-service id to the account that showed the code.</summary>
+        /// <summary>The new device moves its game-service id to the account that showed the code.</summary>
         object CompleteDeviceLink(JObject j)
         {
             var q = Read<CompleteLinkDeviceRequest>(j);
             Account a = _store.Authenticate(q.PlayerId, q.AuthToken);
             if (a == null) return Error(1);
+            string google = GoogleIdOf(q.GoogleRefreshToken);
+            if (q.GoogleRefreshToken != null && google == null) return Error(6);
             KeyValuePair<string, DateTime> entry;
             if (q.Token == null || !_linkCodes.TryGetValue(q.Token, out entry) || entry.Value < DateTime.UtcNow) return Error(2);
             if (entry.Key == a.PlayerId) return Error(3);
             Account owner = _store.Find(entry.Key);
             if ((q.AppleGameCenterPlayerId != null && owner.AppleId != null) || (q.GoogleRefreshToken != null && owner.GoogleId != null)) return Error(7);
             _linkCodes.Remove(q.Token);
+            foreach (Account o in _store.Accounts.Values)
+            {
+                if (google != null && o.GoogleId == google) o.GoogleId = null;
+                if (q.AppleGameCenterPlayerId != null && o.AppleId == q.AppleGameCenterPlayerId) o.AppleId = null;
+            }
             owner.AppleId = q.AppleGameCenterPlayerId ?? owner.AppleId;
-            owner.GoogleId = q.GoogleRefreshToken ?? owner.GoogleId;
+            owner.GoogleId = google ?? owner.GoogleId;
             return new CompleteLinkDeviceResponse();
         }
 
         const int LinkCodeSeconds = 300;
+        const int AuthCodeSeconds = 600;
         const int ReportsPerDay = 3;
 
         // ---- Authentication and presence ----

@@ -1,8 +1,12 @@
 // Stand-in for Unity IAP (namespace UnityEngine.Purchasing): a billing stand-in that answers unpaid. The store
 // initializes with the products the client configures, and every purchase the client starts ends in
-// OnPurchaseFailed. Only a test's own call to StandInStore.CompletePurchase delivers a purchase.
+// OnPurchaseFailed. Only a test's own call to StandInStore.CompletePurchase delivers a purchase, with a Google Play
+// receipt that the store signs.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine.Purchasing {
 	public enum ProductType { Consumable }
@@ -156,14 +160,25 @@ namespace UnityEngine.Purchasing {
 			callback(true);
 		}
 
+		/// <summary>The store's signing key (PKCS#8, ECDSA P-256); the entry-point stand-in holds its public half.</summary>
+		private const string SigningKey = "MIGHAgEAMBMGByqGSM49AgEGCCqGSM49AwEHBG0wawIBAQQggrPYYs88T1D9Zq0edyMXHStRDZnqnj0UvrOrv6XbTEqhRANCAASkSCYL7kmz23+798R5gw1CC56pp9WNZu13SRACJ5mEV1wvB6qX1s44XQSLB58zRdAvVtTv9PeUBUt4WMjRebfe";
+
 		/// <summary>
-		/// For tests only: delivers a purchase of the product with the given receipt to the client, as a store does
-		/// after payment. A Pending answer keeps it in PendingPurchases until the client confirms it.
+		/// For tests only: delivers a paid purchase of the product to the client, as Google Play does after payment. The
+		/// receipt is Unity IAP's (Store, TransactionID, Payload); the payload holds the purchase data (a new order id,
+		/// the product id, the time) and its signature (base64 ECDSA/SHA-256 under the store's key). A Pending answer
+		/// keeps it in PendingPurchases until the client confirms it.
 		/// </summary>
-		public PurchaseProcessingResult CompletePurchase(string productId, string receipt) {
+		public PurchaseProcessingResult CompletePurchase(string productId) {
 			Product product = products.WithID(productId);
 			if (product == null) throw new ArgumentException("Unknown product " + productId);
-			product.receipt = receipt;
+			string order = "GPA." + Guid.NewGuid().ToString("N");
+			string json = JsonSerializer.Serialize(new { orderId = order, productId, purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), purchaseState = 0 });
+			using (ECDsa key = ECDsa.Create()) {
+				key.ImportPkcs8PrivateKey(Convert.FromBase64String(SigningKey), out _);
+				string signature = Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA256));
+				product.receipt = JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = order, Payload = JsonSerializer.Serialize(new { json, signature }) });
+			}
 			PurchaseProcessingResult result = _listener.ProcessPurchase(new PurchaseEventArgs(product));
 			if (result == PurchaseProcessingResult.Pending) PendingPurchases.Add(product);
 			return result;

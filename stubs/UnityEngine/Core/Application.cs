@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -23,15 +23,8 @@ namespace UnityEngine
     {
         static string s_PersistentDataPath;
 
-        public static RuntimePlatform platform
-        {
-            get
-            {
-                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return RuntimePlatform.WindowsPlayer;
-                if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX)) return RuntimePlatform.OSXPlayer;
-                return RuntimePlatform.LinuxPlayer;
-            }
-        }
+        // The game's own platform, so the client takes its Android paths (Google Play Games, Android receipts).
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
