@@ -69,7 +69,12 @@ namespace Tests
             social.TargetPort = _settings.EntryPointPort;
             social.TargetPOSTAddress = "https://" + _settings.Host + ":" + _settings.HttpsPort;
             _globals.AddComponent<Recorder>().Replies = _replies;
-            // The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.
+            DialoguePrefab();
+        }
+
+        /// <summary>The dialogue prefab as its file would hold it: the dialogue and its parts, on the object Resources hands out.</summary>
+        internal static void DialoguePrefab()
+        {
             var prefab = (GameObject)Resources.Load("Prefab/UI/ModalDialogue");
             if (prefab.GetComponent<ModalDialogue>() == null)
             {
@@ -144,7 +149,7 @@ namespace Tests
         /// <summary>Registers a new player over HTTPS, then connects and authenticates over TCP.</summary>
         protected Account SignIn(string name)
         {
-            SocialServer.Instance.PostSecureRequest(new RegisterRequest(name, "device-" + name, "English", "cpu", "model", "LinuxPlayer", "1.0", null, null));
+            SocialServer.Instance.PostSecureRequest(new RegisterRequest(name, "device-" + name, "English", "cpu", "model", "Android", "1.0", null, null));
             RegisterResponse registered = Reply<RegisterResponse>();
             Assert.Equal(registered.playerId, Storage.Instance.PlayerAccount.PlayerId);
             SocialServer.Instance.SetShouldReconnect(true);
