@@ -515,10 +515,43 @@ namespace Tests
             Assert.Contains(Object.FindObjectsOfType<ModalDialogue>(), d => d.bodyText.text == "Arena NoActiveRun");
         }
 
+        [Fact]
+        public void PrestigeOfferOverTheMenuResetsTheLevelAndKeepsThePlayerBar()
+        {
+            Account me = SignIn("Veteran");
+            lock (_store.Lock) (me.Level, me.Xp) = (Config.Instance.AwardConfig.MaxLevel, 50);
+            SignInAgain();
+            Storage.Instance.PlayerAccount.ShowPrestigeOffer = true;
+            // The main menu as its scene holds it, with its camera and player bar; it starts over the offer.
+            MainMenu menu = Fill(Unawoken<MainMenu>());
+            Child<Camera>(menu.gameObject, "Main Camera").gameObject.tag = "MainCamera";
+            menu.ArenaButtonHandler.OpenButtonPrefab.AddComponent<Button>();
+            Child<Text>(Child<RectTransform>(menu.PlayButtonHandler.PlayButtonObject, "PlayButton").gameObject, "PlayModeText");
+            GameObject bar = menu.PlayerInfoHandler.gameObject, boosters = Child<RectTransform>(bar, "Boosters").gameObject;
+            bar.AddComponent<ScrollElement>();
+            foreach (string booster in new[] { "BonusXp", "DoubleCoins", "BonusXpClanSelf", "BonusXpClanOther", "BonusXpPotion" })
+                Child<RectTransform>(boosters, booster);
+            // The avatars and the quest panel stay out: the offer does not reach them.
+            menu.PlayerAreaHandler.gameObject.SetActive(false);
+            menu.DailyChallengeController.gameObject.SetActive(false);
+            menu.gameObject.SetActive(true);
+            Prestige offer = null;
+            Until(() => (offer = Object.FindObjectOfType<Prestige>()) != null);
+
+            offer.OnPrestigeAccept();
+            Reply<PrestigeUpResponse>();
+            Assert.Same(menu.PlayerInfoHandler, PlayerInfoHandler.Instance);
+            PlayerAccount account = Storage.Instance.PlayerAccount;
+            Assert.Equal((1, 1, 0), (account.Prestige, account.GetLevel(), account.GetExperience()));
+            Assert.Equal((1, 1, 0), (me.Prestige, me.Level, me.Xp));
+            Assert.False(SceneManager.GetSceneByName("prestige").isLoaded);
+        }
+
         /// <summary>What the finding and pre-game scenes' files hold: the scene object with its listeners, the game-server prefab, the lobby's parts; the chat scene's below.</summary>
         static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             if (scene.name == "chat") ChatScene();
+            if (scene.name == "prestige") PrestigeScene(scene);
             if (scene.name.StartsWith("pregame")) PreGameScreen(scene.name);
             Type type = scene.name == "findinggame" ? typeof(FindingGame) : scene.name == "findingarena" ? typeof(FindingArena) : null;
             if (type == null) return;
@@ -554,6 +587,18 @@ namespace Tests
                 if (name == "ChatCell") chat.ChatCellPrefab = cell.gameObject; else chat.PartySystemCellPrefab = cell.gameObject;
             }
             go.SetActive(true);
+        }
+
+        /// <summary>What the prestige overlay's file holds: the screen with its parts, in its own scene.</summary>
+        static void PrestigeScene(Scene scene)
+        {
+            Scene active = SceneManager.GetActiveScene();
+            SceneManager.SetActiveScene(scene);
+            var go = new GameObject("prestige");
+            go.SetActive(false);
+            Fill(go.AddComponent<Prestige>());
+            go.SetActive(true);
+            SceneManager.SetActiveScene(active);
         }
 
         static void PreGameScreen(string name)
