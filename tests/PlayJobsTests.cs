@@ -15,7 +15,9 @@ using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.message.clan;
 using com.syvefen.fra.network.message.challenge;
 using com.syvefen.fra.scenes;
+using com.syvefen.fra.gamePlay.objects;
 using com.syvefen.fra.scenes.arena;
+using com.syvefen.fra.scenes.postGame;
 using com.syvefen.fra.scenes.preGame;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.ui.container;
@@ -547,11 +549,36 @@ namespace Tests
             Assert.False(SceneManager.GetSceneByName("prestige").isLoaded);
         }
 
+        [Fact]
+        public void PostGameOffersNoChestWhenThePickerHasNone()
+        {
+            Account me = SignIn("Chestless");
+            lock (_store.Lock) me.OnboardingState = null;
+            SignInAgain();
+            // A chest the race before, and this is the session's second race: the picker has none.
+            (Storage.Instance.PlayerAccount.GamesInARowWithoutPostGameChest, Storage.Instance.PlayerAccount.GamesPlayedThisSession) = (0, 1);
+            int chests = Storage.Instance.PlayerAccount.RemainingDailyRewards.GetRemainingRewardsForType(RewardType.CoinChest);
+            // As the race scene's end loads it; its racers (whose bodies are the race scene's) are left out.
+            (GameController.GameMode, GameController.Players, GameController.GameResultMessage) = (GameMode.QuickPlay, new List<Player>(), null);
+            ChangeScene.LoadScene(ChangeScene.LoadableScene.postGame, true);
+            PostGame post = null;
+            Until(() => (post = Object.FindObjectOfType<PostGame>()) != null);
+            DateTime shown = DateTime.UtcNow.AddSeconds(1.5);
+            Until(() => DateTime.UtcNow > shown);
+
+            Assert.False(post.RewardChestBase.gameObject.activeSelf || post.RewardChestButton.gameObject.activeSelf);
+            post.PressChestButton();
+            Assert.Equal((chests, chests), (Storage.Instance.PlayerAccount.RemainingDailyRewards.GetRemainingRewardsForType(RewardType.CoinChest), me.DailyRewards.GetRemainingRewardsForType(RewardType.CoinChest)));
+            Assert.DoesNotContain(_replies, r => r is ClaimDailyRewardResponse);
+            ChangeScene.UnloadScene(ChangeScene.LoadableScene.postGame);
+        }
+
         /// <summary>What the finding and pre-game scenes' files hold: the scene object with its listeners, the game-server prefab, the lobby's parts; the chat scene's below.</summary>
         static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             if (scene.name == "chat") ChatScene();
             if (scene.name == "prestige") PrestigeScene(scene);
+            if (scene.name == "postgame") PostGameScene(scene);
             if (scene.name.StartsWith("pregame")) PreGameScreen(scene.name);
             Type type = scene.name == "findinggame" ? typeof(FindingGame) : scene.name == "findingarena" ? typeof(FindingArena) : null;
             if (type == null) return;
@@ -597,6 +624,35 @@ namespace Tests
             var go = new GameObject("prestige");
             go.SetActive(false);
             Fill(go.AddComponent<Prestige>());
+            go.SetActive(true);
+            SceneManager.SetActiveScene(active);
+        }
+
+        /// <summary>What the post-game scene's file holds: its camera, the podium with its chest, the canvas panels and the screen.</summary>
+        static void PostGameScene(Scene scene)
+        {
+            Scene active = SceneManager.GetActiveScene();
+            SceneManager.SetActiveScene(scene);
+            new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+            var podium = new GameObject("Podium").AddComponent<Podium>();
+            Child<Transform>(podium.gameObject, "First");
+            podium.Chest = Child<PostGameChest>(podium.gameObject, "Chest");
+            Child<SpriteRenderer>(podium.Chest.gameObject, "Sprite");
+            podium.Chest.gameObject.SetActive(false);
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            GameObject anchor = Child<RectTransform>(canvas, "Anchor").gameObject;
+            foreach (string panel in new[] { "HomeButton", "MapStatBackground", "StatGainedBackground" })
+                new GameObject(panel, typeof(RectTransform), typeof(Button)).transform.SetParent(anchor.transform);
+            var go = new GameObject("postgame");
+            go.SetActive(false);
+            PostGame post = go.AddComponent<PostGame>();
+            post.Canvas = canvas.GetComponent<Canvas>();
+            (Fill(post).TransitionInTime, post.TransitionChestTime) = (0.01f, 0);
+            post.Chests.AddRange(new Sprite[12]);
+            post.RewardCurrency.AddRange(new Sprite[3]);
+            Child<Text>(post.RewardChestCoins.gameObject, "Text");
+            Child<Image>(post.RewardChestCoins.gameObject, "IconCoin");
+            Child<Image>(post.PlayerInfos, "Overlay");
             go.SetActive(true);
             SceneManager.SetActiveScene(active);
         }
