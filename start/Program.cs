@@ -133,8 +133,19 @@ namespace Start
             loadingAssets.Canvas = canvas.GetComponent<Canvas>();
             loadingAssets.VersionText = new GameObject("VersionText", typeof(Text)).GetComponent<Text>();
             loadingAssets.LoadingText = text.GetComponent<Text>();
-            // A prefab: the copy LoadingAssets makes wakes as the one instance and outlives the scene loads up to the race.
-            // No gib, blood or elimination prefabs exist, so its pools stay empty.
+            loadingAssets.DeathAnimationController = DeathAnimations();
+            // The sprite table asset; its art is a blank placeholder.
+            loadingAssets.SpriteMapper = ScriptableObject.CreateInstance<SpriteMapper>();
+            loadingAssets.SpriteMapper.PlayerIcons = new List<Sprite> { Resources.Load<Sprite>("Images/ui/playerinfo/playericons/1") };
+            scene.SetActive(true);
+        }
+
+        /// <summary>
+        /// The loading screen's death animation prefab: the copy LoadingAssets makes wakes as the one instance and outlives
+        /// the scene loads up to the race. No gib, blood or elimination prefabs exist, so its pools stay empty.
+        /// </summary>
+        public static GameObject DeathAnimations()
+        {
             var deathAnimations = Resources.Load<DeathAnimationController>("DeathAnimationController");
             deathAnimations.SpinePoolSizeShared = deathAnimations.SpriteDeathPoolSize = deathAnimations.SmallDeathPoolSize = 0;
             deathAnimations.SpriteBloodParticlePoolSize = deathAnimations.AnimatorAnimationPoolSize = deathAnimations.BloodSplatPoolSize = 0;
@@ -144,11 +155,7 @@ namespace Start
             {
                 deathAnimations.gameObject.AddComponent<DoNotDestroy>();
             }
-            loadingAssets.DeathAnimationController = deathAnimations.gameObject;
-            // The sprite table asset; its art is a blank placeholder.
-            loadingAssets.SpriteMapper = ScriptableObject.CreateInstance<SpriteMapper>();
-            loadingAssets.SpriteMapper.PlayerIcons = new List<Sprite> { Resources.Load<Sprite>("Images/ui/playerinfo/playericons/1") };
-            scene.SetActive(true);
+            return deathAnimations.gameObject;
         }
 
         static void SetField(object target, string name, object value)

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading;
 using com.syvefen.fra.config;
 using com.syvefen.fra.gamePlay;
+using com.syvefen.fra.gamePlay.abilities;
 using com.syvefen.fra.globals;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
@@ -67,6 +68,8 @@ namespace Tests
             _globals.AddComponent<MobileKeyboardController>();
             _globals.AddComponent<Recorder>().Seen = _seen;
             _globals.AddComponent<CoolMoments>();
+            // The loading screen's copy of the death animations, as LoadingAssets makes it; it outlives the scene loads.
+            Object.Instantiate(Start.Program.DeathAnimations());
             _settings.GamePort = 0;
             _settings.GameUdpPort = 9991;
             _game = new GameServer(_settings, _store) { LobbyWaitMs = 100, VoteMs = 100, CountdownMs = 100 };
@@ -93,6 +96,7 @@ namespace Tests
             _party.Stop();
             Thread.Sleep(50);
             for (GameObject go; (go = GameObject.Find("GameServerNetworking(Clone)")) != null;) Object.DestroyImmediate(go);
+            Object.DestroyImmediate(DeathAnimationController.Instance.gameObject);
             base.Dispose();
         }
 
@@ -111,6 +115,10 @@ namespace Tests
             // Bots race with the powerups of the player who manages them.
             Assert.All(lobby.bots, bot => Assert.Equal(me.OutfitPowerups[0], bot.powerups));
             Assert.Equal("pregame", SceneManager.GetActiveScene().name);
+            // The maps voted on are in the build; the race scene that the pre-game loads with the chosen one sets up the
+            // racers and starts them when the server starts the race.
+            foreach (int map in new[] { lobby.mapA, lobby.mapB }) SceneManager.BuildIndexes[map.ToString()] = 100 + map;
+            Until(() => GameController.MainPlayer?.PlayerId == me.PlayerId && GameController.MainPlayer.GameStarted);
         }
 
         [Fact]
@@ -580,6 +588,7 @@ namespace Tests
             if (scene.name == "prestige") PrestigeScene(scene);
             if (scene.name == "postgame") PostGameScene(scene);
             if (scene.name.StartsWith("pregame")) PreGameScreen(scene.name);
+            if (scene.name == "ingame") RaceScene();
             Type type = scene.name == "findinggame" ? typeof(FindingGame) : scene.name == "findingarena" ? typeof(FindingArena) : null;
             if (type == null) return;
             var go = new GameObject(scene.name);
@@ -657,6 +666,44 @@ namespace Tests
             SceneManager.SetActiveScene(active);
         }
 
+        /// <summary>
+        /// What the race scene's file holds: the controller with its parts and prefabs (the player and its ghost with their
+        /// bodies, the kill notice), the players' parent, the camera, the start line and the touch areas.
+        /// </summary>
+        static void RaceScene()
+        {
+            GameObject prefab = (GameObject)Resources.Load("Prefab/Player"), ghost = (GameObject)Resources.Load("Prefab/PlayerGhost");
+            var killText = (GameObject)Resources.Load("Prefab/UI/KillText");
+            if (!prefab.GetComponent<Player>())
+            {
+                Fill(killText.AddComponent<KillTextContainer>());
+                foreach (GameObject body in new[] { ghost, prefab })
+                {
+                    body.AddComponent<Rigidbody2D>();
+                    body.AddComponent<PolygonCollider2D>();
+                    body.AddComponent<Player>();
+                    Child<PlayerAbilitySpine>(body, "Spine");
+                }
+                ghost.AddComponent<InterpolatedPlayer>();
+                prefab.GetComponent<Player>().GhostPrefab = ghost;
+            }
+            new GameObject("Players");
+            new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+            new GameObject("StartLocation").AddComponent<StartLocation>();
+            GameObject anchor = Child<RectTransform>(new GameObject("Canvas"), "Anchor").gameObject;
+            foreach (string area in new[] { "PowerUpButtonArea", "UpButtonArea", "DownButtonArea" })
+                Child<GameButton>(anchor, area);
+            var go = new GameObject("ingame");
+            go.SetActive(false);
+            GameController race = go.AddComponent<GameController>();
+            (race.PlayerPrefab, race.KillTextPrefab) = (prefab, killText);
+            Fill(race);
+            Child<Animator>(race.ArenaEliminationUI, "ArenaEliminationEffect");
+            Child<Text>(race.ArenaEliminationUI, "ArenaEliminationText");
+            race.InGameCountdown.gameObject.AddComponent<Text>();
+            go.SetActive(true);
+        }
+
         static void PreGameScreen(string name)
         {
             var go = new GameObject(name);
@@ -675,6 +722,8 @@ namespace Tests
                 PreGameNetworkListener listener = Fill(name == "pregame" ? go.AddComponent<PreGameNetworkListener>() : go.AddComponent<PreGame2v2NetworkListener>());
                 foreach (Component part in new Component[] { listener.Map1VoteBackground, listener.Map2VoteBackground, listener.Map1Button, listener.VotingContainer.transform })
                     new GameObject(part is Button ? "VoteNumberBackground" : "Text", typeof(Text)).transform.SetParent(part.transform);
+                foreach (Button map in new[] { listener.Map1Button, listener.Map2Button })
+                    map.gameObject.AddComponent<Image>();
             }
             go.SetActive(true);
         }
@@ -737,7 +786,7 @@ namespace Tests
         /// <summary>A finish sent as the client's Player sends it.</summary>
         static void Finish(int identity)
         {
-            Module().Send(new GameServerMessage { type = MessageType.PLAYER_FINISH, finishMessage = new FinishMessage { senderIdentity = identity, timestamp = 9000 } });
+            Module().Send(new GameServerMessage { type = MessageType.PLAYER_FINISH, finishMessage = new FinishMessage { senderIdentity = identity, timestamp = 9000, pos = new Position() } });
         }
 
         static GameServerModule Module()
