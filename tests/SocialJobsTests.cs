@@ -335,8 +335,7 @@ namespace Tests
         {
             Account me = SignIn("Me");
             Account pal = Other("Pal");
-            Servers.Clan clan = ClanOf(me, "Racers");
-            lock (_store.Lock) { clan.Members[pal.PlayerId] = ClanRank.Member; pal.ClanId = clan.Id; }
+            Servers.Clan clan = ClanOf(me, "Racers", member: pal);
             Reauthenticate();
             // The auth reply asks for the details of the player's clan.
             Reply<GetClanDetailsResponse>();
@@ -362,8 +361,7 @@ namespace Tests
         {
             Account me = SignIn("Me");
             Account pal = Other("Pal");
-            Servers.Clan clan = ClanOf(me, "Racers");
-            lock (_store.Lock) { clan.Members[pal.PlayerId] = ClanRank.Member; pal.ClanId = clan.Id; }
+            Servers.Clan clan = ClanOf(me, "Racers", member: pal);
             Reauthenticate();
             ClanPage screen = ClanScreen();
             ClanMember Row() => screen.ClanMemberList.GetComponentsInChildren<ClanMemberElement>().Select(r => r.ClanMemberData).Single(m => m.PlayerId == pal.PlayerId);
@@ -389,8 +387,7 @@ namespace Tests
         {
             Account me = SignIn("Me");
             Account pal = Other("Pal");
-            Servers.Clan clan = ClanOf(me, "Racers");
-            lock (_store.Lock) { clan.Members[pal.PlayerId] = ClanRank.Member; pal.ClanId = clan.Id; }
+            Servers.Clan clan = ClanOf(me, "Racers", member: pal);
             Reauthenticate();
 
             SocialServer.Instance.SendRequest(new ChangeClanRankRequest(me.PlayerId, ClanRank.Admin));
@@ -406,8 +403,7 @@ namespace Tests
         {
             Account me = SignIn("Me");
             Account pal = Other("Pal");
-            Servers.Clan clan = ClanOf(me, "Racers");
-            lock (_store.Lock) { clan.Members[pal.PlayerId] = ClanRank.Member; pal.ClanId = clan.Id; }
+            Servers.Clan clan = ClanOf(me, "Racers", member: pal);
             Reauthenticate();
             using (RawSocial palClient = Online(pal))
             {
@@ -592,13 +588,14 @@ namespace Tests
             return a;
         }
 
-        Servers.Clan ClanOf(Account leader, string name, bool open = true, int? league = null)
+        Servers.Clan ClanOf(Account leader, string name, bool open = true, int? league = null, Account member = null)
         {
             var clan = new Servers.Clan { Id = "clan-" + name, Name = name, Tag = name.Substring(0, 3), Emblem = new Emblem(), Open = open, LeagueRequired = league };
             lock (_store.Lock)
             {
                 clan.Members[leader.PlayerId] = ClanRank.Leader;
                 (leader.ClanId, leader.Level) = (clan.Id, ClanPage.MinInviteClanLevel);
+                if (member != null) (clan.Members[member.PlayerId], member.ClanId) = (ClanRank.Member, clan.Id);
                 _store.Clans[clan.Id] = clan;
             }
             return clan;
