@@ -332,7 +332,7 @@ namespace com.syvefen.fra.scenes {
 				Storage.Instance.OnboardingState.GetCurrentOnboardingState() == OnboardingState.WaitingForName &&
 				!Storage.Instance.OnboardingState.HasSatName)
 			{
-				ChangeScene.LoadScene(ChangeScene.LoadableScene.createUser);
+				ChangeScene.LoadScene(ChangeScene.LoadableScene.createUser, true);
 			}
 		}
 

@@ -221,13 +221,17 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        // The object itself is always searched; its children only while active, unless includeInactive.
         void Collect<T>(List<T> list, bool children, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return;
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && c is T t) list.Add(t);
             if (!children) return;
-            for (int i = 0; i < m_Transform.childCount; i++) m_Transform.GetChild(i).gameObject.Collect(list, true, includeInactive);
+            for (int i = 0; i < m_Transform.childCount; i++)
+            {
+                GameObject child = m_Transform.GetChild(i).gameObject;
+                if (includeInactive || child.activeInHierarchy) child.Collect(list, true, includeInactive);
+            }
         }
 
         public T GetComponentInChildren<T>()
@@ -255,7 +259,8 @@ namespace UnityEngine
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             var list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.parent) t.gameObject.Collect(list, false, includeInactive);
+            for (Transform t = m_Transform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.Collect(list, false, includeInactive);
             return list.ToArray();
         }
 
