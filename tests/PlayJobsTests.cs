@@ -537,10 +537,7 @@ namespace Tests
             Child<Camera>(menu.gameObject, "Main Camera").gameObject.tag = "MainCamera";
             menu.ArenaButtonHandler.OpenButtonPrefab.AddComponent<Button>();
             Child<Text>(Child<RectTransform>(menu.PlayButtonHandler.PlayButtonObject, "PlayButton").gameObject, "PlayModeText");
-            GameObject bar = menu.PlayerInfoHandler.gameObject, boosters = Child<RectTransform>(bar, "Boosters").gameObject;
-            bar.AddComponent<ScrollElement>();
-            foreach (string booster in new[] { "BonusXp", "DoubleCoins", "BonusXpClanSelf", "BonusXpClanOther", "BonusXpPotion" })
-                Child<RectTransform>(boosters, booster);
+            PlayerBar(menu.PlayerInfoHandler);
             // The avatars and the quest panel stay out: the offer does not reach them.
             menu.PlayerAreaHandler.gameObject.SetActive(false);
             menu.DailyChallengeController.gameObject.SetActive(false);
@@ -579,6 +576,68 @@ namespace Tests
             Assert.Equal((chests, chests), (Storage.Instance.PlayerAccount.RemainingDailyRewards.GetRemainingRewardsForType(RewardType.CoinChest), me.DailyRewards.GetRemainingRewardsForType(RewardType.CoinChest)));
             Assert.DoesNotContain(_replies, r => r is ClaimDailyRewardResponse);
             ChangeScene.UnloadScene(ChangeScene.LoadableScene.postGame);
+        }
+
+        [Fact]
+        public void PostGameCoinChestShowsWhatItsClaimPaysOnce()
+        {
+            Account me = SignIn("Chester");
+            // The day's XP boost chest spent: the picker's only chest left is the coin chest, which the day's first race gets.
+            lock (_store.Lock) { me.OnboardingState = null; me.DailyRewards.RemainingDailyXpBoostChests = 0; }
+            SignInAgain();
+            int coins = me.Coins, reward = Config.Instance.AwardConfig.GetRewardConfigForRewardType(RewardType.CoinChest).Reward;
+            // Two races without a chest before this one: the picker gives one now.
+            Storage.Instance.PlayerAccount.GamesInARowWithoutPostGameChest = 2;
+            RewardPrefabs();
+            // The player bar that the post-game refreshes, over which it is loaded.
+            PlayerBar(Fill(Unawoken<PlayerInfoHandler>())).gameObject.SetActive(true);
+            (GameController.GameMode, GameController.Players, GameController.GameResultMessage) = (GameMode.QuickPlay, new List<Player>(), new GameResultMessage());
+            ChangeScene.LoadScene(ChangeScene.LoadableScene.postGame, true);
+            PostGame post = null;
+            Until(() => (post = Object.FindObjectOfType<PostGame>()) != null && post.RewardChestButton.gameObject.activeSelf);
+
+            Assert.True(post.RewardChestBase.gameObject.activeSelf);
+            post.PressChestButton();
+            post.PressChestButton();
+            Reply<ClaimDailyRewardResponse>();
+            Assert.Equal("+" + reward, post.RewardChestCoins.Find("Text").GetComponent<Text>().text);
+            Assert.Equal((coins + reward, coins + reward), (Storage.Instance.PlayerAccount.SoftCurrency, me.Coins));
+            ChangeScene.UnloadScene(ChangeScene.LoadableScene.postGame);
+        }
+
+        /// <summary>
+        /// The reward prefabs that the loading screen loads, as their files hold them (each sound its source; the coin animation
+        /// on its canvas, with its coin; the popup text with its outline, on its canvas), loaded as it loads them.
+        /// </summary>
+        static void RewardPrefabs()
+        {
+            var prefab = Resources.Load<GameObject>("Prefab/ParticleEffects/CoinParticleAnimator");
+            if (!prefab.GetComponent<CurrencyJuiceAnimation>())
+            {
+                foreach (string sound in new[] { "YouWin", "JuiceLoop", "JuiceEnd" })
+                    ((GameObject)Resources.Load("Prefab/UI/MainMenu/" + sound)).AddComponent<AudioSource>();
+                prefab.AddComponent<Canvas>();
+                prefab.AddComponent<CurrencyJuiceAnimation>().CoinParticle = Resources.Load<CurrencyJuiceParticle>("Prefab/ParticleEffects/CoinParticle").gameObject;
+                foreach (Type part in new[] { typeof(Text), typeof(BetterOutline), typeof(Canvas), typeof(PopupText) })
+                    Resources.Load<GameObject>("Prefab/UI/PopupText").AddComponent(part);
+            }
+            CurrencyJuiceSounds.LoadSoundResources();
+            CurrencyJuiceAnimation.LoadCoinParticleResources();
+            PopupText.LoadPopupTextGameObjectResources();
+        }
+
+        /// <summary>The player bar's parts as the menu holds them: its booster icons and its coin purse, where coins fly.</summary>
+        static PlayerInfoHandler PlayerBar(PlayerInfoHandler bar)
+        {
+            GameObject boosters = Child<RectTransform>(bar.gameObject, "Boosters").gameObject;
+            bar.gameObject.AddComponent<RectTransform>();
+            bar.gameObject.AddComponent<ScrollElement>();
+            foreach (string booster in new[] { "BonusXp", "DoubleCoins", "BonusXpClanSelf", "BonusXpClanOther", "BonusXpPotion" })
+                Child<RectTransform>(boosters, booster);
+            var coins = new GameObject("CoinsInfo", typeof(RectTransform), typeof(ScrollElement));
+            coins.transform.SetParent(bar.transform);
+            Child<Text>(coins, "Count");
+            return bar;
         }
 
         /// <summary>What the finding and pre-game scenes' files hold: the scene object with its listeners, the game-server prefab, the lobby's parts; the chat scene's below.</summary>
@@ -646,7 +705,7 @@ namespace Tests
             var podium = new GameObject("Podium").AddComponent<Podium>();
             Child<Transform>(podium.gameObject, "First");
             podium.Chest = Child<PostGameChest>(podium.gameObject, "Chest");
-            Child<SpriteRenderer>(podium.Chest.gameObject, "Sprite");
+            podium.Chest.gameObject.AddComponent<SpriteRenderer>();
             podium.Chest.gameObject.SetActive(false);
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
             GameObject anchor = Child<RectTransform>(canvas, "Anchor").gameObject;
