@@ -16,6 +16,7 @@ using com.syvefen.fra.network.message;
 using com.syvefen.fra.network.message.clan;
 using com.syvefen.fra.network.message.challenge;
 using com.syvefen.fra.scenes;
+using com.syvefen.fra.spine;
 using com.syvefen.fra.gamePlay.objects;
 using com.syvefen.fra.scenes.arena;
 using com.syvefen.fra.scenes.postGame;
@@ -27,6 +28,7 @@ using Newtonsoft.Json.Linq;
 using ProtoBuf;
 using ProtoBuf.Meta;
 using Servers;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -532,15 +534,8 @@ namespace Tests
             lock (_store.Lock) (me.Level, me.Xp) = (Config.Instance.AwardConfig.MaxLevel, 50);
             SignInAgain();
             Storage.Instance.PlayerAccount.ShowPrestigeOffer = true;
-            // The main menu as its scene holds it, with its camera and player bar; it starts over the offer.
-            MainMenu menu = Fill(Unawoken<MainMenu>());
-            Child<Camera>(menu.gameObject, "Main Camera").gameObject.tag = "MainCamera";
-            menu.ArenaButtonHandler.OpenButtonPrefab.AddComponent<Button>();
-            Child<Text>(Child<RectTransform>(menu.PlayButtonHandler.PlayButtonObject, "PlayButton").gameObject, "PlayModeText");
-            PlayerBar(menu.PlayerInfoHandler);
-            // The avatars and the quest panel stay out: the offer does not reach them.
-            menu.PlayerAreaHandler.gameObject.SetActive(false);
-            menu.DailyChallengeController.gameObject.SetActive(false);
+            // The main menu starts over the offer.
+            MainMenu menu = MenuScene();
             menu.gameObject.SetActive(true);
             Prestige offer = null;
             Until(() => (offer = Object.FindObjectOfType<Prestige>()) != null);
@@ -552,6 +547,43 @@ namespace Tests
             Assert.Equal((1, 1, 0), (account.Prestige, account.GetLevel(), account.GetExperience()));
             Assert.Equal((1, 1, 0), (me.Prestige, me.Level, me.Xp));
             Assert.False(SceneManager.GetSceneByName("prestige").isLoaded);
+        }
+
+        [Fact]
+        public void ChooseNameScreenOpensOverTheMenuRefusesAShortNameAndClosesOnAGoodOne()
+        {
+            PlayerPrefs.DeleteKey("OnboardingSatName");
+            Account me = SignIn("Me");
+            lock (_store.Lock) me.OnboardingState = OnboardingState.WaitingForName;
+            SignInAgain();
+            OverlayPrefab();
+            MainMenu menu = MenuScene();
+            // The play sign under the menu's anchor, whose button the last onboarding step points at.
+            GameObject group = Child<RectTransform>(Child<RectTransform>(Child<RectTransform>(menu.Canvas.gameObject, "Anchor").gameObject, "PlayButtonSign").gameObject, "PlayButtonGroup").gameObject;
+            Child<RectTransform>(group.transform.parent.parent.gameObject, "SignStick");
+            Button play = Child<RectTransform>(group, "PlayButton").gameObject.AddComponent<Button>();
+            Child<RectTransform>(group, "PlaySettingsButton").gameObject.AddComponent<Button>();
+            menu.gameObject.SetActive(true);
+            CreateUser screen = null;
+            Until(() => (screen = Object.FindObjectOfType<CreateUser>()) != null);
+            InputField field = GameObject.Find("Canvas/Anchor/Background/UsernameInputField").GetComponent<InputField>();
+            Text error = GameObject.Find("Canvas/Anchor/Background/ErrorText").GetComponent<Text>();
+
+            field.text = "Al";
+            screen.SendUsernameToServer();
+            Assert.Equal("Name is too short", error.text);
+            field.text = "Speedster";
+            screen.SendUsernameToServer();
+            Reply<ChangeUsernameResponse>();
+            Assert.Equal(("Speedster", "Speedster"), (Storage.Instance.PlayerAccount.Username, me.Username));
+            Assert.False(SceneManager.GetSceneByName("createuser").isLoaded);
+            Assert.True(menu && SceneManager.GetActiveScene().name == "mainmenu");
+            // The last step's helper points at the menu's play button; its copy and the helper's bubble are drawn over the menu.
+            ForceClickOverlay overlay = Object.FindObjectOfType<ForceClickOverlay>();
+            Assert.Equal(play.name + "(Clone)", overlay.GetClonedButton().name);
+            Assert.Equal("UIOverlay", overlay.transform.Find("Helper/Bubble").GetComponent<Canvas>().sortingLayerName);
+            ForceClickOverlay.ForceCloseOverlay();
+            PlayerPrefs.DeleteKey("OnboardingSatName");
         }
 
         [Fact]
@@ -646,6 +678,7 @@ namespace Tests
             if (scene.name == "chat") ChatScene();
             if (scene.name == "prestige") PrestigeScene(scene);
             if (scene.name == "postgame") PostGameScene(scene);
+            if (scene.name == "createuser") CreateUserScene(scene);
             if (scene.name.StartsWith("pregame")) PreGameScreen(scene.name);
             if (scene.name == "ingame") RaceScene();
             Type type = scene.name == "findinggame" ? typeof(FindingGame) : scene.name == "findingarena" ? typeof(FindingArena) : null;
@@ -694,6 +727,53 @@ namespace Tests
             Fill(go.AddComponent<Prestige>());
             go.SetActive(true);
             SceneManager.SetActiveScene(active);
+        }
+
+        /// <summary>What the choose-name screen's file holds: the screen with its canvas, the name field and the error text.</summary>
+        static void CreateUserScene(Scene scene)
+        {
+            Scene active = SceneManager.GetActiveScene();
+            SceneManager.SetActiveScene(scene);
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            GameObject background = Child<RectTransform>(Child<RectTransform>(canvas, "Anchor").gameObject, "Background").gameObject;
+            Child<Text>(Child<InputField>(background, "UsernameInputField").gameObject, "Text");
+            Child<Text>(background, "ErrorText");
+            var go = new GameObject("createuser");
+            go.SetActive(false);
+            go.AddComponent<CreateUser>().Canvas = canvas.GetComponent<Canvas>();
+            go.SetActive(true);
+            SceneManager.SetActiveScene(active);
+        }
+
+        /// <summary>
+        /// The forced-click overlay prefab as its file holds it (the dimmed background with the copies' container, the helper's
+        /// avatar, and its bubble on a canvas of its own), and the pointing hand's.
+        /// </summary>
+        static void OverlayPrefab()
+        {
+            var prefab = Resources.Load<GameObject>("Prefab/UI/ForcePressOverlay");
+            if (prefab.GetComponent<ForceClickOverlay>()) return;
+            Resources.Load<GameObject>("Prefab/UI/Hand_Click").AddComponent<RectTransform>();
+            Child<RectTransform>(Child<Image>(prefab, "Background").gameObject, "CopyContainer");
+            GameObject helper = Child<RectTransform>(prefab, "Helper").gameObject;
+            new GameObject("Avatar", typeof(SkeletonAnimation), typeof(SpineSetupController)).transform.SetParent(Child<RectTransform>(helper, "UISpineModel").transform);
+            GameObject bubble = Child<RectTransform>(helper, "Bubble").gameObject;
+            bubble.AddComponent<Canvas>();
+            Child<Text>(Child<RectTransform>(Child<RectTransform>(bubble, "HelperBubble").gameObject, "TextExpander").gameObject, "HelperText");
+            prefab.AddComponent<ForceClickOverlay>();
+        }
+
+        /// <summary>The main menu as its scene holds it, with its camera and player bar; the avatars and the quest panel stay out.</summary>
+        static MainMenu MenuScene()
+        {
+            MainMenu menu = Fill(Unawoken<MainMenu>());
+            Child<Camera>(menu.gameObject, "Main Camera").gameObject.tag = "MainCamera";
+            menu.ArenaButtonHandler.OpenButtonPrefab.AddComponent<Button>();
+            Child<Text>(Child<RectTransform>(menu.PlayButtonHandler.PlayButtonObject, "PlayButton").gameObject, "PlayModeText");
+            PlayerBar(menu.PlayerInfoHandler);
+            menu.PlayerAreaHandler.gameObject.SetActive(false);
+            menu.DailyChallengeController.gameObject.SetActive(false);
+            return menu;
         }
 
         /// <summary>What the post-game scene's file holds: its camera, the podium with its chest, the canvas panels and the screen.</summary>
