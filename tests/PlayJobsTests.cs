@@ -185,15 +185,22 @@ namespace Tests
             Assert.Equal((win ? 1 : 0, win, win ? 1 : 0), (won.GetProgression(), won.IsCompleted(), me.Challenges[3].Progress));
             Assert.Equal(win ? new[] { 2, 4 } : new int[0], result.gameResultMessage.dailyChallengeIds);
             if (!win) return;
-            // The quest panel's cell for the slot, wired as the panel wires the cells it makes.
-            DailyChallengeCell cell = Fill(Unawoken<DailyChallengeCell>());
-            (cell.Slot, cell.OnClick, cell.GetValueToSend) = (1, Unawoken<DailyChallenge>().RequestClaimDailyChallenge, cell.GetSlot);
-            cell.SetChallenge(won);
+            // Back in the main menu, whose quest panel draws a cell per challenge.
+            RewardPrefabs();
+            OverlayPrefab();
+            MainMenu menu = MenuScene();
+            QuestPanel(menu.DailyChallengeController);
+            menu.gameObject.SetActive(true);
+            DailyChallengeCell cell = null;
+            Until(() => (cell = Object.FindObjectsOfType<DailyChallengeCell>().FirstOrDefault(c => c.Slot == 1)) != null);
             cell.Button_Claim();
             cell.Button_Claim();
             Reply<ClaimDailyChallengeResponse>();
             int reward = Config.Instance.AwardConfig.GetDailyChallengeData(2).rewardAmount;
             Assert.Equal((reward, reward, true), (Storage.Instance.PlayerAccount.SoftCurrency, me.Coins, me.Challenges[1].Claimed));
+            // The claim's overlay, drawn over the menu, holds it while the coins fly to the purse.
+            Assert.Equal("UIOverlay", Object.FindObjectOfType<ForceClickOverlay>().transform.Find("Helper/Bubble").GetComponent<Canvas>().sortingLayerName);
+            Assert.NotNull(Object.FindObjectOfType<CurrencyJuiceAnimation>());
         }
 
         [Fact]
@@ -559,7 +566,7 @@ namespace Tests
             OverlayPrefab();
             MainMenu menu = MenuScene();
             // The play sign under the menu's anchor, whose button the last onboarding step points at.
-            GameObject group = Child<RectTransform>(Child<RectTransform>(Child<RectTransform>(menu.Canvas.gameObject, "Anchor").gameObject, "PlayButtonSign").gameObject, "PlayButtonGroup").gameObject;
+            GameObject group = Child<RectTransform>(Child<RectTransform>(menu.Canvas.transform.Find("Anchor").gameObject, "PlayButtonSign").gameObject, "PlayButtonGroup").gameObject;
             Child<RectTransform>(group.transform.parent.parent.gameObject, "SignStick");
             Button play = Child<RectTransform>(group, "PlayButton").gameObject.AddComponent<Button>();
             Child<RectTransform>(group, "PlaySettingsButton").gameObject.AddComponent<Button>();
@@ -763,10 +770,26 @@ namespace Tests
             prefab.AddComponent<ForceClickOverlay>();
         }
 
-        /// <summary>The main menu as its scene holds it, with its camera and player bar; the avatars and the quest panel stay out.</summary>
+        /// <summary>The quest panel's parts as the menu holds them: its expand button with its icon, its animator and its cell prefab (its timer on a text).</summary>
+        static void QuestPanel(DailyChallenge panel)
+        {
+            Child<RectTransform>(Child<Button>(panel.gameObject, "ExpandButton").gameObject, "ExpandButtonIcon");
+            panel.gameObject.AddComponent<Animator>();
+            var cell = Resources.Load<GameObject>("Prefab/UI/DailyChallengeCell");
+            if (!cell.GetComponent<DailyChallengeCell>())
+            {
+                cell.AddComponent<RectTransform>();
+                Fill(cell.AddComponent<DailyChallengeCell>()).TimerText.gameObject.AddComponent<Text>();
+            }
+            panel.DailyChallengeCellPrefab = cell;
+            panel.gameObject.SetActive(true);
+        }
+
+        /// <summary>The main menu as its scene holds it, with its camera, its canvas' anchor and player bar; the avatars and the quest panel stay out.</summary>
         static MainMenu MenuScene()
         {
             MainMenu menu = Fill(Unawoken<MainMenu>());
+            Child<RectTransform>(menu.Canvas.gameObject, "Anchor");
             Child<Camera>(menu.gameObject, "Main Camera").gameObject.tag = "MainCamera";
             menu.ArenaButtonHandler.OpenButtonPrefab.AddComponent<Button>();
             Child<Text>(Child<RectTransform>(menu.PlayButtonHandler.PlayButtonObject, "PlayButton").gameObject, "PlayModeText");
