@@ -143,15 +143,7 @@ namespace Tests
         {
             Account me = SignIn("Winner");
             lock (_store.Lock) me.Rating = 100;
-            _game.LobbySize = 2;
-            PressPlay(GameMode.QuickPlay);
-            LobbyState lobby = Lobby();
-            Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
-
-            // The player first, then the bot it manages.
-            foreach (int identity in new[] { GameServerModule.Identity, lobby.bots.Single().identity })
-                Finish(identity);
-            GameResultMessage result = Seen(MessageType.GAME_RESULT).gameResultMessage;
+            GameResultMessage result = RaceABot();
             Assert.Equal(120, result.totalRating);
 
             SignInAgain();
@@ -211,13 +203,7 @@ namespace Tests
             var clan = new Servers.Clan { Id = "owls", Name = "Owls", ChallengeProgress = tier - 1 };
             lock (_store.Lock) { clan.Members[me.PlayerId] = ClanRank.Leader; _store.Clans[clan.Id] = clan; me.ClanId = clan.Id; }
             SignInAgain();
-            _game.LobbySize = 2;
-            PressPlay(GameMode.QuickPlay);
-            LobbyState lobby = Lobby();
-            Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
-            foreach (int identity in new[] { GameServerModule.Identity, lobby.bots.Single().identity })
-                Finish(identity);
-            Seen(MessageType.GAME_RESULT);
+            RaceABot();
 
             // What the clan home shows: the tier reached, with its claim view.
             com.syvefen.fra.scenes.Clan.RequestClanDetails();
@@ -943,6 +929,18 @@ namespace Tests
             SocialServer.Instance.Disconnect();
             SocialServer.Instance.Connect();
             Reply<AuthenticationResponse>();
+        }
+
+        /// <summary>A quick-play race against one bot, run to its result: the player finishes first, then the bot it manages.</summary>
+        GameResultMessage RaceABot()
+        {
+            _game.LobbySize = 2;
+            PressPlay(GameMode.QuickPlay);
+            LobbyState lobby = Lobby();
+            Until(() => _seen.Any(m => m.gameStateUpdate?.state == GameStateUpdate.GameState.START));
+            foreach (int identity in new[] { GameServerModule.Identity, lobby.bots.Single().identity })
+                Finish(identity);
+            return Seen(MessageType.GAME_RESULT).gameResultMessage;
         }
 
         /// <summary>A finish sent as the client's Player sends it.</summary>
