@@ -428,7 +428,9 @@ namespace com.syvefen.fra.ads {
         }
 
         private void OnAdNotAvailable(AdFormat adFormat) {
-            RemoveOverlay();
+            if(_waitForCacheAdTimer <= 0f) {
+                RemoveOverlay();
+            }
             switch(adFormat) {
                 case AdFormat.REWARDED_VIDEO:
                     _rewardedVideoAd = null;
