@@ -61,6 +61,7 @@ namespace com.syvefen.fra.audio
 			if (!_mainMenuLoadOnce && scene.name.Equals("mainmenu"))
 			{
 				_mainMenuLoadOnce = true;
+				_musicEnabled = !Storage.Instance.Settings.MusicEnabled;
 				if (audioSource.enabled)
 				{
 					audioSource.Play();
