@@ -10,12 +10,12 @@ namespace com.syvefen.core.network.socket
     public class DirtyHTTPSocket : MonoBehaviour
     {
         /// <summary>
-        /// Body is ASCII-encoded, so non-ASCII characters in the JSON are not sent as written.
+        /// Body is UTF-8-encoded, so non-ASCII characters in the JSON are sent as written.
         /// </summary>
         public WWW POST(string urlToPost, string json, Action<string> onSuccess)
         {
             Loggers.NetworkSocial.Trace("WWW W: {0}, {1}", urlToPost, json);
-            WWW www = new WWW (urlToPost, Encoding.ASCII.GetBytes(json));
+            WWW www = new WWW (urlToPost, Encoding.UTF8.GetBytes(json));
             StartCoroutine(WaitForRequest(www, onSuccess));
             return www;
         }
