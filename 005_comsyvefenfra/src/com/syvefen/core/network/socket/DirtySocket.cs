@@ -240,8 +240,8 @@ namespace com.syvefen.core.network.socket
         }
 
         /// <summary>
-        /// Splits on the first two bytes of Environment.NewLine, so it assumes a two-byte newline
-        /// such as CR LF; a one-byte newline would index past the array.
+        /// Splits on Environment.NewLine, which may be one byte such as LF or two bytes such as
+        /// CR LF.
         /// </summary>
         private void ProcessIncomingDataNewLine()
         {
@@ -250,11 +250,11 @@ namespace com.syvefen.core.network.socket
             {
                 needToTryAgain = false;
                 int bytesFromStart = 0;
-                for(int i = 0; i < _recievedBytes.Count - 1; i++ )
+                for(int i = 0; i <= _recievedBytes.Count - NewLineBytes.Length; i++ )
                 {
                     byte thisByte = _recievedBytes[i];
-                    byte nextByte = _recievedBytes[i+1];
-                    if( thisByte == NewLineBytes[0] && nextByte == NewLineBytes[1])
+                    byte nextByte = NewLineBytes.Length > 1 ? _recievedBytes[i+1] : (byte) 0;
+                    if( thisByte == NewLineBytes[0] && (NewLineBytes.Length < 2 || nextByte == NewLineBytes[1]))
                     {
                         byte[] desiredMessage = _recievedBytes.GetRange(0, bytesFromStart).ToArray();
                         _recievedBytes.RemoveRange(0, bytesFromStart + NewLineBytes.Length);
