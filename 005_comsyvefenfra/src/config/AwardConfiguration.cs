@@ -70,7 +70,7 @@ namespace com.syvefen.fra.config
             base.Init();
 
             _leagueIdMap = new Dictionary<int, LeagueModel>();
-            for (int i = 0; i < LeagueConfigs.Count; i++)
+            for (int i = 0; LeagueConfigs != null && i < LeagueConfigs.Count; i++)
             {
                 _leagueIdMap.Add(LeagueConfigs[i].Id, LeagueConfigs[i]);
             }
