@@ -231,6 +231,11 @@ namespace com.syvefen.fra.config
 
 		private void LoadGold( AccessoriesIndecies type, IDictionary<int, ShopProduct> list )
 		{
+			if( list == null )
+			{
+				return;
+			}
+
 			int golds = 0;
 
 			foreach( var productId in list.Keys )
@@ -246,6 +251,11 @@ namespace com.syvefen.fra.config
 
 		private void TagType( AccessoriesIndecies type, IDictionary<int, ShopProduct> list ) 
 		{
+			if( list == null )
+			{
+				return;
+			}
+
 			foreach( var itemId in list.Keys )
 			{
 				list[itemId].AccessoryType = type;
