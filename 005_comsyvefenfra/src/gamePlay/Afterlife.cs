@@ -98,11 +98,14 @@ namespace com.syvefen.fra.gamePlay
 			if (Spectre)
 			{
 				Spectre.transform.localPosition = Vector3.zero;
-				// Start small only when there is a grow phase; otherwise the current scale is
-				// kept.
+				// Start small only when there is a grow phase; otherwise start at full size.
 				if (SpectreScaleTime > 0f)
 				{
 					Spectre.transform.localScale = this.SpectreStartingSize;
+				}
+				else
+				{
+					Spectre.transform.localScale = Vector3.one;
 				}
 				_spectreBody = Spectre.GetComponent<Rigidbody2D>();
 				if (_spectreBody)
