@@ -23,7 +23,10 @@ namespace com.syvefen.fra.gamePlay
 
         void OnDestroy()
         {
-            Instance = null;
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
 
         // Update is called once per frame
