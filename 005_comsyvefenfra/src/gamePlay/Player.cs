@@ -1335,7 +1335,10 @@ namespace com.syvefen.fra.gamePlay
                 if (!KillingLevelObject.IsKillingLevelObject(powerupType))
                 {
                     Powerup powerup = Powerup.GetInstatiatedPowerup(powerupType, powerupIdentifier);
-                    powerup.OnBuffDeflect();
+                    if (powerup)
+                    {
+                        powerup.OnBuffDeflect();
+                    }
                 }
                 SendPlayerHitMessage(powerupType, powerupIdentifier, ownerId, PlayerHitMessage.HitType.BLOCK, ActiveBuff.ITEMID);
             }
@@ -1679,8 +1682,9 @@ namespace com.syvefen.fra.gamePlay
                     continue;
 
                 // The position rises by one for each other finished player with an earlier server
-                // finish time; equal times share a place.
-                if (ServerFinishTime > player.ServerFinishTime && player.IsFinished)
+                // finish time, or for every finished player while this one has no finish time yet;
+                // equal times share a place.
+                if ((ServerFinishTime <= 0 || ServerFinishTime > player.ServerFinishTime) && player.IsFinished)
                 {
                     FinishingPosition++;
                 }
