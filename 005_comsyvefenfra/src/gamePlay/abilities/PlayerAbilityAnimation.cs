@@ -215,8 +215,10 @@ namespace com.syvefen.fra.gamePlay.abilities {
 
 		public override void Hit(int powerupType, int powerupID, int powerupOwner, bool remote) {
 			Powerup p = Powerup.GetInstatiatedPowerup (powerupType, powerupID);
-			DeathAnimation anim = p.AvatarHitAnimation;
-			PlayDeathAnimation (anim, false, p);
+			if (p) {
+				DeathAnimation anim = p.AvatarHitAnimation;
+				PlayDeathAnimation (anim, false, p);
+			}
 		}
 	
 	}
