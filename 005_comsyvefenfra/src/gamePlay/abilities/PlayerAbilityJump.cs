@@ -18,6 +18,7 @@ namespace com.syvefen.fra.gamePlay.abilities
         private int _floatingJumps;
         private int _floatingJumpsCount;
         private float _floatingDistance;
+        private bool _wasFloating;
 
         public GameObject JumpEffectPrefab;
         private ParticleSystem _jumpEffect;
@@ -124,10 +125,11 @@ namespace com.syvefen.fra.gamePlay.abilities
         /// </summary>
         private bool CanFloatingJump()
         {
-            if (Owner.IsFloating)
+            if (Owner.IsFloating && !_wasFloating)
             {
                 _floatingJumpsCount = _floatingJumps;
             }
+            _wasFloating = Owner.IsFloating;
 
             if (_floatingJumps > 0)
             {
