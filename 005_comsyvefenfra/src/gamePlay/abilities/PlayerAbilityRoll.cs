@@ -13,6 +13,7 @@ namespace com.syvefen.fra.gamePlay.abilities
         public Vector2 Size = new Vector2(0.5f, 1f);
         public Vector2 RollSize = new Vector2(0.5f, 0.5f);
         private Vector2 _size;
+        private Vector2 _offset;
 
         public Vector2 SwimSize = new Vector2(1f, 0.5f);
         public Vector2 SwimOffset = new Vector2(0f, 0.3f);
@@ -103,7 +104,7 @@ namespace com.syvefen.fra.gamePlay.abilities
                         {
                             _rollPenaltyEffect.Stop();
                         }
-                        ComputeCollider(_size.x, _size.y, Vector2.zero);
+                        ComputeCollider(_size.x, _size.y, _offset);
                     }
                     else
                     {
@@ -239,6 +240,7 @@ namespace com.syvefen.fra.gamePlay.abilities
             // Swimming uses its own shape, and _size tracks it so a later un-slide returns to the
             // current shape.
             _size = SwimSize;
+            _offset = SwimOffset;
             CancelRoll();
             ComputeCollider(_size.x, _size.y, SwimOffset);
             base.OnEnterSwim();
@@ -247,6 +249,7 @@ namespace com.syvefen.fra.gamePlay.abilities
         public override void OnExitSwim()
         {
             _size = Size;
+            _offset = Vector2.zero;
             ComputeCollider(_size.x, _size.y, Vector2.zero);
             base.OnExitSwim();
         }
