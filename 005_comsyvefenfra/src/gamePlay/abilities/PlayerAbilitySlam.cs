@@ -155,7 +155,8 @@ namespace com.syvefen.fra.gamePlay.abilities
 			}
 
 			// Old behavior for other levels
-			if(Owner.LevelMechanicControl.CurrentEffectType != LevelAreaEffect.VolcanoAirflow)
+			if( !(Owner.LevelMechanicControl) ||
+				Owner.LevelMechanicControl.CurrentEffectType != LevelAreaEffect.VolcanoAirflow )
 			{
 				// Caps the fall speed from above: velocities are negative, so anything slower than
 				// the start speed, say -8 against -12, is snapped back to the start velocity.
