@@ -103,7 +103,7 @@ namespace com.syvefen.fra.gamePlay.abilities
 				}
 				
 				// Steeper than MinNormal, the last good ground normal is used instead; a steep one
-				// is clamped to (-0.7, 0.7), a 45 degree lean.
+				// is clamped to (+/-0.7, 0.7), a 45 degree lean to the same side.
 				if(Owner.Slope.y < MinNormal)
 				{
 					RaycastHit2D hit = Owner.GroundHit;
@@ -120,8 +120,8 @@ namespace com.syvefen.fra.gamePlay.abilities
 					
 					if(_lastgood.y < MinNormal)
 					{
-						_lastgood.x = _lastgood.y = MinNormal;
-						_lastgood.x *= -1.0f;
+						_lastgood.x = Mathf.Sign(_lastgood.x) * MinNormal;
+						_lastgood.y = MinNormal;
 					}
 				}
 			}
@@ -164,8 +164,8 @@ namespace com.syvefen.fra.gamePlay.abilities
 					
 					if(_lastNormal.y < MinNormal)
 					{
-						_lastNormal.x = _lastNormal.y = MinNormal;
-						_lastNormal.x *= -1.0f;
+						_lastNormal.x = Mathf.Sign(_lastNormal.x) * MinNormal;
+						_lastNormal.y = MinNormal;
 					}
 				}
 			}
