@@ -125,9 +125,9 @@ namespace com.syvefen.fra.gamePlay.objects {
 			tempSoundObject = GetSoundObject(soundToPlay);
 
 			if (tempSoundObject != null) {
-				// The overrideLocation argument is not passed on, so a clip played with an
-				// explicit clip always plays at the parent's position.
-				tempSoundObject.PlaySound(audioClip, overrideLocation: null);
+				// The overrideLocation argument is passed on, so a clip played with an
+				// explicit clip plays at that location when one is given.
+				tempSoundObject.PlaySound(audioClip, overrideLocation: overrideLocation);
 			}
 		}
 
