@@ -169,6 +169,17 @@ namespace com.syvefen.fra.gamePlay.objects
             else
             {
                 // no effects, send exit messages
+                if (_pendingEffect == LevelAreaEffect.Water && CurrentEffectType != LevelAreaEffect.Water)
+                {
+                    _pendingEffect = CurrentEffectType;
+                    _pendingEffectTimer = 0;
+
+                    if (OnUnTouchWater != null)
+                    {
+                        OnUnTouchWater.Invoke();
+                    }
+                }
+
                 if (CurrentEffectType == LevelAreaEffect.Water && _pendingEffect != LevelAreaEffect.Normal)
                 {
                     _pendingEffect = LevelAreaEffect.Normal;
