@@ -129,6 +129,7 @@ namespace com.syvefen.fra.gameServices {
       Social.localUser.Authenticate(success => {
         Loggers.GameServices.Info($"Google Play Games: Authenticate(), success: {success}");
         if (success) {
+          this._localPlayer = (PlayGamesLocalUser) Social.localUser;
           this._invalidated = false;
           this._successfullyAuthenticated = true;
           // The callbacks are stored before the request because OnGotServerAuthToken reads them
