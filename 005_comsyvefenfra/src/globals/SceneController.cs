@@ -344,7 +344,10 @@ namespace com.syvefen.fra.globals
 
             if (AutoSceneLoad && AutoLoadScene != ChangeScene.LoadableScene.NONE)
                 if (AutoLoadScene == scene.sceneToEnter)
+                {
                     ScrollScene(scene.Scroll);
+                    AutoSceneLoad = false;
+                }
         }
 
         public static void RegisterAutoload(ChangeScene.LoadableScene scene)
