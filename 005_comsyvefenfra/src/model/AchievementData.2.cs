@@ -109,9 +109,11 @@ namespace com.syvefen.fra.model
 		        for (int aStepIndex = stepIndex - 1; aStepIndex >= 0; aStepIndex--)
 		        {
 			        AchievementStep s = config.GetStep(aStepIndex);
-			        // GetStep here is not null-checked, unlike the current step in
+			        // GetStep here is null-checked, like the current step in
 			        // UnlockAchievement.
-			        service.UnlockAchievement(s.GetPlatformAchievementId(Application.platform));
+			        string platformAchievementId = s != null ? s.GetPlatformAchievementId(Application.platform) : null;
+			        if (platformAchievementId != null)
+				        service.UnlockAchievement(platformAchievementId);
 		        }
 	        }
         }
