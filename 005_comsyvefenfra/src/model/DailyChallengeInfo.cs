@@ -109,11 +109,12 @@ namespace com.syvefen.fra.model
 
         /// <summary>
         /// Sort order: achieved but unclaimed first, then by percent complete descending, then
-        /// unstarted ones by id descending. Claimed challenges go last. If both are claimed, the
-        /// result is 1 both ways, so their relative order is not stable.
+        /// unstarted ones by id descending. Claimed challenges go last. If both are claimed, they
+        /// compare as equal.
         /// </summary>
         public int CompareTo(DailyChallengeInfo other)
         {
+            if (_claimed == 1 && other._claimed == 1) return 0;
             if (_claimed == 1) return 1;
             if (other._claimed == 1) return -1;
             if (_achieved == 1 && other._achieved == 0) return -1;
