@@ -121,6 +121,7 @@ namespace com.syvefen.fra.model
             if (FriendStateChanges != null && FriendStateChanges.Count > 0)
             {
                 var onlineFriends = 0;
+                Friend newcomer = null;
                 for (int i = 0; i < FriendStateChanges.Count; i++)
                 {
                     var change = FriendStateChanges[i];
@@ -128,6 +129,7 @@ namespace com.syvefen.fra.model
                     // Passes false so clan members who are not friends are not matched here; those
                     // are handled through GetClanFriend below.
                     var friend = GetFriendForId(change.PlayerId, false);
+                    var countBefore = onlineFriends;
                     if (friend != null)
                     {
                         ApplyState(friend, newState, ref onlineFriends, false);
@@ -139,6 +141,10 @@ namespace com.syvefen.fra.model
                         // them from being counted as coming online twice.
                         ApplyState(clanFriend, newState, ref onlineFriends, friend != null);
                     }
+                    if (onlineFriends > countBefore)
+                    {
+                        newcomer = friend ?? clanFriend;
+                    }
                 }
                 if (onlineFriends > 1)
                 {
@@ -146,17 +152,11 @@ namespace com.syvefen.fra.model
                 }
                 else if (onlineFriends == 1)
                 {
-                    // With exactly one newcomer, this finds the first listed friend who is not the
-                    // local player. That friend may not be the one who actually came online.
-                    for (int i = 0; i < FriendStateChanges.Count; i++)
+                    // With exactly one newcomer, this names the friend or clan member who came
+                    // online.
+                    if (newcomer != null)
                     {
-                        var change = FriendStateChanges[i];
-                        var friend = GetFriendForId(change.PlayerId, false);
-                        if (friend != null && friend.PlayerId != Storage.Instance.PlayerAccount.PlayerId)
-                        {
-                            NotificationDropdown.CreateFriendOnlineDropdown(friend);
-                            break;
-                        }
+                        NotificationDropdown.CreateFriendOnlineDropdown(newcomer);
                     }
                 }
 
