@@ -388,8 +388,9 @@ namespace com.syvefen.fra.model
         public void PlayedAGame(bool won, bool friendGame, bool wasArena)
         {
             IncrementDailyChallenge(2, 1001, 1); // Play a game
-            IncrementDailyChallenge(3, 1003, 1); // Win a game & Value counted is consecutive wins in this case.
-            if (won) IncrementDailyChallenge(5, 1007, 1); // Win a game in arena
+            if (won) IncrementDailyChallenge(3, 1003, 1); // Win a game & Value counted is consecutive wins in this case.
+            else if (_currentState == 3 && !CompletedOnboardingChallenge(1003)) SetDailyChallengeProgression(1003, 0);
+            if (won && wasArena) IncrementDailyChallenge(5, 1007, 1); // Win a game in arena
 
             if (wasArena) IncrementDailyChallenge(5, 1005, 1); // Play a game in arena
 
