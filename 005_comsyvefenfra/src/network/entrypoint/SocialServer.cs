@@ -140,14 +140,13 @@ namespace com.syvefen.fra.network.entrypoint
         {
             lock (backlogLock)
             {
-                // The backlog is walked from its last entry down to its first, so requests go out
-                // newest first. Removing by index while counting down keeps the remaining indices
-                // valid.
-                for (int i = backlog.Count - 1; i >= 0; --i)
+                // The backlog is walked from its first entry to its last, so requests go out
+                // in the order they were queued. The list is cleared once all have been sent.
+                for (int i = 0; i < backlog.Count; ++i)
                 {
                     SendString(backlog[i]);
-                    backlog.RemoveAt(i);
                 }
+                backlog.Clear();
             }
         }
 
