@@ -269,6 +269,18 @@ namespace com.syvefen.fra.network.gameserver
             catch (Exception e)
             {
                 _logger.Error("GameServer udp socket exception in Received: {0}", e);
+                if (!_closed)
+                {
+                    try
+                    {
+                        _udpSocket.BeginReceive(_recieveBuffer, 0, _recieveBuffer.Length, SocketFlags.None,
+                            ReceiveUdpCallback, null);
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.Error("GameServer udp socket exception in BeginReceive: {0}", ex);
+                    }
+                }
                 return;
             }
 
