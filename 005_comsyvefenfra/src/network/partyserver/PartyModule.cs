@@ -178,11 +178,13 @@ namespace com.syvefen.fra.network.partyserver
 				Loggers.Party.Warn("Received connectionRequest error code: {0}", connectionRequest.errorCode);
 			    if (connectionRequest.errorCode == ConnectionRequest.ConnectionErrorCode.PARTY_FULL)
 			    {
+			        _tcpSocket.Disconnect();
 			        LeaveParty();
                     ModalDialogue.CreateForceYes("Party Full", "The party you tried to join is full");
 			    }
 			    else if (connectionRequest.errorCode == ConnectionRequest.ConnectionErrorCode.PARTY_NOT_FOUND)
 			    {
+                    _tcpSocket.Disconnect();
                     LeaveParty();
                     ModalDialogue.CreateForceYes("Party Disbanded", "The party you tried to join has been disbanded");
 			    }
