@@ -287,60 +287,59 @@ namespace com.syvefen.fra.notifications
 
 		private void LongLastingNotifications()
 		{
-			// Days 2 to 8 are multiples of an already adjusted one-day time, so their hour of day
-			// is not checked again for night.
-			int notificationTimeDay = GetNotificationTime(12 * 60 * 60 * 2);
+			// Days 2 to 8 are multiples of one day, and each is checked for night on its own.
+			int notificationTimeDay = 12 * 60 * 60 * 2;
 			
 			Storage storage = Storage.Instance;
 
 			if (storage.FriendsState.AllFriends.Count == 0)
 			{
-				UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 2, "Fun Run Arena", "You can add friends and race versus them",
+				UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 2), "Fun Run Arena", "You can add friends and race versus them",
 					10,
 					new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "GetFriends" } });
 			}
 			else
 			{
-				UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 2, "Fun Run Arena", "Challenge your friends to a race"
+				UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 2), "Fun Run Arena", "Challenge your friends to a race"
 					, 10,
 					new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "ChallengeFriends" } });
 			}
 			
-			UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 3, "Fun Run Arena", "You can play with up to 3 friends"
+			UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 3), "Fun Run Arena", "You can play with up to 3 friends"
 				, 11,
 				new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "ManyFriends" } });
 			
 			// Levels 4 and 5 with no clan match no branch, so slot 12 gets no reminder for them.
 			if (storage.PlayerAccount.GetLevel() < 4)
 			{
-				UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 4, "Fun Run Arena", "You unlock the Arena at lvl 4",
+				UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 4), "Fun Run Arena", "You unlock the Arena at lvl 4",
 					12, new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "UnlockArena" } });
 			}
 			else if (storage.PlayerAccount.GetLevel() >= 6 
 				&& !storage.PlayerAccount.IsInClan())
 			{
-				UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 4, "Fun Run Arena", "Have you tried joining a clan?",
+				UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 4), "Fun Run Arena", "Have you tried joining a clan?",
 					12, new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "JoinClanNow" } });
 			}
 			else if (storage.PlayerAccount.GetLevel() < 6)
 			{
-				UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 4, "Fun Run Arena", "You can join a clan at lvl 6",
+				UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 4), "Fun Run Arena", "You can join a clan at lvl 6",
 					12, new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "JoinClanLater" } });
 			}
 			
-			UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 5, "Fun Run Arena", "You unlock new powerups as you level up"
+			UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 5), "Fun Run Arena", "You unlock new powerups as you level up"
 				, 13,
 				new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "MorePowerups" } });
 			
-			UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 6, "Fun Run Arena", "Maps are rotating every 3-4 days"
+			UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 6), "Fun Run Arena", "Maps are rotating every 3-4 days"
 				, 14,
 				new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "MoreMaps" } });
 
-			UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 7, "Fun Run Arena", "You can win unique prizes in the Arena"
+			UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 7), "Fun Run Arena", "You can win unique prizes in the Arena"
 				, 15,
 				new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "ArenaPrizes" } });
 			
-			UTNotifications.Manager.Instance.ScheduleNotification(notificationTimeDay * 8, "Fun Run Arena", "You can see how you rank in the leaderboards"
+			UTNotifications.Manager.Instance.ScheduleNotification(GetNotificationTime(notificationTimeDay * 8), "Fun Run Arena", "You can see how you rank in the leaderboards"
 				, 16,
 				new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "Leaderboards" } });
 		}
