@@ -233,6 +233,7 @@ namespace com.syvefen.fra.powerups
                 if (indexTo >= Attachments.Count)
                 {
                     indexTo = 1; //index starts from one as first is reset index
+                    _attachmentTriggeredCount = 0;
                 }
 
                 _attachmentTriggeredCount++;
