@@ -55,7 +55,7 @@ namespace com.syvefen.fra.powerups
 
         public override void OnRemoteKill(Player killer, Player victim)
         {
-            base.OnLocalKill(killer, victim);
+            base.OnRemoteKill(killer, victim);
         }
 
         public override void OwnerKilled()
