@@ -156,7 +156,6 @@ namespace com.syvefen.fra.powerups
                 }
             }
             base.OnDone();
-            base.OnDone();
         }
 
         public override void OnTriggerExit2D(Collider2D c)
