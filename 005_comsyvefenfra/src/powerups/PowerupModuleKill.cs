@@ -411,6 +411,8 @@ namespace com.syvefen.fra.powerups
 				// A null player ends every infection.
 				if ((p == null)||(_infected[i] == p))
 				{
+					if (p != null) _infectedTimers[i] = 0.0f;
+
 					if ((_infectionEffects[i])&&(_infectionEffects[i].isPlaying))
 					{
 						_infectionEffects[i].transform.SetParent(null);
