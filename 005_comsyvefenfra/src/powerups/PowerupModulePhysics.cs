@@ -82,7 +82,7 @@ namespace com.syvefen.fra.powerups
 
 					// No more speed is added above MaxSpeed. Any excess is handled by the decay
 					// below.
-					if (_velocity.sqrMagnitude > MaxSpeed * MaxSpeed) acc = 0f;
+					if (MaxSpeed != 0 && Math.Abs(_velocity.x) > MaxSpeed) acc = 0f;
 					
 					_velocity += acc * Time.deltaTime * direction;
 
