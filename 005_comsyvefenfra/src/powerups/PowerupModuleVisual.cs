@@ -93,7 +93,7 @@ namespace com.syvefen.fra.powerups
             Player player = null; 
             for (int i = 0; i < GameController.Players.Count; i ++)
             {
-                if (first < GameController.Players.Count)
+                if (first <= GameController.Players.Count)
                 {
                     player = GameController.GetPlayerAtPosition(first);
                     if (player.IsFinished)
@@ -113,7 +113,7 @@ namespace com.syvefen.fra.powerups
                     }
                 }
             }
-            // With a single player the loop never fetches anyone, so the main player is used.
+            // If the loop never fetches anyone, the main player is used.
             if (!player)
             {
                 return GameController.MainPlayer.PlayerIdentity;
