@@ -21,7 +21,7 @@ namespace com.syvefen.fra.powerups.animation
         {
             if(_timer > 0)
             {
-                if(Follow)
+                if(Follow && _target != null)
                 {
                     Vector3 newPos = _target.transform.position + (Vector3)OffsetFromPlayerPosition;
                     if(ClampScreenBottom)
