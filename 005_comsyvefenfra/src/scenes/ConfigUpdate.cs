@@ -156,11 +156,11 @@ namespace com.syvefen.fra.scenes
             ConfigFile file;
             try
             {
-                // Only JsonReaderException is caught here, so other exceptions thrown while
-                // deserializing escape the coroutine and leave this file InProgress.
+                // Any JsonException thrown while deserializing, including a structure that does
+                // not match the config type, is recorded as a parse error.
                 file = (ConfigFile)JsonConvert.DeserializeObject<T>(www.text);
             } 
-            catch (JsonReaderException)
+            catch (JsonException)
             {
                 SetState(path, ConfigFileState.ParseError);
                 yield break;
