@@ -376,6 +376,8 @@ namespace com.syvefen.fra.scenes
 		public static ForceClickOverlay CreateOverlay(OverlayParameters parameters)
 		{
 			_overlayParameters = parameters;
+			_forceNoClickThrough = false;
+			_safetyForceNoClickThroughFallback = 0;
 			// Queued before CreateButtonHooks, so a button press always finds its callback.
 			if (_overlayParameters.OnPressCallback != null) { _actionList.Add(_overlayParameters.OnPressCallback); }
 			ForceClickOverlay overlay = CreateOverlay();
@@ -422,6 +424,7 @@ namespace com.syvefen.fra.scenes
 			if (_lastInstantiatedOverlay != null)
 			{
 				_forceNoClickThrough = false;
+				_lastInstantiatedOverlay.DestroyButton();
 				if (_lastInstantiatedOverlay._hideOriginal != null)
 				{
 					Destroy(_lastInstantiatedOverlay._hideOriginal);
