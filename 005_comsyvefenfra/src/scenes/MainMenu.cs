@@ -520,13 +520,13 @@ namespace com.syvefen.fra.scenes {
 
 			DateTime utcNow = DateTime.UtcNow;
 			DateTime resetTime = account.NextConsecutiveLoginUnlockAt;
-			// The next unlock moves forward exactly one day from the old reset time, not from now.
-			// Say the reset was Monday 08:00 and the menu opens Wednesday 10:00. The next unlock
-			// becomes Tuesday 08:00, which is still in the past. The next call then moves it again
-			// and, with a fresh unclaimed login, sets the count to 0.
+			// The next unlock moves forward in whole days from the old reset time, to the first
+			// one after now. Say the reset was Monday 08:00 and the menu opens Wednesday 10:00.
+			// The next unlock becomes Thursday 08:00, and the count is set to 0 because a day
+			// was missed.
 			if (utcNow > resetTime)
 			{
-				if (null != account.CurrentConsecutiveLogin && 1 == account.CurrentConsecutiveLogin.Claimed)
+				if (null != account.CurrentConsecutiveLogin && 1 == account.CurrentConsecutiveLogin.Claimed && utcNow <= resetTime.AddDays(1))
 				{
 					// only increment if we claimed our reward... So it doesn't increment because we missed the C. Login reward
 					account.ConsecutiveLoginCount++;
@@ -538,7 +538,7 @@ namespace com.syvefen.fra.scenes {
 				// A fresh ConsecutiveLogin starts unclaimed. A later pass through this method
 				// therefore counts as missed unless a claim sets Claimed to 1 first.
 				account.CurrentConsecutiveLogin = new ConsecutiveLogin();
-				account.NextConsecutiveLoginUnlockAt = resetTime.AddDays(1);
+				account.NextConsecutiveLoginUnlockAt = resetTime.AddDays(Math.Floor((utcNow - resetTime).TotalDays) + 1);
 			}
 		}
 
