@@ -712,7 +712,7 @@ namespace com.syvefen.fra.scenes
                 for (int i = 0; i < itemList.Count; i++)
                 {
                     int prestige = itemList[i].GetPrestige();
-                    if (prestige + 1 > levelSortedList.Count)
+                    while (prestige + 1 > levelSortedList.Count)
                     {
                         levelSortedList.Add(new List<ShopProduct>());
                     }
