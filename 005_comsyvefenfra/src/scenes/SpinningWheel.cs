@@ -868,6 +868,7 @@ namespace com.syvefen.fra.scenes
             if (SocialServer.Instance.IsConnected())
             {
                 SocialServer.Instance.QueueRequest(new Request(FraRequestTypes.Normal.UseSpin));
+                _responseTimeout = 10.0f;
     
                 // Response time starts counting only in this state. After 10 seconds SpinError
                 // sends the wheel to TIMEOUT.
@@ -915,6 +916,8 @@ namespace com.syvefen.fra.scenes
             {
                  _winningEffects[i].color = _winningEffectsOriginalColour[i];
             }
+            _winningEffects.Clear();
+            _winningEffectsOriginalColour.Clear();
         }
 
         private void ApplyRewards( bool onDestroy = false )
