@@ -472,8 +472,12 @@ namespace com.syvefen.fra.scenes.postGame
 			string levelkey = "LevelBestTimeLevel" + GameController.LastQuickplayMap;
 			if (!PlayerPrefs.HasKey(levelkey))
 			{
-				// The first race on a map always becomes the stored best, but it is not flagged as
-				// a new best time.
+				// The first finished race on a map becomes the stored best, but it is not flagged
+				// as a new best time.
+				if (_myFinishingTime >= long.MaxValue)
+				{
+					return;
+				}
 				PlayerPrefs.SetInt(levelkey, (int)_myFinishingTime);
 			}
 			else
