@@ -89,7 +89,7 @@ namespace com.syvefen.fra.scenes.postGame
 			// The step-up animation only plays when the player placed top three and the result is
 			// final; otherwise it is removed and the static chest stays.
 			if (!playerFinished || _gameNotOver) Destroy(ChestAnimation);
-			if (playerFinished)
+			if (playerFinished && !_gameNotOver)
 			{
 				// A top-three finish counts as a win, so the chest first shows the previous count
 				// and the animation steps it up; e.g. 5 wins shows chest 4, then chest 5.
