@@ -263,11 +263,11 @@ namespace com.syvefen.fra.scenes.preGame
             { 
                 if (_players[i].hasXpPotion)
                 {
-                    if (_drinkPotionAnimationTimers == null)
+                    if (_drinkPotionAnimationTimers == null || _drinkPotionAnimationTimers.Length < _players.Count)
                     {
-                        // Sized to the player count at the first drink; a later larger lobby can
-                        // reach past its end.
-                        _drinkPotionAnimationTimers = new float[_players.Count];    
+                        // Sized to the player count; a later larger lobby grows it and keeps the
+                        // running delays.
+                        Array.Resize(ref _drinkPotionAnimationTimers, _players.Count);
                     }
                     _drinkPotionAnimationTimers[i] = UnityEngine.Random.Range(0.5f, 1.5f);
                 }
