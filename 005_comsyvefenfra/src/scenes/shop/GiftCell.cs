@@ -17,6 +17,7 @@ namespace com.syvefen.fra.scenes.shop
 	{
 		Friend _friendData;
 		Button _button;
+		Color _fractionColor;
 
 		/// <summary>
 		/// All live cells, so OnCrateStatus can refresh every row after a crate status update.
@@ -48,6 +49,8 @@ namespace com.syvefen.fra.scenes.shop
 		{
 			_cells.Add(this);
 			_button = GetComponentInChildren<Button>();
+			if (CrateFraction)
+				_fractionColor = CrateFraction.color;
 		}
 
 		void OnDestroy()
@@ -81,11 +84,17 @@ namespace com.syvefen.fra.scenes.shop
                 if(Crate.CrateItemsOwned.ContainsKey(playerId))
                     crateItems = Crate.CrateItemsOwned[playerId];
                 // A full recipient (count at or above the max, and above zero) turns red and
-                // disables the button; nothing re-enables it here.
+                // disables the button; otherwise the colour and button are restored.
                 if(crateItems > 0 && crateItems >= maxItems)
                 {
                     CrateFraction.color = Color.red;
                     _button.interactable = false;
+                }
+                else
+                {
+                    CrateFraction.color = _fractionColor;
+                    if (_closeTime <= 0)
+                        _button.interactable = true;
                 }
 
                 // Writes the same text once per owned entry, so an empty dictionary leaves the
