@@ -559,7 +559,7 @@ namespace com.syvefen.fra.scenes.shop
 
             for (int i = 0; i < _avatars.Count; i++)
             {
-                _avatars[i].gameObject.transform.SetParent(Featured.transform);
+                _avatars[i].gameObject.transform.SetParent((Avatars ? Avatars : Featured).transform);
                 _avatars[i].gameObject.SetActive(!_collapsed[(int)EToggleType.AVATAR]);
                 _avatars[i].gameObject.transform.SetAsLastSibling();
             }
