@@ -370,11 +370,14 @@ namespace com.syvefen.fra.ui
 		{
 			if (_challenges != null)
 			{
-				// This indexes by list position, not by the cell's Slot field. It returns null
-				// past the end.
-				if (_challenges.Count > slotClaimed)
+				// This matches the cell's Slot field. It returns null when no cell has that
+				// slot.
+				for (int i = 0; i < _challenges.Count; i++)
 				{
-					return _challenges[slotClaimed].GetChallenge();
+					if (_challenges[i].Slot == slotClaimed)
+					{
+						return _challenges[i].GetChallenge();
+					}
 				}
 			}
 			return null;
