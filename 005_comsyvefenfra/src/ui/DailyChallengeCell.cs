@@ -49,6 +49,7 @@ namespace com.syvefen.fra.ui
 		public void SetChallenge(DailyChallengeInfo info)
 		{
 			this._info = info;
+			_scalePerc = 0f;
 			_data = Config.Instance.AwardConfig.GetDailyChallengeData(_info.GetChallengeId());
 
 			if (_info.IsClaimed())
@@ -254,7 +255,7 @@ namespace com.syvefen.fra.ui
 
 		private void CheckForRefresh()
 		{
-			if (this._info.IsClaimed() && this.TimerText.GetSecondsRemaining() <= 0L)
+			if (this._info != null && this._info.IsClaimed() && this.TimerText.GetSecondsRemaining() <= 0L)
 			{
 				// Every claimed cell with an expired timer reaches this each frame. The shared
 				// timestamp gate lets only one request through per refresh window.
