@@ -153,9 +153,9 @@ namespace com.syvefen.fra.ui
 			var countdownTime = Storage.Instance.GameStateData.CountdownTime / 1000f;
 			var countdownStartTime = Storage.Instance.GameStateData.CountdownStartTime;
 
-			var delta = countdownStartTime - System.DateTime.Now;
+			var delta = countdownStartTime - System.DateTime.UtcNow;
 					
-			var time = delta.Seconds + countdownTime;
+			var time = (float)delta.TotalSeconds + countdownTime;
 
 			UpdateSounds(time);
 			UpdateText(time);
