@@ -119,6 +119,7 @@ namespace com.syvefen.fra.ui
                 {
                     PendingPlayerObjects[0].SetActive(true);
                     _pendingPlayerSawblades[0].enabled = false;
+                    _pendingPlayerInfoObjects[0].SetActive(true);
                 }
             }
         }
