@@ -34,6 +34,7 @@ namespace com.syvefen.fra.ui
         
         
         private bool            _flagForMove;
+        private bool            _removed;
         /// <summary>
         /// Static, so it blocks new notices across all instances until RemoveSelf clears it.
         /// </summary>
@@ -85,6 +86,15 @@ namespace com.syvefen.fra.ui
         {
 	    }
 
+        private void OnDestroy()
+        {
+            // Destroyed without RemoveSelf (e.g. scene change), so free the slot for new notices.
+            if (!_removed)
+            {
+                _notificationActive = false;
+            }
+        }
+
         // Update is called once per frame
         private void Update()
         {
@@ -109,6 +119,7 @@ namespace com.syvefen.fra.ui
         
         private void RemoveSelf()
         {
+            _removed = true;
             _notificationActive = false;
             // Destroys the whole prefab root, not just this component's object.
             Destroy(Parent);
