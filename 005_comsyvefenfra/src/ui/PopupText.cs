@@ -46,7 +46,7 @@ namespace com.syvefen.fra.ui
 		// Use this for initialization
 		protected void Start()
 		{
-			_createdAtTimestamp = DateTime.UtcNow;
+			if (_createdAtTimestamp == default(DateTime)) { _createdAtTimestamp = DateTime.UtcNow; }
 		}
 
 		// Update is called once per frame
