@@ -259,7 +259,10 @@ namespace com.syvefen.fra.ui
 				SetLayerOrder(RaceBarElements[i].gameObject, layerIndex);
 
 				// Place text one layer in front of its Racebar icon
-				SetLayerOrder(PositionText.gameObject, layerIndex + 1);
+				if (i == GameController.Instance.CameraLookingAt)
+				{
+					SetLayerOrder(PositionText.gameObject, layerIndex + 1);
+				}
 
 				// Place the icon one layer in front of the text
 				SetSpineLayerOrder(_faces[i].gameObject, layerIndex + 2);
