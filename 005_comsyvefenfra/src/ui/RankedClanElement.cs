@@ -151,7 +151,10 @@ namespace com.syvefen.fra.ui
                     if (DetailedData != null)
                     {
                         ShowDetails();
-                        _details.Sawblade.enabled = false;
+                        if (_details.Sawblade != null)
+                        {
+                            _details.Sawblade.enabled = false;
+                        }
 
                         playAnimation = false;
                     }
@@ -179,7 +182,7 @@ namespace com.syvefen.fra.ui
 
         private void DoSawbladeAnimation()
         {
-            if (Expanded && playAnimation)
+            if (Expanded && playAnimation && _details.Sawblade != null)
             {
                 // Spins the loading icon at 125 degrees per second along the shared direction
                 // while waiting for details.
@@ -238,7 +241,10 @@ namespace com.syvefen.fra.ui
             if (Expanded && !_changeElementSizeAnimation)
             {
                 ShowDetails();
-                _details.Sawblade.enabled = false;
+                if (_details.Sawblade != null)
+                {
+                    _details.Sawblade.enabled = false;
+                }
             }
         }
 
