@@ -37,9 +37,9 @@ namespace com.syvefen.fra.ui
             // Depth is flattened so only the on-screen direction counts.
             to.z = from.z;
 
-            // Vector3.Angle is unsigned (0 to 180), so a target below gives the same angle as one
-            // mirrored above it.
-            var rotation = Quaternion.AngleAxis(Vector3.Angle(Vector3.right, (to - from)), Vector3.forward);
+            // Vector3.SignedAngle about the forward axis gives -180 to 180, so a target below is
+            // distinguished from one mirrored above it.
+            var rotation = Quaternion.AngleAxis(Vector3.SignedAngle(Vector3.right, (to - from), Vector3.forward), Vector3.forward);
             _uiPickupEffectTransform.rotation = rotation;
         }
 
