@@ -53,6 +53,7 @@ namespace com.syvefen.fra.ui
         float _forcedShowTimer = 0f;
 
         Vector3 _original = Vector3.zero;
+        bool _originalSet = false;
         bool _absoluteStart = true;
 
         public Vector3 CoinJuiceAnimationOffset = Vector3.zero;
@@ -135,6 +136,7 @@ namespace com.syvefen.fra.ui
             // in on the first frames.
             ApplyAbsoluteStart();
             _original = _rectTransform.anchoredPosition;
+            _originalSet = true;
         }
 
         private void ApplyAbsoluteStart()
@@ -166,9 +168,8 @@ namespace com.syvefen.fra.ui
 
         private void UpdateMove()
         {
-            // A zero original position is taken to mean Start has not run yet, so moving is
-            // skipped.
-            if (_original == Vector3.zero)
+            // Until Start has recorded the original position, moving is skipped.
+            if (!_originalSet)
             {
                 return;
             }
