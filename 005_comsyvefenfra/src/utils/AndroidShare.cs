@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Collections;
+using System.IO;
 
 namespace com.syvefen.fra.utils
 {
@@ -6,13 +8,26 @@ namespace com.syvefen.fra.utils
 	{
 		public void Stuff ()
 		{
-			// The capture is written asynchronously, so the file may not exist yet when the share
+			StartCoroutine (CaptureAndShare ());
+		}
+
+		private IEnumerator CaptureAndShare ()
+		{
+			string path = Application.persistentDataPath + "/" + "Screenshot.png";
+			if (File.Exists (path)) {
+				File.Delete (path);
+			}
+			// The capture is written asynchronously, so wait until the file exists before the share
 			// below checks for it.
 			Application.CaptureScreenshot ("Screenshot.png");
+			while (!File.Exists (path)) {
+				yield return null;
+			}
+			yield return new WaitForEndOfFrame ();
 		
 			// The screenshot is expected in persistentDataPath under the same file name passed to
 			// capture.
-			AndroidShare.ShareImage (Application.persistentDataPath + "/" + "Screenshot.png", "Subject", "Titlez", "Message,yo");
+			AndroidShare.ShareImage (path, "Subject", "Titlez", "Message,yo");
 		}
 
 		public void ShareText ()
