@@ -73,6 +73,7 @@ namespace com.syvefen.fra.utils
 
         private float _additionalWait;
         private Moment _nextMomentToCapture;
+        private int _cullingMaskBeforeScreenshot;
 
         private int _numberOfStreaks;
         private float _accumulatedStreak;
@@ -480,6 +481,7 @@ namespace com.syvefen.fra.utils
         private void SetupCameraForScreenshot(Camera cam)
         {
             var cullingMask = cam.cullingMask;
+            _cullingMaskBeforeScreenshot = cullingMask;
             // UI layers are masked out for the shot; the & 31 keeps the shift in range if a layer
             // name is not found and NameToLayer returns -1.
             cullingMask &= ~(1 << (LayerMask.NameToLayer("UI") & 31));
@@ -494,8 +496,8 @@ namespace com.syvefen.fra.utils
         private void RevertCameraAfterScreenshot(Camera cam)
         {
             var cullingMask = cam.cullingMask;
-            cullingMask |= 1 << (LayerMask.NameToLayer("UI") & 31);
-            cullingMask |= 1 << (LayerMask.NameToLayer("UIOverlay") & 31);
+            cullingMask |= _cullingMaskBeforeScreenshot & (1 << (LayerMask.NameToLayer("UI") & 31));
+            cullingMask |= _cullingMaskBeforeScreenshot & (1 << (LayerMask.NameToLayer("UIOverlay") & 31));
             cam.cullingMask = cullingMask;
 
             if (PlayerAbilityIndicator.IndicatorRenderer != null)
