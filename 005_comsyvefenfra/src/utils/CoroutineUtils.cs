@@ -79,7 +79,7 @@ namespace com.syvefen.fra.utils
                 t += step;
                 if (bounce)
                 {
-                    obj.transform.localScale = EaseOut(t, 1f, from, to) + scaleOffset;
+                    obj.transform.localScale = EaseOut(t, 1f, from, to - from) + scaleOffset;
                 }
                 else
                 {
