@@ -72,7 +72,7 @@ namespace com.syvefen.fra.utils {
 		private void UpdateTimer() {
 			if (_timer > 0) {
 				_timer -= Time.deltaTime;
-				if (_timer <= 0) {
+				while (_timer <= 0 && Stage != EStage.NONE) {
 					// Stages run in enum order; moving on from FALL reaches NUM_STAGES, which
 					// clears the colour and goes back to NONE, whose time is zero, so the timer
 					// stops.
