@@ -40,6 +40,7 @@ namespace com.syvefen.fra.utils
 			if(Instance && Instance != this)
 			{
 				Destroy(this);
+				return;
 			}
 
 			Instance = this;
@@ -196,7 +197,7 @@ namespace com.syvefen.fra.utils
 				float maxPos = WaterLine;
 				float minPos = WaterLine -_unitsInCutOffHeight;
 
-				float cameraMaxY = newPosition.y + _camera.orthographicSize;
+				float cameraMaxY = cameraPosition.y + _camera.orthographicSize;
 
 				// This fades in while the top of the view is within the band just under the water
 				// line. With the band 1 unit deep and the top 0.25 below the line, amount is 0.75
