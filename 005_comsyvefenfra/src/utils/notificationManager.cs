@@ -112,6 +112,15 @@ namespace com.syvefen.fra.utils
                 // With worldPositionStays false, the offset local position is kept relative to the
                 // new parent.
                 _notificationDictionary[tag].transform.SetParent(toAttachTo, false);
+                if (onClickAction != null)
+                {
+                    var button = _notificationDictionary[tag].GetComponent<Button>();
+                    if (button == null)
+                    {
+                        button = _notificationDictionary[tag].AddComponent<Button>();
+                    }
+                    button.onClick.AddListener(() => onClickAction());
+                }
             }
             // newIcon badges carry no count, so their text is left untouched and they never
             // bounce.
