@@ -434,7 +434,7 @@ namespace com.syvefen.fra.scenes
             while (t <= 1.0f)
             {
                 t += step; // Goes from 0 to 1, incrementing by step each time
-                transform.localScale = CoroutineUtils.EaseOut(t, 1.0f, from, to);
+                transform.localScale = CoroutineUtils.EaseOut(t, 1.0f, from, to - from);
                 yield return new WaitForFixedUpdate();
             }
             
