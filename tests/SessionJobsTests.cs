@@ -213,6 +213,11 @@ namespace Tests
             Assert.Equal(coins + Config.Instance.AwardConfig.OnboardingChallenges[1001].rewardAmount, Storage.Instance.PlayerAccount.SoftCurrency);
             Assert.Equal(OnboardingState.PowerupStep, Storage.Instance.OnboardingState.GetCurrentOnboardingState());
             Until(() => account.OnboardingState == OnboardingState.PowerupStep);
+            // As the post-game counts a lost and then a won race: only the win meets "win a race".
+            Storage.Instance.OnboardingState.PlayedAGame(false, false, false);
+            Assert.False(Storage.Instance.OnboardingState.CompletedOnboardingChallenge(1003));
+            Storage.Instance.OnboardingState.PlayedAGame(true, false, false);
+            Assert.True(Storage.Instance.OnboardingState.CompletedOnboardingChallenge(1003));
 
             SocialServer.Instance.QueueRequest(new ClaimOnboardingChallengeRequest(1001));
             Assert.Equal(45, Reply<ClaimOnboardingChallengeResponse>().ErrorCode);
