@@ -520,6 +520,14 @@ namespace Tests
             SocialServer.Instance.SendRequest(new ClaimConsecutiveLoginRequest(player.ConsecutiveLoginCount, false));
             Assert.Equal(79, Reply<ClaimConsecutiveLoginResponse>().ErrorCode);
             Assert.Equal(8, me.TopLoginDay);
+
+            // Two days later the main menu, refreshing the claimed streak, counts the missed day and unlocks the next one ahead.
+            DateTime reset = DateTime.UtcNow.AddDays(-2).AddHours(-1);
+            player.NextConsecutiveLoginUnlockAt = reset;
+            var menuObject = new GameObject("mainMenu");
+            menuObject.SetActive(false);
+            menuObject.AddComponent<MainMenu>().RefreshConsecutiveLogin();
+            Assert.Equal((0, reset.AddDays(3)), (player.ConsecutiveLoginCount, player.NextConsecutiveLoginUnlockAt));
         }
 
         [Fact]
