@@ -464,12 +464,12 @@ namespace com.syvefen.fra.config
             // Reload.
             foreach (var productid in Config.Instance.StoreConfig.gems.Keys)
             {
-                ShopProduct join;
-                if (Config.Instance.StoreConfig.gems.TryGetValue(productid, out join))
+                ShopProduct product;
+                if (Config.Instance.StoreConfig.gems.TryGetValue(productid, out product))
                 {
-                    if (join.GetTier() == tier)
+                    if (product.GetTier() == tier)
                     {
-                        return join;
+                        return product;
                     }
                 }
             }

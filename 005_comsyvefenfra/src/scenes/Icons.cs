@@ -39,14 +39,14 @@ namespace com.syvefen.fra.scenes
 				// indices follow the config list, not the grid.
 				if (iconId == -1) continue;
 
-				var aviator = Instantiate(IconPrefab);
-				aviator.transform.SetParent(GridLayout, false);
-				var sprite = aviator.GetComponent<Image>();
-				sprite.sprite = SpriteMapper.GetPlayerIcon(iconId);
+				var iconButton = Instantiate(IconPrefab);
+				iconButton.transform.SetParent(GridLayout, false);
+				var iconImage = iconButton.GetComponent<Image>();
+				iconImage.sprite = SpriteMapper.GetPlayerIcon(iconId);
 
-				var selectIcon = aviator.GetComponent<Button>();
+				var selectIcon = iconButton.GetComponent<Button>();
 				selectIcon.onClick.RemoveAllListeners();
-				aviator.GetComponent<NotificationIcon>().ApplyPlayerIconIndexNotification(i);
+				iconButton.GetComponent<NotificationIcon>().ApplyPlayerIconIndexNotification(i);
 
 				// iconId is declared inside the loop, so each button captures its own icon.
 				selectIcon.onClick.AddListener(delegate

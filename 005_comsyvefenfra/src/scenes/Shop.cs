@@ -1117,11 +1117,11 @@ namespace com.syvefen.fra.scenes
             }
             else if (response is PurchaseGiftResponse)
             {
-                PurchaseGiftResponse purchaseGibst = (PurchaseGiftResponse)response;
+                PurchaseGiftResponse giftResponse = (PurchaseGiftResponse)response;
                 ShopProduct product;
-                if (GetProduct(purchaseGibst.GiftId, out product))
+                if (GetProduct(giftResponse.GiftId, out product))
                 {
-                    GiftOverlay.ActivateOverlay(true, null, purchaseGibst.GiftId);
+                    GiftOverlay.ActivateOverlay(true, null, giftResponse.GiftId);
                     product.Purchase();
                     FlagRefresh();
                     FraAnalytics.LogPurchase(product.GetName(), product.ItemId, product.GetPrice(), product.GetCurrency());

@@ -134,8 +134,8 @@ namespace com.syvefen.fra.ui {
 						float expandedSize = ClanMemberElement.ExpandedLegendarySize;
 						// Progress runs from 0 to 1 over SecondsToExpand and is then eased. For
 						// example, halfway through (0.075s left), progress is 0.5 before easing.
-						float CanvasSizeBuffer = CoroutineUtils.EaseOut(1 - (_secondsTilExpanded / ClanMemberElement.SecondsToExpand), 2);
-						ExpandedLayoutElement.minHeight = startValue + (expandedSize - startValue)*CanvasSizeBuffer;
+						float perc = CoroutineUtils.EaseOut(1 - (_secondsTilExpanded / ClanMemberElement.SecondsToExpand), 2);
+						ExpandedLayoutElement.minHeight = startValue + (expandedSize - startValue)*perc;
 					}
 					else
 					{

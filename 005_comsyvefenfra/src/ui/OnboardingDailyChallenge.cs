@@ -123,22 +123,22 @@ namespace com.syvefen.fra.ui
 					int coinReward = rewards.SoftCurrencyReward;
 					if (coinReward > 0)
 					{
-						GameObject coinCountcoinCount = PlayerAccount.GetCurrencyElement(Product.ECurrency.COINS, false);
-						ScrollElement scrollElement = coinCountcoinCount.GetComponent<ScrollElement>();
+						GameObject purse = PlayerAccount.GetCurrencyElement(Product.ECurrency.COINS, false);
+						ScrollElement scrollElement = purse.GetComponent<ScrollElement>();
 						CurrencyJuiceAnimation.CreateCoinAnimation(anchor.transform, originTransform.transform.position, scrollElement.TargetPosition(), coinReward, Product.ECurrency.COINS);
 					}
 
 					int xpPoints = rewards.ExperienceReward;
 					if (xpPoints > 0)
 					{
-						Vector3 xpTargetTransform = PlayerInfoHandler.Instance.GetExperienceTargetPosition();
+						Vector3 xpTargetPosition = PlayerInfoHandler.Instance.GetExperienceTargetPosition();
 						ScrollElement.TriggerSpecial(ScrollElement.ESpecialTrigger.PLAYERINFO, 3f);
-						CurrencyJuiceAnimation.CreateXpAnimation(anchor.transform, originTransform.transform.position, xpTargetTransform, xpPoints, -2.5f);
+						CurrencyJuiceAnimation.CreateXpAnimation(anchor.transform, originTransform.transform.position, xpTargetPosition, xpPoints, -2.5f);
 						PlayerInfoHandler.Instance.RefreshWithAnimation(1.35f);
 
 						// The "+xp" text starts 0.2 below the experience target and drifts a
 						// further 0.15 down over its lifetime.
-						PopupText pt = PopupText.CreateTextPopupInScreenSpace(anchor.transform, xpTargetTransform - new Vector3(0f, 0.2f, 0f), "+" + xpPoints, Color.blue, Color.black);
+						PopupText pt = PopupText.CreateTextPopupInScreenSpace(anchor.transform, xpTargetPosition - new Vector3(0f, 0.2f, 0f), "+" + xpPoints, Color.blue, Color.black);
 						pt.SetDeltaPosition(new Vector3(0f, -0.15f, 0f));
 					}
 				}

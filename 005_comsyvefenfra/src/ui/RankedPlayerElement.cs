@@ -213,9 +213,9 @@ namespace com.syvefen.fra.ui
             var secondaryHex = ToRgbHex(DetailedSecondaryColor);
             var leftLabel = string.Format("<color={0}>GAMES:</color> <color={1}>{2}</color>\n", primaryHex, secondaryHex, LargeNumberFormatter.FormatLargeNumber(DetailedData.NumberOfGames));
             // WinRate is taken as a 0 to 1 fraction; 0.42 shows as 42.
-            var winRatePercentage = DetailedData.WinRate * 100f;
-            var winRate = ClanUiUtils.GetPercentageString(winRatePercentage);
-            leftLabel += string.Format("<color={0}>WINS:</color> <color={1}>{2}</color>%\n", primaryHex, secondaryHex, winRate);
+            var winRate = DetailedData.WinRate * 100f;
+            var winRatePercentage = ClanUiUtils.GetPercentageString(winRate);
+            leftLabel += string.Format("<color={0}>WINS:</color> <color={1}>{2}</color>%\n", primaryHex, secondaryHex, winRatePercentage);
             leftLabel += string.Format("<color={0}>KILLS:</color> <color={1}>{2}</color>", primaryHex, secondaryHex, LargeNumberFormatter.FormatLargeNumber(DetailedData.Kills));
 
             var rightLabel = string.Format("<color={0}>2v2 GAMES:</color> <color={1}>{2}</color>\n", primaryHex, secondaryHex, LargeNumberFormatter.FormatLargeNumber(DetailedData.TwoVsTwoGames));

@@ -330,17 +330,17 @@ namespace com.syvefen.fra.utils
 
             // Returns null when no stored moment has the given type.
             var minCoolness = float.MaxValue;
-            Moment coolest = null;
+            Moment leastCool = null;
             foreach (var moment in _coolMoments)
             {
                 if (moment.Coolness < minCoolness && ofType == moment.Type)
                 {
                     minCoolness = moment.Coolness;
-                    coolest = moment;
+                    leastCool = moment;
                 }
             }
 
-            return coolest;
+            return leastCool;
         }
 
         private Moment GetLeastCoolMoment()
@@ -351,17 +351,17 @@ namespace com.syvefen.fra.utils
             }
 
             var minCoolness = float.MaxValue;
-            Moment coolest = null;
+            Moment leastCool = null;
             foreach (var moment in _coolMoments)
             {
                 if (moment.Coolness < minCoolness)
                 {
                     minCoolness = moment.Coolness;
-                    coolest = moment;
+                    leastCool = moment;
                 }
             }
 
-            return coolest;
+            return leastCool;
         }
 
         private Moment CreateNewMoment(float coolness, MomentType type)
@@ -369,9 +369,9 @@ namespace com.syvefen.fra.utils
             if (_screenshotFramebuffers.Count > 0)
             {
                 // Takes the last free buffer so the removal does not shift the list.
-                var framebuffer = _screenshotFramebuffers.Count - 1;
-                var screenshot = _screenshotFramebuffers[framebuffer];
-                _screenshotFramebuffers.RemoveAt(framebuffer);
+                var lastIndex = _screenshotFramebuffers.Count - 1;
+                var screenshot = _screenshotFramebuffers[lastIndex];
+                _screenshotFramebuffers.RemoveAt(lastIndex);
 
                 var newMoment = new Moment
                 {

@@ -142,17 +142,17 @@ namespace com.syvefen.fra.utils
 					isfound =true;
 					CheckMapData(mapData);
 					_data = mapData;
-					int buildNum;
-					if (int.TryParse(scene.name, out buildNum))
+					int mapId;
+					if (int.TryParse(scene.name, out mapId))
 					{
-						_id = buildNum;
+						_id = mapId;
 						Theme = ((Theme)_data.theme).ToString();
 					}
 					else
 					{
 						// Marking the map dirty flags it as needing an export.
 						Debug.Log("Dirty: Parse MapName Failed..");
-						SetBlink(true);
+						SetDirty(true);
 					}
 					ApplyData();
 				}
@@ -161,13 +161,13 @@ namespace com.syvefen.fra.utils
 			if (!isfound)
 			{
 				Debug.Log("Map not found!");
-				SetBlink(true);
+				SetDirty(true);
 			}
 		}
 
-		private void SetBlink(bool b)
+		private void SetDirty(bool dirty)
 		{
-			_dirty = b;
+			_dirty = dirty;
 		}
 		public bool GetDirty(){
 			return _dirty;
@@ -290,7 +290,7 @@ namespace com.syvefen.fra.utils
 			string filePath = "Assets/Resources/config/mapConfig.json";
 			// Writes the whole map configuration to the json file and clears the dirty flag.
 			string backup = Config.WriteJson(mapConfiguration, filePath);
-			SetBlink(false);
+			SetDirty(false);
 			Debug.Log(backup);
 		}
 

@@ -77,11 +77,11 @@ namespace com.syvefen.fra.utils
             //Convert the file path into a URI
             AndroidJavaObject jFile = new AndroidJavaObject("java.io.File", imageFileName);
             AndroidJavaObject jUri = uriClass.CallStatic<AndroidJavaObject>("fromFile", jFile);
-            bool os = jFile.Call<bool>("exists");
-            Debug.Log("File exist : " + os);
+            bool fileExists = jFile.Call<bool>("exists");
+            Debug.Log("File exist : " + fileExists);
             // If the file is missing, the chooser still opens with only the subject, title and
             // text attached.
-            if (os)
+            if (fileExists)
             {
 
                 //Put the file path / image

@@ -215,9 +215,9 @@ namespace com.syvefen.fra.scenes.arena
         {
             if (response is ClaimArenaRunResponse)
             {
-                ClaimArenaRunResponse clakeResponse = (ClaimArenaRunResponse)response;
+                ClaimArenaRunResponse claimResponse = (ClaimArenaRunResponse)response;
 
-                _rewards = clakeResponse.Rewards;
+                _rewards = claimResponse.Rewards;
                 // An empty or missing reward skips the animation and shows OK at once.
                 if (_rewards != null && _rewards.ContainsReward())
                 {

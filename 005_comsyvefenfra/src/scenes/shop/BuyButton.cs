@@ -54,10 +54,7 @@ namespace com.syvefen.fra.scenes.shop
 		{
 			if (Button != null)
 			{
-				// Named the opposite way: true means the product is not a prize, so the buy button
-				// hides for prizes.
-				bool isPrize = !product.IsPrize();
-				Button.gameObject.SetActive(isPrize);
+				Button.gameObject.SetActive(!product.IsPrize());
 
 				if (ItemInfo != null)
 				{

@@ -81,10 +81,10 @@ namespace com.syvefen.fra.scenes.shop
 
 		public override void Refresh(int itemId = -1, bool needResort = false)
 		{
-			ShopProduct[] animals = GetOtherProducts();
+			ShopProduct[] products = GetOtherProducts();
 			// Always rebuilds, ignoring needResort, so the order here is crates then boosts as
 			// collected.
-			Shop.RefreshItemsWithProducts(animals, ref _items, itemId);
+			Shop.RefreshItemsWithProducts(products, ref _items, itemId);
 
 			base.Refresh(itemId, needResort);
 		}
