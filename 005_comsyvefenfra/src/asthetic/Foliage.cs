@@ -175,9 +175,7 @@ namespace com.syvefen.fra.asthetic
         private void UpdateRotation()
         {
             Vector3 euler = transform.eulerAngles;
-            float zVal = euler.z;
-            zVal = _rot + Rotation * Mathf.Sin(_time) * _effectScale;
-            euler.z = zVal;
+            euler.z = _rot + Rotation * Mathf.Sin(_time) * _effectScale;
             transform.eulerAngles = euler;
         }
 

@@ -597,7 +597,7 @@ namespace com.syvefen.fra.gamePlay
 
             // Random.Range with int arguments excludes the upper bound, so this yields 1 or 2, and
             // the index becomes 1*2+1 = 3 or 2*2+1 = 5.
-            int texIndex = (((int)UnityEngine.Random.Range(1, 3)) * 2) + 1;
+            int texIndex = (UnityEngine.Random.Range(1, 3) * 2) + 1;
             SharedTextures texture = (SharedTextures)texIndex;
 
             CoolMoments.Get().AddGib(player, texture, newGib);

@@ -333,8 +333,7 @@ namespace com.syvefen.fra.globals
         }
         private float ScrollBoundsClamp(float value, float buffer)
         {
-            var result = Mathf.Clamp(value, _minScroll - buffer, _maxScroll + buffer);
-            return result;
+            return Mathf.Clamp(value, _minScroll - buffer, _maxScroll + buffer);
         }
 
         public void RegisterScroll(ChangeScene scene)

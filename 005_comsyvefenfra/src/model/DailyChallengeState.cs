@@ -37,7 +37,7 @@ namespace com.syvefen.fra.model
 
                     if (local.GetChallengeId() != serverId) continue;
                     local.SetProgression(progressions[j]);
-                    Loggers.Player.Debug("Got updated daily challenge values from server {0} : {1}", serverId, (int) progressions[j]);
+                    Loggers.Player.Debug("Got updated daily challenge values from server {0} : {1}", serverId, progressions[j]);
                     break;
                 }
             }

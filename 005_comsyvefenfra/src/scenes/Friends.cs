@@ -568,9 +568,7 @@ namespace com.syvefen.fra.scenes
             // The int parameter allows this to be wired from the Unity inspector. The value has to
             // be a defined FriendListCategory, or the dictionary lookup throws.
             var category = (FriendListCategory)categoryInt;
-            bool expanded = _expandedCategory[category];
-            bool resultExpanded = !expanded;
-            _expandedCategory[category] = resultExpanded;
+            _expandedCategory[category] = !_expandedCategory[category];
         }
 
         private void ClearAllGameInvites()

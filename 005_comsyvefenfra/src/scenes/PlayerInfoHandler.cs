@@ -266,13 +266,11 @@ public class PlayerInfoHandler : MonoBehaviour
                 return roundTripFill;
             }
             float dist = b - a;
-            float normalFill = a;
-            return normalFill + dist * percDone;
+            return a + dist * percDone;
         }
         // we already know we are going lower, i.e. using negative exp
         float negDist = b - a;
-        float fill = a;
-        return fill + negDist * percDone;
+        return a + negDist * percDone;
     }
 
     public void RefreshWithAnimation()

@@ -71,9 +71,9 @@ namespace com.syvefen.fra.scenes
 			ClanNameText.text = clanName;
 			LevelText.text = level.ToString();
 			LevelText.color = SpriteMapper.GetPrestigeTextColors(prestige);
-			LeagueBadge.sprite = SpriteMapper.GetLeagueBadge((int)league);
+			LeagueBadge.sprite = SpriteMapper.GetLeagueBadge(league);
 			LeagueText.text = ((League)league).ToString();
-			LeagueText.color = SpriteMapper.GetRomanNumeralColor((int)league);
+			LeagueText.color = SpriteMapper.GetRomanNumeralColor(league);
 			Prestige.sprite = SpriteMapper.GetPrestigeIcon(_prestige);
 			PlayerIcon.sprite = SpriteMapper.GetPlayerIcon(_icon);
 		}

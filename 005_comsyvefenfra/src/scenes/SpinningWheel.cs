@@ -169,8 +169,7 @@ namespace com.syvefen.fra.scenes
 
         protected virtual int GetNumSpins()
         {
-            var numSpins = Storage.Instance.PlayerAccount.Spins;
-            return numSpins;
+            return Storage.Instance.PlayerAccount.Spins;
         }
         #endregion
 

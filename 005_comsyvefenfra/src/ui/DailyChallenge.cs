@@ -200,7 +200,7 @@ namespace com.syvefen.fra.ui
 			{
 				// The parent is attached with worldPositionStays set, so the anchored position and
 				// scale are reset next. UpdateCellPositions relies on every cell starting at zero.
-				var claimCellPrefab = (GameObject) Object.Instantiate(DailyChallengeCellPrefab, DailyChallengeContainer, true);
+				var claimCellPrefab = Object.Instantiate(DailyChallengeCellPrefab, DailyChallengeContainer, true);
 				DailyChallengeCell cell = claimCellPrefab.GetComponent<DailyChallengeCell>();
 				RectTransform rectTransform = claimCellPrefab.GetComponent<RectTransform>();
 				rectTransform.anchoredPosition3D = Vector3.zero;
@@ -218,7 +218,7 @@ namespace com.syvefen.fra.ui
 				Debug.LogWarning("DailyRewardCellPrefab should be sat through the editor!");
 				DailyRewardCellPrefab = Resources.Load<GameObject>("Prefab/UI/DailyRewardCell");
 			}
-			var generatedPrefab = (GameObject) Object.Instantiate(DailyRewardCellPrefab, DailyChallengeContainer, true);
+			var generatedPrefab = Object.Instantiate(DailyRewardCellPrefab, DailyChallengeContainer, true);
 			DailyRewardCell cell = generatedPrefab.GetComponent<DailyRewardCell>();
 			RectTransform rectTransform = generatedPrefab.GetComponent<RectTransform>();
 			rectTransform.anchoredPosition3D = Vector3.zero;

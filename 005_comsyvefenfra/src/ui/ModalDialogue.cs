@@ -23,7 +23,7 @@ namespace com.syvefen.fra.ui
         public static void Create(String headerText, String bodyText, Action yes, Action no = null, Action cancel = null)
         {
             var prefab = (GameObject) Resources.Load("Prefab/UI/ModalDialogue");
-            var newGo = (GameObject) Instantiate(prefab);
+            var newGo = Instantiate(prefab);
 
             newGo.GetComponent<ModalDialogue>().Setup(headerText, bodyText, yes, no, cancel);
         }
@@ -31,7 +31,7 @@ namespace com.syvefen.fra.ui
         public static void CreateForceYes(String headerText, String bodyText, Action yes = null)
         {
             var prefab = (GameObject) Resources.Load("Prefab/UI/ModalDialogue");
-            var newGo = (GameObject) Instantiate(prefab);
+            var newGo = Instantiate(prefab);
 
             newGo.GetComponent<ModalDialogue>().SetupForceYes(headerText, bodyText, yes);
         }

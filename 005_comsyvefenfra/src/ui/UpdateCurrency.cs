@@ -121,10 +121,8 @@ namespace com.syvefen.fra.ui
                 Text.transform.localScale = Vector3.one;
                 return;
             }
-            Transform transform = Text.transform;
             Vector3 finalSize = (Vector3.one + Vector3.one * _glowTimer * CurrencyScaling);
             Text.transform.localScale = finalSize;
-            transform.localScale = finalSize;
         }
 
         private void UpdateLayer()

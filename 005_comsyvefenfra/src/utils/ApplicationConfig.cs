@@ -18,7 +18,7 @@ namespace com.syvefen.fra.utils
 		{
 			// Keeps the screen awake and caps frame rate once, the first time the singleton is
 			// touched.
-			Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			Application.targetFrameRate = 30;
 		}
 

@@ -59,7 +59,7 @@ namespace com.syvefen.fra.utils{
 						{
 							// The particle system is created once on first activation and then
 							// reused for later plays.
-							_particles = (GameObject.Instantiate(Particles) as GameObject).GetComponent<ParticleSystem>();
+							_particles = GameObject.Instantiate(Particles).GetComponent<ParticleSystem>();
 							_particles.transform.position = transform.position;
 							_particles.transform.parent = transform;
 						}

@@ -354,11 +354,11 @@ namespace com.syvefen.fra.network.message
 			{
 				if (OnboardingState >= model.OnboardingState.Completed)
 				{
-					SocialServer.Instance.QueueRequest(new NewOnboardingStateRequest((int) OnboardingState.Value, true));
+					SocialServer.Instance.QueueRequest(new NewOnboardingStateRequest(OnboardingState.Value, true));
 				}
 				else
 				{
-					storage.CreateOnboardingState((int) OnboardingState.Value, OnboardingChallengesClaimed);
+					storage.CreateOnboardingState(OnboardingState.Value, OnboardingChallengesClaimed);
 					// Players stopped at the store step open the shop straight away on the main
 					// menu.
 					if (OnboardingState.Value == model.OnboardingState.ShowStore)

@@ -19,8 +19,8 @@ namespace com.syvefen.fra.powerups.animation
         public void Init(GameObject animationPrefab)
         {
             //Ge the number of pooled objects from the instance
-            GameObject tmp = (GameObject)GameObject.Instantiate(animationPrefab);
-            IPowerupAnimation animation = (IPowerupAnimation)tmp.GetComponent<IPowerupAnimation>();
+            GameObject tmp = GameObject.Instantiate(animationPrefab);
+            IPowerupAnimation animation = tmp.GetComponent<IPowerupAnimation>();
             int num = animation.NumberOfObjectsToPool;
 
             //Destroy the tmp instance
@@ -32,8 +32,8 @@ namespace com.syvefen.fra.powerups.animation
 
             for (int i = 0; i < MaxObjectsInPool; i++)
             {
-                GameObject anim = (GameObject)GameObject.Instantiate(animationPrefab);
-                IPowerupAnimation ani = (IPowerupAnimation)anim.GetComponent<IPowerupAnimation>();
+                GameObject anim = GameObject.Instantiate(animationPrefab);
+                IPowerupAnimation ani = anim.GetComponent<IPowerupAnimation>();
 
                 //save the type 
                 if (EntryType == IPowerupAnimation.EPowerupAnimationType.INVALID)

@@ -978,7 +978,7 @@ namespace com.syvefen.fra.scenes.shop
             }
             var items = _items.GetComponentsInChildren<ShopItem>(true);
             OverlayHorizontalLayoutSort(items);
-            ToggleButton(index, _collapsed[(int)index]);
+            ToggleButton(index, _collapsed[index]);
         }
 
         protected void ApplyEquippedName()

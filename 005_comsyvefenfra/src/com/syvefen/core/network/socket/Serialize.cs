@@ -107,7 +107,7 @@ namespace com.syvefen.core.network.socket
             float x = ParseFloat(bytes, ref _bufferOffset);
             float y = ParseFloat(bytes, ref _bufferOffset);
             float z = ParseFloat(bytes, ref _bufferOffset);
-            return new Vector3((float)x, (float)y, z);
+            return new Vector3(x, y, z);
         }
         public static Quaternion ParseQuaternion(byte[] bytes, ref int _bufferOffset) 
         {
@@ -115,7 +115,7 @@ namespace com.syvefen.core.network.socket
             float y = ParseFloat(bytes, ref _bufferOffset);
             float z = ParseFloat(bytes, ref _bufferOffset);
             float w = ParseFloat(bytes, ref _bufferOffset);
-            return new Quaternion((float)x, (float)y, z, w);
+            return new Quaternion(x, y, z, w);
         }
         public static int ParseInt32(this byte[] bytes, ref int _bufferOffset) 
         {
