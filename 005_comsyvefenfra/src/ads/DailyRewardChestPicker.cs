@@ -23,7 +23,7 @@ namespace com.syvefen.fra.ads {
         public bool CanDropChest() {
             OnboardingState onb = Storage.Instance.OnboardingState;
             // A null onboarding state counts as finished, so chests may drop.
-            if(onb != null && onb.GetCurrentOnboardingState() < 3) {
+            if(onb != null && onb.GetCurrentOnboardingState() < OnboardingState.PowerupStep) {
                 return false;
             }
             return true;
@@ -124,7 +124,7 @@ namespace com.syvefen.fra.ads {
                 // During onboarding states 3 to 4, a coin chest is always given until the forced
                 // video ad has been shown.
                 if(!Storage.Instance.OnboardingState.HasShownForcedVideoAd &&
-                   state >= 3 && state <= 4) {
+                   state >= OnboardingState.PowerupStep && state <= OnboardingState.ShowStore) {
                     return RewardType.CoinChest;
                 }
             }

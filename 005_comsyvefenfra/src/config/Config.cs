@@ -1,4 +1,5 @@
 using com.syvefen.core.log;
+using com.syvefen.fra.utils;
 using Newtonsoft.Json;
 using System.IO;
 using UnityEngine;
@@ -57,7 +58,7 @@ namespace com.syvefen.fra.config
 				if ( _location == ConfigFileLocation.Package )
 				{
 					// Bundled files carry no version file, so the version is fixed in code.
-					CurrentVersion = "1.7.0";
+					CurrentVersion = ApplicationConfig.LocalConfigVersion;
 				}
 				else
 				{

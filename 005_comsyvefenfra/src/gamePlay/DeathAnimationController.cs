@@ -503,7 +503,7 @@ namespace com.syvefen.fra.gamePlay
             GameObject newGib = gibObj.gameObject;
             SetActiveColliders(gibObj.BoxCollider2D, gibObj.CircleCollider2D,gibObj.PolygonCollider2D, ColliderType.Cicle);
 
-            gibObj.SpriteRenderer.sprite = _sharedTextures[6];
+            gibObj.SpriteRenderer.sprite = _sharedTextures[(int)SharedTextures.GibEye];
 
             var rigidbody = gibObj.Rigidbody2D;
             // Upward speed adds 0 to 10 units on top of the player's velocity.
@@ -534,7 +534,7 @@ namespace com.syvefen.fra.gamePlay
             GameObject newGib = gibObj.gameObject;
             SetActiveColliders(gibObj.BoxCollider2D, gibObj.CircleCollider2D, gibObj.PolygonCollider2D, ColliderType.None);
 
-            gibObj.SpriteRenderer.sprite = _sharedTextures[3];
+            gibObj.SpriteRenderer.sprite = _sharedTextures[(int)SharedTextures.GibBone];
 
             if (force > 0)
             {
@@ -566,7 +566,7 @@ namespace com.syvefen.fra.gamePlay
             // The brain is thrown downward at 15 units on top of the player's velocity.
             rigidbody.velocity = player.Velocity + Vector2.down * 15;
 
-            gibObj.SpriteRenderer.sprite = _sharedTextures[4];
+            gibObj.SpriteRenderer.sprite = _sharedTextures[(int)SharedTextures.GibBrain1];
 
             newGib.transform.position = player.transform.position;
 
@@ -638,7 +638,7 @@ namespace com.syvefen.fra.gamePlay
         {
             // The ray only reaches maxDecalDistance (2.5 units) from the offset start point. With
             // no hit, no decal is placed and null is returned.
-            var hit = Physics2D.Raycast(player.transform.position + rayoffset, dir, maxDecalDistance, 2048);
+            var hit = Physics2D.Raycast(player.transform.position + rayoffset, dir, maxDecalDistance, Player.TERRAIN_MASK);
             if (hit.collider == null)
             {
                 return null;

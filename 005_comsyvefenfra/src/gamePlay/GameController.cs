@@ -261,7 +261,7 @@ namespace com.syvefen.fra.gamePlay {
 			if(Storage.Instance.OnboardingState != null)
 			{
 				int onboardingState = Storage.Instance.OnboardingState.GetCurrentOnboardingState();
-				if(ExitButton && onboardingState < 3)
+				if(ExitButton && onboardingState < OnboardingState.PowerupStep)
 				{
 					ExitButton.SetActive(false);
 				}

@@ -460,8 +460,8 @@ namespace com.syvefen.fra.gamePlay
 				moveToMainMenuAt = DateTime.UtcNow.AddSeconds(2);
 				FraAnalytics.OnboardingGame(6);
 
-				Storage.Instance.OnboardingState.SetCurrentOnboardingState(2);
-				SocialServer.Instance.QueueRequest(new NewOnboardingStateRequest(2, false));
+				Storage.Instance.OnboardingState.SetCurrentOnboardingState(OnboardingState.WaitingForName);
+				SocialServer.Instance.QueueRequest(new NewOnboardingStateRequest(OnboardingState.WaitingForName, false));
 			}
 			else if (finishedOnboarding)
 			{

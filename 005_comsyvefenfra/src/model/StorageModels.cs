@@ -346,7 +346,7 @@ namespace com.syvefen.fra.model
         public Boolean ShowRateApp() {
             if (PromptRateApp)
             {
-                if (Storage.Instance.OnboardingState != null && Storage.Instance.OnboardingState.GetCurrentOnboardingState() < 4)
+                if (Storage.Instance.OnboardingState != null && Storage.Instance.OnboardingState.GetCurrentOnboardingState() < OnboardingState.ShowStore)
                 {
                     return false;
                 }

@@ -189,14 +189,14 @@ namespace com.syvefen.fra.notifications
 
 			int state = Storage.Instance.OnboardingState.GetCurrentOnboardingState();
 
-			if (state == 1)
+			if (state == OnboardingState.Movement)
 			{
 				// 12*60*60*2 is 86400 s, which is one day.
 				int notificationTime = GetNotificationTime(12 * 60 * 60 * 2);	
 				UTNotifications.Manager.Instance.ScheduleNotification(notificationTime, "Fun Run Arena", "Try to beat the bear", 0,
 					new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "BeatTheBear" } });
 			}
-			else if (state == 2)
+			else if (state == OnboardingState.WaitingForName)
 			{
 				int notificationTime = GetNotificationTime(12 * 60 * 60 * 2);	
 
@@ -211,7 +211,7 @@ namespace com.syvefen.fra.notifications
 						new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "TryRealRaces" } });
 				}
 			}
-			else if (state == 3)
+			else if (state == OnboardingState.PowerupStep)
 			{
 				int notificationTime = GetNotificationTime(12 * 60 * 60 * 2);	
 
@@ -226,7 +226,7 @@ namespace com.syvefen.fra.notifications
 						new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "YouAreTheBest" } });
 				}
 			}
-			else if (state == 4)
+			else if (state == OnboardingState.ShowStore)
 			{
 				int notificationTime = GetNotificationTime(12 * 60 * 60 * 2);	
 
@@ -261,7 +261,7 @@ namespace com.syvefen.fra.notifications
 						new Dictionary<string, string> { { "analyticId", AnalyticsPrefix + "QuestToClaim" } });
 				}
 			}
-			else if (state == 5)
+			else if (state == OnboardingState.LvlUpAfterExpedition)
 			{
 				int notificationTime = GetNotificationTime(12 * 60 * 60 * 2);
 				if (!Storage.Instance.OnboardingState.CompletedOnboardingChallenge(1005))

@@ -333,7 +333,7 @@ namespace com.syvefen.fra.powerups
             {
                 _dropTarget.y -= delta;
                 // Collision check
-                RaycastHit2D hit = Physics2D.Raycast(_dropTarget, Vector2.down, delta * 2.0f, 2048);
+                RaycastHit2D hit = Physics2D.Raycast(_dropTarget, Vector2.down, delta * 2.0f, Player.TERRAIN_MASK);
                 if(hit.collider)
                 {
                     _dropping = false;

@@ -169,7 +169,7 @@ namespace com.syvefen.fra.scenes
 
 			// Only onboarding state 2 on the main menu has overlays; every other state does
 			// nothing here.
-			if (currentOnboardingState == 2 && isMainMenu)
+			if (currentOnboardingState == OnboardingState.WaitingForName && isMainMenu)
 			{
 				int challengeId = 1001;
 				var onboardingAchievement =

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using com.syvefen.core.network.entrypoint;
 using com.syvefen.core.network.json;
 using static com.syvefen.fra.config.Product;
 using com.syvefen.fra.model;
@@ -1009,7 +1010,7 @@ namespace com.syvefen.fra.scenes
             if (response is UseSpinResponse)
             {
                 int code = response.ErrorCode;
-                if (code == 74)
+                if (code == SocialServerErrorCodes.UseSpinNoSpins)
                 {
                     ModalDialogue.CreateForceYes("Error", "You do not have any spins left");
                     // For this code the spin count is set to zero locally, so UpdateTouch blocks

@@ -1,9 +1,8 @@
 namespace com.syvefen.fra.utils
 {
     /// <summary>
-    /// Index into DeathAnimationController's shared gib and decal sprites. GibBone, GibBrain1 and
-    /// GibEye sit where DeathAnimationController reads them by number (3, 4, 6); 5 is a second gut
-    /// sprite and 13 and 14 are the rocket sprites, picked by number only.
+    /// Index into DeathAnimationController's shared gib and decal sprites. 5 is a second gut sprite
+    /// and 13 and 14 are the rocket sprites, picked by number only.
     /// </summary>
     public enum SharedTextures
     {

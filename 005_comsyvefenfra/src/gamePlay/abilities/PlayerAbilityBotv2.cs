@@ -108,7 +108,7 @@ namespace com.syvefen.fra.gamePlay.abilities {
 
 		bool ShouldClimb() {
 			// Searches 15 units upward on layers 11 and 14; an open sky means climbing is allowed.
-			RaycastHit2D hit = Physics2D.Raycast(Owner.transform.position, Vector2.up, 15, (1 << 11) | 1 << 14 );
+			RaycastHit2D hit = Physics2D.Raycast(Owner.transform.position, Vector2.up, 15, GROUND_LAYERMASK);
 			if (hit.collider == null) {
 				return true;
 			}
@@ -122,7 +122,7 @@ namespace com.syvefen.fra.gamePlay.abilities {
 
 			for (int i = 0; i < step; ++i) {
 				Vector2 potrp = rp + upstep * (i + 1);
-				hit = Physics2D.Raycast(potrp, Vector2.right, 1.0f, ( 1 << 11) | 1 << 14);
+				hit = Physics2D.Raycast(potrp, Vector2.right, 1.0f, GROUND_LAYERMASK);
 				if (hit.collider == null) {
 					return Owner.transform.position.y < (potrp.y);
 				}
@@ -162,13 +162,13 @@ namespace com.syvefen.fra.gamePlay.abilities {
 
 			for (int i = 0; i < c; ++i) {
 				o.y += height;
-				RaycastHit2D hit = Physics2D.Raycast(Owner.transform.position + o, Vector2.right, dist, (1 << 11) | 1 << 14);
+				RaycastHit2D hit = Physics2D.Raycast(Owner.transform.position + o, Vector2.right, dist, GROUND_LAYERMASK);
 				// When stuck for over 0.1 s, a clear ray ahead is followed by short checks one
 				// unit forward, down and then up.
 				if ( hit.collider == null && _progressionTimer > 0.1f) {
-					hit = Physics2D.Raycast(Owner.transform.position + o + Vector3.right, -Vector2.up, height, (1 << 11) | 1 << 14);
+					hit = Physics2D.Raycast(Owner.transform.position + o + Vector3.right, -Vector2.up, height, GROUND_LAYERMASK);
 					if (hit.collider == null) {
-						hit = Physics2D.Raycast(Owner.transform.position + o + Vector3.right, Vector2.up, height, (1 << 11) | 1 << 14);
+						hit = Physics2D.Raycast(Owner.transform.position + o + Vector3.right, Vector2.up, height, GROUND_LAYERMASK);
 					}
 				}
 				if (hit.collider) {
@@ -180,7 +180,7 @@ namespace com.syvefen.fra.gamePlay.abilities {
 				}
 			}
 			float slamdist = 5;
-			SlamIfPossible(1 << 14, slamdist);
+			SlamIfPossible(Player.BREAKABLE_MASK, slamdist);
 		}
 
 		void SlamIfPossible(int mask, float dist) {
@@ -209,7 +209,7 @@ namespace com.syvefen.fra.gamePlay.abilities {
 				cross = Vector2.right;
 			}
 
-			RaycastHit2D hit = Physics2D.Raycast ( Owner.transform.position - Owner.Slope / 2 + height / 2, cross, 2.0f, (1 << 11) | 1 << 14);
+			RaycastHit2D hit = Physics2D.Raycast ( Owner.transform.position - Owner.Slope / 2 + height / 2, cross, 2.0f, GROUND_LAYERMASK);
 			if ( hit.collider == null) {
 				SuggestAction(EAIAction.DOWN);
 			}

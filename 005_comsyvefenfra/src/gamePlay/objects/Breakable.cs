@@ -95,7 +95,7 @@ namespace com.syvefen.fra.gamePlay.objects {
 		}
 		
 		/// <summary>
-		/// Probes right for a layer-2048 surface within half the width plus 0.5. If nothing is hit,
+		/// Probes right for a terrain surface within half the width plus 0.5. If nothing is hit,
 		/// it probes back left from that point. The result is flagged when the hit normal fails the
 		/// slam check.
 		/// </summary>
@@ -105,7 +105,7 @@ namespace com.syvefen.fra.gamePlay.objects {
 			
 			BoxCollider2D bc = GetComponent<BoxCollider2D>();
 			float width = bc.size.x * 0.5f + 0.5f;
-			RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.right, width, 2048);
+			RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.right, width, Player.TERRAIN_MASK);
 			_inproperPlacementDist = width;
 			
 			if(hit.collider) {
@@ -118,7 +118,7 @@ namespace com.syvefen.fra.gamePlay.objects {
 				
 			} else {
 				
-				hit = Physics2D.Raycast(transform.position + (Vector3.right * width), Vector2.left, width, 2048);
+				hit = Physics2D.Raycast(transform.position + (Vector3.right * width), Vector2.left, width, Player.TERRAIN_MASK);
 				
 				if(hit.collider) {
 					

@@ -70,8 +70,8 @@ namespace com.syvefen.fra.gamePlay.objects
                 
                 // Casts up from both bottom corners over DropHeight, looking for platforms above
                 // the chest.
-                RaycastHit2D ray = Physics2D.Raycast(min, Vector2.up, DropHeight, 18432);
-                RaycastHit2D ray2 = Physics2D.Raycast(max, Vector2.up, DropHeight, 18432);
+                RaycastHit2D ray = Physics2D.Raycast(min, Vector2.up, DropHeight, Player.GROUND_MASK);
+                RaycastHit2D ray2 = Physics2D.Raycast(max, Vector2.up, DropHeight, Player.GROUND_MASK);
 
                 float height = BoxCollider.bounds.max.y - BoxCollider.bounds.min.y;
 

@@ -231,7 +231,7 @@ namespace com.syvefen.fra.network.message
             }
             else
             {
-                ApplicationConfig.Instance.ServerConfigVersion = "1.7.0";
+                ApplicationConfig.Instance.ServerConfigVersion = ApplicationConfig.LocalConfigVersion;
             }
 
             Storage storage = Storage.Instance;
@@ -436,7 +436,7 @@ namespace com.syvefen.fra.network.message
         {
             // The prompt is shown once; the stored mark keeps later failures with the same code
             // from showing it again.
-            if(this.ErrorCode == 43 && PlayerPrefs.GetInt("MarkPlayerPrefsForDeletion") != 1)
+            if(this.ErrorCode == ErrorCodes.InvalidAuthToken && PlayerPrefs.GetInt("MarkPlayerPrefsForDeletion") != 1)
             {
                 PlayerPrefs.SetInt("MarkPlayerPrefsForDeletion", 1);
                 ModalDialogue.CreateForceYes("Logged Out", "Your account was logged in somewhere else. Restart Fun Run Arena to reactivate this device.", () =>

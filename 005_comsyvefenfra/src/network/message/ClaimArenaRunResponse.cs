@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using com.syvefen.fra.model;
+using com.syvefen.fra.network.entrypoint;
 using com.syvefen.core.log;
 
 namespace com.syvefen.fra.network.message
@@ -27,7 +28,7 @@ namespace com.syvefen.fra.network.message
 
         public override void ExecuteFailed()
         {
-            if (ErrorCode == 1005)
+            if (ErrorCode == ErrorCodes.ArenaNotClaimable)
             {
                 Loggers.Game.Error("Could not claim Arena Run");
             }

@@ -1,3 +1,4 @@
+using com.syvefen.core.network.entrypoint;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.model;
 using com.syvefen.fra.utils;
@@ -39,7 +40,7 @@ namespace com.syvefen.fra.network.message
 
 			// Error code 75 means the reward was already claimed, so the player sees a notice
 			// instead of a generic failure.
-			if (ErrorCode == 75) {
+			if (ErrorCode == SocialServerErrorCodes.EarnCoinsAlreadyClaimed) {
 
 				ModalDialogue.CreateForceYes ("Already Claimed", "This action has already been performed and rewarded");
 			}

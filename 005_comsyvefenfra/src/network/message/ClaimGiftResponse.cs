@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using com.syvefen.core.network.entrypoint;
 using com.syvefen.fra.model;
 using com.syvefen.fra.config;
 using com.syvefen.fra.scenes.arena;
@@ -66,7 +67,7 @@ namespace com.syvefen.fra.network.message
 
         public override void ExecuteFailed()
         {
-            if (ErrorCode == 77)
+            if (ErrorCode == SocialServerErrorCodes.ClaimGiftNoItemAvailable)
             {
                 ModalDialogue.CreateForceYes("Cannot Open", "No items left to gift. Try again when there is new items available");
             }

@@ -3,6 +3,7 @@ using com.syvefen.core.log;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.config;
 using com.syvefen.fra.model;
+using com.syvefen.fra.network.entrypoint;
 using Newtonsoft.Json;
 using com.syvefen.fra.scenes;
 using com.syvefen.fra.scenes.shop;
@@ -59,9 +60,9 @@ namespace com.syvefen.fra.network.message
 		{
 			// Code 61 means not enough money and 25 that the item is already owned; both are
 			// logged only.
-			if (ErrorCode == 61) {
+			if (ErrorCode == ErrorCodes.InsufficientCurrency) {
 				Loggers.Game.Error ("Not Enough Money");
-			} else if (ErrorCode == 25) {
+			} else if (ErrorCode == ErrorCodes.AlreadyOwnItem) {
 				Loggers.Game.Error ("Already own item");
 			}
 			BuyButton.WaitForServerResponse(false);

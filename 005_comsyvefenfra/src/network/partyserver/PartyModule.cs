@@ -618,7 +618,7 @@ namespace com.syvefen.fra.network.partyserver
 					// Members below level 4 (prestige counted) cannot take part in an arena run.
 					// They cancel instead of voting, and the method returns without refreshing the
 					// play buttons.
-					if (!Storage.Instance.PlayerAccount.IsLevelOrAboveCheckPrestige(4))
+					if (!Storage.Instance.PlayerAccount.IsLevelOrAboveCheckPrestige(ArenaButtonHandler.MIN_ARENA_ACCESS_LVL))
 					{
 						// This is for people joining the party before reaching prestige 4.
 						// Don't give anyone a free queue slot :)

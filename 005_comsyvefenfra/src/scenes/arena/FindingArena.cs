@@ -1,5 +1,6 @@
 using com.syvefen.fra.analytics;
 using com.syvefen.fra.model;
+using com.syvefen.fra.network.entrypoint;
 using com.syvefen.fra.ui;
 using com.syvefen.fra.utils;
 
@@ -23,28 +24,28 @@ namespace com.syvefen.fra.scenes.arena
             // The arena entry screen is unloaded on every error, before the code is checked.
             ChangeScene.UnloadScene(ChangeScene.LoadableScene.ArenaEnter);
 
-            if (errorCode == 1000)
+            if (errorCode == ErrorCodes.ArenaClosed)
             {
                 message = "Arena Closed";
             }
-            else if (errorCode == 1001)
+            else if (errorCode == ErrorCodes.ArenaCantAfford)
             {
                 message = "Arena CantAfford";
             }
-            else if (errorCode == 1002)
+            else if (errorCode == ErrorCodes.ArenaNoActiveRun)
             {
                 message = "Arena NoActiveRun";
                 // Local state is corrected to match the server, so the next attempt does not
                 // assume a run.
                 Storage.Instance.ArenaState.ActiveArenaRun = null;
             }
-            else if (errorCode == 1003)
+            else if (errorCode == ErrorCodes.ArenaNoFreeRun)
             {
                 message = "Arena NoFreeRun";
                 // Zeroed so the buy screen stops offering the free video run.
                 Storage.Instance.ArenaState.RemainingFreeRunsThisCycle = 0;
             }
-            else if (errorCode == 1004)
+            else if (errorCode == ErrorCodes.ArenaUnclaimedRun)
             {
                 message = "Arena ArenaUnclaimedRun";
                 // Creates a local run with 12 wins and 3 losses.

@@ -92,7 +92,7 @@ namespace com.syvefen.fra.scenes.clan
 		public void JoinClan()
 		{
 			// Prestige above zero lets a player below level 6 through.
-			if (Storage.Instance.PlayerAccount.GetLevel() < 6 && Storage.Instance.PlayerAccount.Prestige <= 0)
+			if (Storage.Instance.PlayerAccount.GetLevel() < Clan.MinInviteClanLevel && Storage.Instance.PlayerAccount.Prestige <= 0)
 			{
 				ModalDialogue.CreateForceYes("Too low level", "You must be level 6 to join a clan");
 				return;

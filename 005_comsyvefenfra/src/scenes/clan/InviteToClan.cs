@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using com.syvefen.core.log;
+using com.syvefen.core.network.entrypoint;
 using com.syvefen.core.network.json;
 using com.syvefen.fra.model;
 using com.syvefen.fra.network.entrypoint;
@@ -236,7 +237,7 @@ namespace com.syvefen.fra.scenes.clan
             base.ErrorCallback(response);
 
             // When trying to invite if you're not chief or officer or lead
-            if(response is InviteToClanResponse && response.ErrorCode == 96)
+            if(response is InviteToClanResponse && response.ErrorCode == SocialServerErrorCodes.ClanInviteNoPermission)
             {
                 ModalDialogue.CreateForceYes("NO PERMISSION", "YOU ARE NOT ALLOWED TO INVITE OTHER PLAYERS");
             }
