@@ -174,7 +174,7 @@ namespace com.syvefen.fra.scenes.preGame
             }
             else if (errorCode == 7)
             {
-                //bug #23246 we see in these cases that the player who joins the game 
+                //In these cases the player who joins the game 
                 //doesn't have a Slim loaded and because of that he can't be rendered. 
                 //Because of the missing avatar he slows down the game for all the players 
                 //Just show a restart dialogue and let the user enter the game again, game 
