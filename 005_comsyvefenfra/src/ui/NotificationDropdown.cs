@@ -36,7 +36,8 @@ namespace com.syvefen.fra.ui
         private bool            _flagForMove;
         private bool            _removed;
         /// <summary>
-        /// Static, so it blocks new notices across all instances until RemoveSelf clears it.
+        /// Static, so it blocks new notices across all instances until RemoveSelf, or the shown
+        /// notice's destruction, clears it.
         /// </summary>
         private static bool     _notificationActive;
 
