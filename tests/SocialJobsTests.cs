@@ -346,6 +346,12 @@ namespace Tests
             screen.ShowClanMembersPage();
             Reply<GetClanMembersResponse>();
             Assert.Equal(new[] { "Me", "Pal" }, screen.ClanMemberList.GetComponentsInChildren<ClanMemberElement>().Select(r => r.transform.Find("Text").GetComponent<Text>().text).OrderBy(n => n));
+            // An expanded row shows the member's kills under KILLS.
+            ClanMemberElement palRow = screen.ClanMemberList.GetComponentsInChildren<ClanMemberElement>().Single(r => r.ClanMemberData.PlayerId == pal.PlayerId);
+            palRow.GetComponent<Button>().onClick.Invoke();
+            Reply<GetLeaderboardDetailsResponse>();
+            palRow.SetStats(new RankedPlayerDetails { Kills = 7, TwoVsTwoWins = 2 });
+            Assert.Matches("KILLS:</color> <color=[^>]*>7</color>", palRow.Details.RightLabel.text);
 
             screen.Motd.text = "Race on";
             screen.OnChangedMotd();
@@ -632,6 +638,7 @@ namespace Tests
                 s.ClanMemberPrefab = Prefab(new[] { typeof(Button), typeof(ClanMemberElement) }, ("PositionText", typeof(Text)), ("Text", typeof(Text)));
                 s.OpenClanPrefab = Prefab(new[] { typeof(Button) }, ("CellClanNameText", typeof(Text)), ("CellClanMemberText", typeof(Text)),
                     ("CellClanEmblem/LeagueBadge", typeof(ClanEmblem)), ("CellClanMemberIcon/Text", typeof(Text)), ("CellRatingText", typeof(Text)));
+                s.DetailsPrefab = Prefab(new[] { typeof(RankedClanDetails) });
                 new GameObject("Content", typeof(RectTransform)).transform.SetParent(s.TopMembersFrontPage, false);
                 s.ChallengeTimeLeftLabel.gameObject.AddComponent<Text>();
             });

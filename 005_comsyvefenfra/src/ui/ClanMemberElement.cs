@@ -253,7 +253,7 @@ namespace com.syvefen.fra.ui {
 			Details.LeftLabels.text = leftLabels;
 
 
-			string rightLabelOne = string.Format("<color={0}>KILLS:</color> <color={1}>{2}</color>", detailedPrimaryColor, detailedSecondaryColor, LargeNumberFormatter.FormatLargeNumber(details.TwoVsTwoWins));
+			string rightLabelOne = string.Format("<color={0}>KILLS:</color> <color={1}>{2}</color>", detailedPrimaryColor, detailedSecondaryColor, LargeNumberFormatter.FormatLargeNumber(details.Kills));
 			string rightLabelTwo = string.Format("<color={0}>BEST RATING:</color> <color={1}>{2}</color>", detailedPrimaryColor, detailedSecondaryColor, LargeNumberFormatter.FormatLargeNumber(details.BestRating));
 
 			float winRateAll = details.WinRate * 100;
