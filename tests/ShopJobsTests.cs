@@ -471,6 +471,22 @@ namespace Tests
             Account account = SignIn("Gladiator");
             ArenaStateData arena = Storage.Instance.ArenaState;
             int freeRuns = arena.RemainingFreeRunsThisCycle;
+            // On the intro with one slide, started as its scene starts it, a refused start (the last run
+            // is not claimed) leaves the start button working.
+            SlideshowArena slides = Fill(Screen<SlideshowArena>());
+            (slides.ArenaImages, slides.ArenaTexts) = (new List<Sprite> { null }, new List<string> { "Arena" });
+            slides.ArenaIndicator.Add(new GameObject("Dot"));
+            slides.gameObject.SetActive(true);
+            UnityHost.RunFrame();
+            lock (_store.Lock) { account.HasArenaRun = true; }
+            for (int tap = 0; tap < 2; tap++)
+            {
+                slides.StartArenaButton();
+                Assert.Equal(1004, Reply<PayForArenaRunResponse>().ErrorCode);
+            }
+            Object.DestroyImmediate(slides.gameObject);
+            lock (_store.Lock) { account.HasArenaRun = false; }
+
             Screen<SlideshowArena>().StartArenaButton();
             Assert.Equal(0, Reply<PayForArenaRunResponse>().ErrorCode);
             Assert.NotNull(arena.ActiveArenaRun);

@@ -112,5 +112,13 @@ namespace com.syvefen.fra.scenes.arena
             }
         }
 
+        public override void ErrorCallback(Response response)
+        {
+            if (response is PayForArenaRunResponse)
+            {
+                _startedBuy = false;
+            }
+        }
+
     }
 }
