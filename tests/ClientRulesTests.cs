@@ -5,7 +5,11 @@ using System.Threading;
 using com.syvefen.core.log;
 using com.syvefen.fra.gamePlay;
 using com.syvefen.fra.model;
+using com.syvefen.fra.powerups;
+using com.syvefen.fra.spine;
 using com.syvefen.fra.utils;
+using Spine;
+using Spine.Unity;
 using UnityEngine;
 using Xunit;
 using Logger = com.syvefen.core.log.Logger;
@@ -74,6 +78,45 @@ namespace Tests
             finally
             {
                 Object.DestroyImmediate(controller.gameObject);
+            }
+        }
+
+        [Fact]
+        public void PowerupEffectsShowAgainOnTheNextUse()
+        {
+            var body = new GameObject("Spine", typeof(SkeletonAnimation), typeof(SpineSetupController), typeof(SpineAnimationHandler));
+            var hit = new GameObject("Hit", typeof(SkeletonAnimation), typeof(EffectModule));
+            try
+            {
+                // A second powerup used while the first one's hand animation is still playing keeps its own image.
+                Skeleton skeleton = body.GetComponent<SkeletonAnimation>().Skeleton;
+                body.GetComponent<SpineAnimationHandler>().PlayUseAnimation("throw", 3);
+                body.GetComponent<SpineAnimationHandler>().PlayUseAnimation("throw", 5);
+                Assert.Equal("powerups/5", skeleton.FindSlot("pu_general").Attachment.Name);
+
+                // A delayed effect plays on each trigger, not only on the first one.
+                skeleton = hit.GetComponent<SkeletonAnimation>().Skeleton;
+                EffectModule effect = hit.GetComponent<EffectModule>();
+                effect.TriggerOn = EffectModule.TriggerType.OnHit;
+                effect.TriggerDelay = 0.05f;
+                effect.AttachmentsSpine = hit.GetComponent<SkeletonAnimation>();
+                effect.Attachments.AddRange(new[] { "pu_hit", "hit" });
+                for (int use = 0; use < 2; use++)
+                {
+                    skeleton.SetAttachment("pu_hit", null);
+                    effect.RequestTrigger(EffectModule.TriggerType.OnHit, hit);
+                    for (int frame = 0; frame < 50 && skeleton.FindSlot("pu_hit").Attachment == null; frame++)
+                    {
+                        Thread.Sleep(10);
+                        UnityHost.RunFrame();
+                    }
+                    Assert.Equal("hit", skeleton.FindSlot("pu_hit").Attachment?.Name);
+                }
+            }
+            finally
+            {
+                Object.DestroyImmediate(body);
+                Object.DestroyImmediate(hit);
             }
         }
 

@@ -130,6 +130,7 @@ namespace com.syvefen.fra.powerups
 
                     if (TriggerDelay <= 0f)
                     {
+                        _triggered = false;
                         Activate(_delayedTriggeredObject);
                     }
                 }
@@ -171,9 +172,9 @@ namespace com.syvefen.fra.powerups
                 return;
             }
 
-            // A trigger arriving while a delay is pending, or after the first delayed request,
-            // only replaces the target object; Update activates once when the countdown crosses
-            // zero, so the latest object wins.
+            // The first trigger with a delay starts the countdown; one arriving while it runs only
+            // replaces the target object. Update activates once when the countdown crosses zero,
+            // so the latest object wins.
             if (_triggered || TriggerDelay > 0f)
             {
                 _delayedTriggeredObject = go;

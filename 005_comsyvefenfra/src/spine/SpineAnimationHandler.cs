@@ -375,10 +375,11 @@ namespace com.syvefen.fra.spine {
 
         public void PlayUseAnimation(string animationName, int powerupType) {
             ClearEffects();
-            SetHandImage(powerupType);
             var track = SetHandAnimation(animationName);
             // The hook belongs to this entry only. The powerup image is cleared when the entry
-            // ends, including when another hand animation replaces it.
+            // ends, including when another hand animation replaces it, so the new image is set
+            // after the replaced entry has ended.
+            SetHandImage(powerupType);
             track.End += RemoveHandImage;
         }
 
