@@ -443,7 +443,9 @@ namespace com.syvefen.fra.ads {
 
         private void OnRequestFail(RequestError error) {
             Debug.Log("OnRequestError: " + error.Description);
-            RemoveOverlay();
+            if(_waitForCacheAdTimer <= 0f) {
+                RemoveOverlay();
+            }
         }
 
         #endregion
